@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Raised whenever a claws bullet touches the ship.
+/// </summary>
+public class ClawsBulletDamagedShipEvent : GameEvent
+{ }

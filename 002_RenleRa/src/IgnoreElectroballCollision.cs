@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker component with no members, found only by its type.
+/// </summary>
+public class IgnoreElectroballCollision : MonoBehaviour {
+}

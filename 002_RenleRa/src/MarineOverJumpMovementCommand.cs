@@ -1,0 +1,87 @@
+using System;
+using UnityEngine;
+using Random = UnityEngine.Random;
+
+public class MarineOverJumpMovementCommand : BehaviourCommand {
+	
+	public float idleSpeed;
+
+	public float jumpSpeed;
+
+	public float overJumpRadiusFactor;
+
+	public Transform movementObjectTransform;
+
+	public TerrainFinder terrainFinder;
+
+	public BehaviourCommand shipImpactTriggerBehaviour;
+
+	private Transform parentWaterTransform;
+
+	private HomeToTarget homeToTarget;
+
+	private MoveAlongBezierPath moveAlongPath;
+	
+	private static readonly float HomingPositionTolerance = 6f;
+
+	public void Start() {
+		terrainFinder.SearchForTerrain(delegate(GameObject foundTerrain) {
+											parentWaterTransform = foundTerrain.transform;
+										});
+	}
+
+	private void OnTriggerEnter(Collider other) {
+		// Ignored while not running or while the impact behaviour already runs, so one hit does
+		// not restart it.
+		if (!running || (shipImpactTriggerBehaviour != null && shipImpactTriggerBehaviour.running)) { return; }
+		
+		if (other.CompareTags("ShipHitSphere", "Shield", "ShipExtension") && shipImpactTriggerBehaviour != null) {
+			Cancel();
+			// The impact behaviour finishes this command when it ends.
+			shipImpactTriggerBehaviour.Begin(targetObject, End);
+		}
+	}
+
+	public override void Begin(GameObject targetObject, BehaviourCommandFinishedDelegate finishedDelegate) {
+		base.Begin(targetObject, finishedDelegate);
+
+		if (parentWaterTransform == null) {
+			End();
+			return;
+		}
+
+		HomeToTarget returnToWaterHoming = movementObjectTransform.gameObject.AddComponent<HomeToTarget>();
+
+		// Homes back to the pool centre with no turn limit or timeout, then starts the jump.
+		returnToWaterHoming.BeginHoming(parentWaterTransform.position, idleSpeed, float.PositiveInfinity, float.PositiveInfinity, HomingPositionTolerance, () => {
+																													// Arc centred on the pool passing through the target
+																													// direction scaled by overJumpRadiusFactor; 1.5 puts
+																													// it half again beyond the target.
+																													BezierPath path = BezierPath.CircularBezierPath(parentWaterTransform.position + (targetTransform.position - parentWaterTransform.position)*overJumpRadiusFactor,
+																																									parentWaterTransform.position,
+																																									Vector3.forward,
+																																									MathUtilities.RandomBool());
+
+																													moveAlongPath = movementObjectTransform.gameObject.AddComponent<MoveAlongBezierPath>();
+																													moveAlongPath.MoveAlongPath(path, jumpSpeed, End);
+																												});
+	}
+
+	public override void Cancel() {
+		if (homeToTarget != null) {
+			Destroy(homeToTarget);
+			homeToTarget = null;
+		}
+
+		if (moveAlongPath != null) {
+			Destroy(moveAlongPath);
+			moveAlongPath = null;
+		}
+	}
+
+	public override void End() {
+		Cancel();
+
+		base.End();
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// AI Shield Override Base
+public class ShieldAIOverride : AIOverride
+{
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Raised by StargateController when the ship starts warping out.
+/// </summary>
+public class ShipEnteredStargateEvent : GameEvent {}

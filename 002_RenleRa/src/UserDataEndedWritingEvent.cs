@@ -1,0 +1,6 @@
+/// <summary>
+/// Raised after a save write or delete ends, whether it worked or failed.
+/// </summary>
+public class UserDataEndedWritingEvent : GameEvent
+{
+}
