@@ -188,7 +188,7 @@ public class ArenaBlinkCommand: BehaviourCommand
 					{
 						newPosition = SphereDefiner.RandomPositionInSpheres2D(includeSpheres, excludeSpheres);
 					}
-					while (newPosition.PointCollidesWithShip(targetClearanceRadius));
+					while (LoversUtilities.PointCollidesWithShip(newPosition, targetClearanceRadius));
 
 					distanceFromShipVector = newPosition - shipTransform.position;
 				} while (distanceFromShipVector.sqrMagnitude < destinationDistanceFromShipRange.Minimum * destinationDistanceFromShipRange.Minimum);

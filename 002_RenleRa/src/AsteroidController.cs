@@ -211,7 +211,7 @@ public class AsteroidController : MonoBehaviour
                     {
                         enemyHealthAndDamage.Damage(AsteroidController.ImpactDamageDealtToEnemies, this.gameObject);
                         enemyHealthAndDamage.Impact(asteroidProperties.impactForce,
-                            (other.transform.position - this.selfTransform.position).normalized, parentObject: this.gameObject);
+                            (other.transform.position - this.selfTransform.position).normalized, other: this.gameObject);
                     }
                 }
 

@@ -111,7 +111,7 @@ public class AudioManager : Singleton<AudioManager>
 		});
 	}
 	
-	public void PlayTracks(AudioClip[] tracks, float fadeTime)
+	public void PlayTracks(AudioClip[] tracks, float fadeTime = 1.0f)
 	{
 		audioSource.Stop();
 		

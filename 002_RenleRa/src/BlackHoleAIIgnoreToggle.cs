@@ -50,7 +50,7 @@ public class BlackHoleAIIgnoreToggle : MonoBehaviour
     private void Update ()
     {
         if (GameObjectUtilities.NotNullAndActive(this.ship)//Ship not null
-            && this.blackHoleController.currentState == BlackHoleController.State.None//Gravity is enabled
+            && this.blackHoleController.currentState == BlackHoleController.State.Enabled//Gravity is enabled
             && this.blackHoleController.orbit.gravityEnabled)
         {
             Vector3 vectorToBlackHoleFromShip = (this.selfTransform.position - this.shipTransform.position).normalized;

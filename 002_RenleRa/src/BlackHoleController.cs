@@ -133,7 +133,7 @@ public class BlackHoleController : MonoBehaviour, IRadiusProvider
     {
         BulletController bc;
         // A player bullet disables the hole only while it is on screen.
-        if (other.CompareTag("Bullet") && other.GetComponent(out bc) && bc.origin == BulletController.BulletOrigin.XanaduPlayer && invincibilityScreenVisibility.visible)
+        if (other.CompareTag("Bullet") && other.GetComponent(out bc) && bc.origin == BulletController.BulletOrigin.Friendly && invincibilityScreenVisibility.visible)
         {
             currentState = State.Disabled;
         }

@@ -34,7 +34,7 @@ public class BlackScreenController : MonoBehaviour
 		return this.campaignProgressBar.SetUpProgressBar(launchOptions.world, levelNumber, animate, MinimumDisplayUITime);
 	}
 
-	public void FadeIn(bool destroyOnCompletion)
+	public void FadeIn(bool destroyOnCompletion = true)
 	{
 		FadeIn(DefaultFadeTime, destroyOnCompletion, null);
 	}
@@ -45,13 +45,13 @@ public class BlackScreenController : MonoBehaviour
 	/// <param name="fadeTime">Time in seconds that the fade should take to complete.</param>
 	/// <param name="destroyOnCompletion">If set to true, the game object will be destroyed when the fade is complete.</param>
 	/// <param name="completionHandler">Action to perform when the fade is complete.</param>
-	public Coroutine FadeIn(float fadeTime, bool destroyOnCompletion, System.Action completionHandler)
+	public Coroutine FadeIn(float fadeTime, bool destroyOnCompletion = false, System.Action completionHandler = null)
 	{
 		// The overlay goes from opaque to clear, so the scene behind it fades in.
 		return StartCoroutine(fadeCoroutine(1.0f, 0f, fadeTime, destroyOnCompletion, completionHandler));
 	}
 
-	public Coroutine FadeOut(float fadeTime, bool destroyOnCompletion, System.Action completionHandler)
+	public Coroutine FadeOut(float fadeTime, bool destroyOnCompletion = false, System.Action completionHandler = null)
 	{
 		return StartCoroutine(fadeCoroutine(0f, 1.0f, fadeTime, destroyOnCompletion, completionHandler));
 	}

@@ -753,7 +753,7 @@ public class BulletController : MonoBehaviour
         var vectorToOldTarget = this.selfTransform.up;
         float rotationDelta = 0;
 
-        if (reflector.reflectionProperties.reflectionType == ReflectionProperties.ReflectionType.FromTravel)
+        if (reflector.reflectionProperties.reflectionType == ReflectionProperties.ReflectionType.AwayFromShip)
         {
             var ship = GameObject.FindWithTag("Ship");
             if (ship.activeSelf) // Avoid a second explosion

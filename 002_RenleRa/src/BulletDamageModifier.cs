@@ -67,7 +67,7 @@ public class BulletDamageModifier : MonoBehaviour
 					healthAndDamageNew.health += eventArgs.damage;
 					
 					// Deal damage
-					healthAndDamageNew.Damage( modifier.damagePerDamageEvent );
+					healthAndDamageNew.Damage( modifier.damagePerDamageEvent, null );
 				}
 			}
 		}

@@ -115,7 +115,7 @@ public class CampaignLevelController : MonoBehaviour
 		
 		// A tile can carry several attribute flags at once, so each flag is tested on its own and
 		// one tile may land in more than one list.
-		foreach (var tileMapItem in tileMap)
+		foreach (TileMapItem<GameObject> tileMapItem in tileMap)
 		{
 			var currentLevelTileWorldObject = tileMapItem.content;
 			var currentLevelTileProperties = currentLevelTileWorldObject.GetComponent<LevelTileProperties>();
@@ -290,7 +290,7 @@ public class CampaignLevelController : MonoBehaviour
 					GameStateManager.SharedInstance.currentState = GameState.Playing;
 					Controls.playerInputEnabled = true;
 					
-					if (GameStateManager.SharedInstance.currentGameMode == GameMode.Campaign && launchOptions.world == GameManager.SharedInstance.worldManager.tutorialWorld)
+					if (GameStateManager.SharedInstance.currentGameMode == GameMode.Mode1P && launchOptions.world == GameManager.SharedInstance.worldManager.tutorialWorld)
 					{
 						// only bubble the first player in the tutorial
 						var player1 = PlayerManager.SharedInstance.GetPlayerByNumber(PlayerNumber.Player1);
@@ -470,7 +470,7 @@ public class CampaignLevelController : MonoBehaviour
 		{
 			if (GameStateManager.SharedInstance.currentGameMode == GameMode.Mode2P)
 				list.Add(AchievementID.FinishLevel2P);
-			else if (GameStateManager.SharedInstance.currentGameMode == GameMode.Campaign || GameStateManager.SharedInstance.currentGameMode == GameMode.Mode1PSavant)
+			else if (GameStateManager.SharedInstance.currentGameMode == GameMode.Mode1P || GameStateManager.SharedInstance.currentGameMode == GameMode.Mode1PSavant)
 				list.Add(AchievementID.FinishLevel1P);
 			
 			var saveSlot = SaveDataManager.SharedInstance.currentSaveSlot;
@@ -591,7 +591,7 @@ public class CampaignLevelController : MonoBehaviour
 		foreach (Transform presentTransform in shipController.presentsFolderTransform)
 		{
 			var present = presentTransform.GetComponent<PresentController>();
-			if (present.presentType == PresentController.PresentType.Normal)
+			if (present.presentType == PresentController.PresentType.Crystal)
 			{
 				loadProperties.AddPresent(present.targetPlayerNumber, presentTransform.position);
 			}

@@ -73,7 +73,7 @@ public class CampaignOptionsViewController : HubViewController {
     public void OnCancel(BaseEventData eventData) {
         PlayerEventData playerEventData = (PlayerEventData)eventData;
         // Only the first player or an all-players event can back out of this screen.
-        if (playerEventData.playerNumber == PlayerNumber.Player0 || playerEventData.playerNumber == PlayerNumber.PlayerAll) {
+        if (playerEventData.playerNumber == PlayerNumber.Player1 || playerEventData.playerNumber == PlayerNumber.PlayerAll) {
             Singleton<GUIAudioManager>.SharedInstance.PlayCancel();
             this.navigationController.Pop();
         }

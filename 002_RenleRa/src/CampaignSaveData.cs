@@ -40,7 +40,7 @@ public class CampaignSaveData
 	/// If insertCreatedEntry is false, an unknown prefix returns a new blank WorldSaveData that is
 	/// not stored, so reads never grow the map.
 	/// </summary>
-	public WorldSaveData GetWorldData(string worldPrefix, bool insertCreatedEntry)
+	public WorldSaveData GetWorldData(string worldPrefix, bool insertCreatedEntry = false)
 	{
 		WorldSaveData worldSaveData;
 		

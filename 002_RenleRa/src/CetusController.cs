@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TerrainFinder;
+using static TerrainFinder;
 
 public class CetusController : MonoBehaviour, ITriggerHandler {
 	#region Enum/Class Definitions

@@ -29,7 +29,7 @@ public class ChainBulletShieldAIOverride : ShieldAIOverride
 
     public override float Weight()
     {
-        if (this.chainBulletController.currentState != ChainBulletController.State.Charging)
+        if (this.chainBulletController.currentState != ChainBulletController.State.Extending)
         {
             return 0.0f;
         }

@@ -382,7 +382,7 @@ public class CharacterSelectViewController : HubViewController
     {
         EventManager.SharedInstance.Raise(new CharacterSkinsSelectedEvent(
             playerSkinManager.GetSelectedPlayerSkin(PlayerNumber.Player1),
-            playerSkinManager.GetSelectedPlayerSkin(PlayerNumber.Player2)
+            playerSkinManager.GetSelectedPlayerSkin(PlayerNumber.Player2), null, null
         ));
         // First runs go to the intro cutscene, then the tutorial world with the first ship on
         // Normal; after the tutorial the campaign select menu opens instead.
@@ -399,7 +399,7 @@ public class CharacterSelectViewController : HubViewController
                 Singleton<GameManager>.SharedInstance.StartCampaignLevel(campaignLaunchOptions, 1);
             }
         } else {
-            Singleton<GameManager>.SharedInstance.StartCampaignSelectMenu(false, 1, GameDifficulty.Normal, true);
+            Singleton<GameManager>.SharedInstance.StartCampaignSelectMenu(false, 1, GameDifficulty.Normal, true, false);
         }
     }
 

@@ -49,7 +49,7 @@ public class CharacterStageController : MonoBehaviour
 	{
 		switch (playerType)
 		{
-			case PlayerType.Player:
+			case PlayerType.User:
 				return getPlayerSkinName(playerNumber, playersOnStage, playerSkinManager.playerSkins);
 			case PlayerType.CPU:
 				return getPlayerSkinName(playerNumber, CPUsOnStage, playerSkinManager.CPUSkins);
@@ -83,7 +83,7 @@ public class CharacterStageController : MonoBehaviour
 			{
 				switch (playerType)
 				{
-					case PlayerType.Player:
+					case PlayerType.User:
 						player.playerSlide.SetActive(true);
 						break;
 					case PlayerType.CPU:
@@ -99,7 +99,7 @@ public class CharacterStageController : MonoBehaviour
 			{
 				switch (playerType)
 				{
-					case PlayerType.Player:
+					case PlayerType.User:
 						player.playerSlide.SetActive(false);
 						break;
 					case PlayerType.CPU:
@@ -114,7 +114,7 @@ public class CharacterStageController : MonoBehaviour
 	{
 		switch(playerType)
 		{
-			case PlayerType.Player:
+			case PlayerType.User:
 				return nextSkin(playerNumber, playersOnStage, playerSkinsLength, playerSkinManager.playerSkins);
 			case PlayerType.CPU:
 				return nextSkin(playerNumber, CPUsOnStage, CPUSkinsLength, playerSkinManager.CPUSkins);					
@@ -182,7 +182,7 @@ public class CharacterStageController : MonoBehaviour
 	{
 		switch(playerType)
 		{
-			case PlayerType.Player:
+			case PlayerType.User:
 				return previousSkin(playerNumber, playersOnStage, playerSkinsLength, playerSkinManager.playerSkins);
 			case PlayerType.CPU:
 				return previousSkin(playerNumber, CPUsOnStage, CPUSkinsLength, playerSkinManager.CPUSkins);					
@@ -247,7 +247,7 @@ public class CharacterStageController : MonoBehaviour
 	{
 		switch(playerType)
 		{
-			case PlayerType.Player:
+			case PlayerType.User:
 				return selectPlayer(playerNumber, playersOnStage, playerSkinManager.playerSkins);
 			case PlayerType.CPU:
 				return selectPlayer(playerNumber, CPUsOnStage, playerSkinManager.CPUSkins);					
@@ -283,7 +283,7 @@ public class CharacterStageController : MonoBehaviour
 	{
 		switch(playerType)
 		{
-			case PlayerType.Player:
+			case PlayerType.User:
 				deSelectPlayer(playerNumber, playersOnStage);
 				break;
 			case PlayerType.CPU:
@@ -381,7 +381,7 @@ public class CharacterStageController : MonoBehaviour
 	{
 		var saveData = SaveDataManager.SharedInstance.currentSaveSlot.campaignData;
 
-		if (playerSkinType == PlayerSkin.Type.Pirate || playerSkinType == PlayerSkin.Type.Dog || playerSkinType == PlayerSkin.Type.Cat)
+		if (playerSkinType == PlayerSkin.Type.Lover || playerSkinType == PlayerSkin.Type.Dog || playerSkinType == PlayerSkin.Type.Cat)
 		{
 			return true;
 		}

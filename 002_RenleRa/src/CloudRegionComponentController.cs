@@ -1,4 +1,3 @@
-using UnityCourse;
 using UnityEngine;
 
 public class CloudRegionComponentController : MonoBehaviour {

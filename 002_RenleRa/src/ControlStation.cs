@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using DorneRen;
 
 public class ControlStation : MonoBehaviour {
 	// Control Station Configuration

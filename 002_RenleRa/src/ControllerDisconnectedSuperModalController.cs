@@ -27,5 +27,17 @@ public class ControllerDisconnectedSuperModalController : MonoBehaviour
 
     private void Update()
     {
+        // The player's own jump button closes the modal.
+        if (this.pollForInput && Controls.GetButtonDown(PlayerManager.ControlString(this.playerNumber, Controls.ControlJumpBaseName)))
+        {
+            if (this.playerNumber == PlayerNumber.Player1)
+            {
+                SuperModalManager.SharedInstance.DismissPlayerOneSuperModal();
+            }
+            else
+            {
+                SuperModalManager.SharedInstance.DismissPlayerTwoSuperModal();
+            }
+        }
     }
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DorneRen;
 
 public class ControlsNone : MonoBehaviour {
 

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using ControlExtensions;
 
 /// <summary>
 /// Cutscene that frees time, moves the camera to the crystal door, shatters it and returns the

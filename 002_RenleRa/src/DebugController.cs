@@ -17,7 +17,7 @@ public class DebugController : MonoBehaviour
 	static readonly float ShowTimerLength = 0.5f;
 	static readonly string CommandLineArg = "-lovetester";
 
-	NavigationController navigationController;
+	OldGui.NavigationController navigationController;
 
 	float timer;
 	bool enabledViaCommandLine;
@@ -75,7 +75,7 @@ public class DebugController : MonoBehaviour
 
 	public void ShowDebug()
 	{
-		navigationController = gameObject.AddComponent<NavigationController>();
+		navigationController = gameObject.AddComponent<OldGui.NavigationController>();
 		navigationController.SetupGUISkin(guiSkinContainerPrefab);
 		
 		DebugViewController debugViewController = navigationController.Push<DebugViewController>();

@@ -51,7 +51,7 @@ public class DialogBox : SceneSingleton<DialogBox>
         visible = false;
     }
 
-    public void StartTextSequence(string textItem, bool automaticallyDismissOnCompletion, System.Action completionHandler)
+    public void StartTextSequence(string textItem, bool automaticallyDismissOnCompletion = true, System.Action completionHandler = null)
     {
         StartTextSequence(new string[] { textItem }, automaticallyDismissOnCompletion, completionHandler);
     }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using ControlExtensions;
 
 public class DisableObjectsNearestToCenter : MonoBehaviour
 {

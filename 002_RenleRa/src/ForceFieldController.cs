@@ -1,5 +1,4 @@
 using UnityEngine;
-using DorneRen;
 
 // This is attached to the Force Field near the cockpit in Level 1
 public class ForceFieldController : MonoBehaviour {

@@ -182,7 +182,7 @@ public class GameManager : Singleton<GameManager> {
 		});
 	}
 	
-	public void StartCharacterSelectMenu(bool showFadeOut, bool fadeMusic)
+	public void StartCharacterSelectMenu(bool showFadeOut = true, bool fadeMusic = false)
 	{
 		// -1 and Normal are placeholders; they are only applied if a CampaignSelectMenu tagged
 		// object exists in the loaded scene.
@@ -253,7 +253,7 @@ public class GameManager : Singleton<GameManager> {
 		StartCampaignLevel(options, options.startLevelNumber, null, null, true);
 	}
 
-	public void StartCampaignLevel(CampaignLaunchOptions launchOptions, int levelNumber, CampaignLevelLoadProperties loadProperties, AdditionalLevelOptions additionalOptions, bool showInterstitial)
+	public void StartCampaignLevel(CampaignLaunchOptions launchOptions, int levelNumber = 1, CampaignLevelLoadProperties loadProperties = null, AdditionalLevelOptions additionalOptions = null, bool showInterstitial = true)
 	{
 		StartCoroutine(startCampaignLevelCoroutine(launchOptions, levelNumber, loadProperties, additionalOptions, showInterstitial));
 	}
@@ -311,7 +311,7 @@ public class GameManager : Singleton<GameManager> {
             GameObject ship = GameObject.FindWithTag("Ship");
             // Only ships with a crystal variant set and a ShipCrystalVariants component are
             // recoloured.
-            if(launchOptions.ship.crystalVariant != CrystalVariant.None && ship.GetComponent<ShipCrystalVariants>() != null)
+            if(launchOptions.ship.crystalVariant != CrystalType.None && ship.GetComponent<ShipCrystalVariants>() != null)
             {
                 ship.GetComponent<ShipCrystalVariants>().SetAsVariant(launchOptions.ship.crystalVariant);
             }

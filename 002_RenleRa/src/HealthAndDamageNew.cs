@@ -82,7 +82,7 @@ public class HealthAndDamageNew : MonoBehaviour
 					{
 					case GameDifficulty.Easy:
 						BossDifficultyHealthModifier bossDifficultyHealthModifier;
-						if (GetComponent<BossDifficultyHealthModifier>(out bossDifficultyHealthModifier)) {
+						if (this.GetComponent<BossDifficultyHealthModifier>(out bossDifficultyHealthModifier)) {
 							health *= bossDifficultyHealthModifier.easyHealthModifier;		//Apply the boss-specific easy health modifier
 						}
 						else {

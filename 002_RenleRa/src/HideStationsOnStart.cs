@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using ControlExtensions;
 
 /// <summary>
 /// Hides the ship's control stations for the listed controls at level start.

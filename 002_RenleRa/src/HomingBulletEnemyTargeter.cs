@@ -90,7 +90,7 @@ public class HomingBulletEnemyTargeter : MonoBehaviour
                     {
                         // Friendly bullets and non-solid bullets are never chosen, so only solid
                         // hostile bullets can be targeted.
-                        if ( otherBulletController.origin == BulletOrigin.Friendly || !otherBulletController.solid)
+                        if ( otherBulletController.origin == BulletController.BulletOrigin.Friendly || !otherBulletController.solid)
                         {
                             ignore = true;
                         }

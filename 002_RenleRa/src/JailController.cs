@@ -307,7 +307,7 @@ public class JailController : MonoBehaviour
     /// later conversions still have valid positions.
     /// </summary>
     public static IEnumerator ConvertJailedMacGuffinsToCollectibleMacGuffins(GameObject jail, GameObject macGuffinPrefab,
-                                                                             float delayBetweenConversions, System.Action completionHandler)
+                                                                             float delayBetweenConversions, System.Action completionHandler = null)
     {
         JailController jailController = jail.GetComponent<JailController>();
         JailType jailType = jailController.jailType;

@@ -1,4 +1,4 @@
-using TerrainFinder;
+using static TerrainFinder;
 using UnityEngine;
 
 /// <summary>

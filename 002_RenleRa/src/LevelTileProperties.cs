@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityCourse;
 using UnityEngine;
 
 /// <summary>

@@ -35,13 +35,13 @@ public class MapModuleController : ModuleController
     void Update()
     {
         // Dismiss the world map if the player presses fire on the controller.
-        if (currentPlayerController != null && currentPlayerController.Type == PlayerType.Human && currentPlayerController.GetComponent<PlayerInputController>().inputFireDown)
+        if (currentPlayerController != null && currentPlayerController.Type == PlayerType.User && currentPlayerController.GetComponent<PlayerInputController>().inputFireDown)
         {
             currentPlayerController.GetComponent<OperateControls>().LeaveStation();
         }
         
         // Mimic human behavior and dismiss the map upon pressing a button.
-        if (GameStateManager.SharedInstance.currentGameMode == GameMode.TwoPlayer && currentPlayerController != null && currentPlayerController.Type == PlayerType.CPU)
+        if (GameStateManager.SharedInstance.currentGameMode == GameMode.Mode1P && currentPlayerController != null && currentPlayerController.Type == PlayerType.CPU)
         {
             PlayerInputController humanInputController;
             if (currentPlayerController.Number == PlayerNumber.Player1)

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using SampleClassLibrary;
 
 public class MenuController : MonoBehaviour
 {
@@ -16,6 +15,12 @@ public class MenuController : MonoBehaviour
 	{
 		// Stays null if this object has no Animator.
 		animator = GetComponent<Animator>();
+	}
+
+	void Start()
+	{
+		if (firstViewControllerPrefab != null)
+			pushFirstViewController();
 	}
 
 	/// <summary>

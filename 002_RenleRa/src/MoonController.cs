@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using SampleClassLibrary;
 
 /// <summary>
 /// Orbits a parent on a fixed radius in the XY plane and reverses direction when it hits the ship

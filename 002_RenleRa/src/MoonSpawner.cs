@@ -1,5 +1,4 @@
 using UnityEngine;
-using SampleClassLibrary;
 using System.Collections.Generic;
 
 public class MoonSpawner : MonoBehaviour

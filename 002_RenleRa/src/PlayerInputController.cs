@@ -44,7 +44,7 @@ public class PlayerInputController : PlayerScript
         inputSwitchUp = false;
         directionVector = Vector3.zero;
 
-        if (playerController.Type == PlayerType.Human)
+        if (playerController.Type == PlayerType.User)
         {
             if (!GameStateManager.SharedInstance.isPaused 
                 && GameStateManager.SharedInstance.currentState != GameState.WaitingToStart 
@@ -162,7 +162,7 @@ public class PlayerInputController : PlayerScript
             directionVector = Vector3.zero;
         }
 
-        if (playerController.Type == PlayerType.Human)
+        if (playerController.Type == PlayerType.User)
         {
             if (isPlayerState(PlayerState.Move))
             {
@@ -210,7 +210,7 @@ public class PlayerInputController : PlayerScript
 
         Vector3 actualDirectionVector = Vector3.zero;
 
-        if (playerController.Type == PlayerType.Human)
+        if (playerController.Type == PlayerType.User)
         {
             // to move in the right direction we need to move rotate by the ship's rotation
             actualDirectionVector = shipTransform.rotation * directionVector;

@@ -162,7 +162,7 @@ public class PlayerManager : Singleton<PlayerManager> {
    * STATIC FUNCTIONS *
    *******/
 
-  public static string ControlString(PlayerNumber playerNumber, string controlBase, bool savantMode) {
+  public static string ControlString(PlayerNumber playerNumber, string controlBase, bool savantMode = false) {
     // Player numbers are zero-based, so the prefix is one higher: Player1 with base "Jump" and
     // savant off gives "1Jump".
     return string.Empty + ((int)playerNumber+1) + controlBase + (savantMode ? Controls.ControlSavantModeSuffix : string.Empty);

@@ -46,7 +46,7 @@ public class PlayerPresentHandler : PlayerScript
     void Update()
     {
         // handle showing control bubble if in the right state
-        if (playerController.Type == PlayerType.Human && !hasOpenedPresent)
+        if (playerController.Type == PlayerType.User && !hasOpenedPresent)
         {
             // The prompt shows only while the player is empty-handed, off a station, not in
             // cooldown and touching at least one present; it stops updating once a present is

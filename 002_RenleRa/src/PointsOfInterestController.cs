@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UnityCourse;
 
 /// <summary>
 /// Collects points of interest from all tiles, groups nearby ones into regions and covers each
@@ -18,7 +17,7 @@ public class PointsOfInterestController : MonoBehaviour {
     public void Setup(LevelTileMap levelTileMap) {
         // A type stays in this dictionary only while its list is non-empty.
         var pointOfInterestDictionary = new Dictionary<PointOfInterest.Type, List<PointOfInterest>>(new AOTUtilities.EnumComparer<PointOfInterest.Type>());
-        foreach (var tile in levelTileMap) {
+        foreach (TileMapItem<GameObject> tile in levelTileMap) {
             GameObject levelTileGameObject = tile.content;
             IList<PointOfInterest> pointsOfInterest = levelTileGameObject.GetComponent<LevelTileProperties>().GetPointsOfInterest();
             foreach (var pointOfInterest in pointsOfInterest) {

@@ -168,7 +168,7 @@ public class PresentController : MonoBehaviour
 		}
 
 		// raise present opened event
-		EventManager.SharedInstance.Raise<PresentOpenedEvent>(new PresentOpenedEvent());
+		EventManager.SharedInstance.Raise(new PresentOpenedEvent());
 
 		// presentType defaults to Crystal when Setup was never called.
 		yield return new WaitForSeconds(0.5f);

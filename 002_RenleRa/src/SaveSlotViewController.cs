@@ -28,7 +28,7 @@ public class SaveSlotViewController : ViewController
                 int numberOfMacGuffints = saveSlot.GetMaximumNumberOfMacGuffinsCollected();
                 int numberOfWorldsCompleted = saveSlot.GetTotalNumberOfWorldsCompleted();
                 int numberOfShipBadgesEarned = saveSlot.GetTotalNumberOfShipBadgesEarned();
-                slots[i].GetComponent<SaveSlotButtonController>().SetupButton(numberOfMacGuffints, numberOfWorldsCompleted, numberOfShipBadgesEarned, Singleton<GameManager>.SharedInstance.CalculateCompletion(numberOfMacGuffints, numberOfWorldsCompleted, numberOfShipBadgesEarned));
+                slots[i].GetComponent<SaveSlotButtonController>().SetupButton(numberOfMacGuffints, numberOfWorldsCompleted, numberOfShipBadgesEarned, Singleton<GameManager>.SharedInstance.CalculateCompletion(numberOfMacGuffints, numberOfWorldsCompleted, numberOfShipBadgesEarned), false);
             }
         }
     }

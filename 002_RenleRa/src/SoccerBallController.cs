@@ -56,7 +56,7 @@ public class SoccerBallController : MonoBehaviour
 		{
 			BulletController bulletController = other.GetComponent<BulletController>();
 			
-			if (bulletController.origin == BulletController.BulletOrigin.Player || bulletController.origin == BulletController.BulletOrigin.ChaoticNeutral)
+			if (bulletController.origin == BulletController.BulletOrigin.Friendly || bulletController.origin == BulletController.BulletOrigin.ChaoticNeutral)
 			{
 				Vector3 bulletVelocity = bulletController.approximateVelocity;
 

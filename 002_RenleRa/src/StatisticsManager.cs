@@ -68,7 +68,7 @@ public static class StatisticsManager
         // Any mode other than Mode2P is reported as one player.
         eventHitBuilder.SetCustomDimension(NumberOfPlayersCustomDimensionIndex, GameStateManager.SharedInstance.currentGameMode == GameMode.Mode2P ? "2" : "1");
         // Any difficulty other than Normal is reported as "Easy".
-        eventHitBuilder.SetCustomDimension(DifficultyCustomDimensionIndex, launchOptions.difficulty == Difficulty.Normal ? "Normal" : "Easy");
+        eventHitBuilder.SetCustomDimension(DifficultyCustomDimensionIndex, launchOptions.difficulty == GameDifficulty.Normal ? "Normal" : "Easy");
         eventHitBuilder.SetCustomDimension(PlatformCustomDimensionIndex, "Steam");
         eventHitBuilder.SetCustomDimension(RuntimePlatformCustomDimensionIndex, Application.platform.ToString());
 

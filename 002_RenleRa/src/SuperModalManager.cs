@@ -54,6 +54,22 @@ public class SuperModalManager : Singleton<SuperModalManager>
 		}
 	}
 
+	/// <summary>
+	/// Unity names an unplugged joystick with an empty string, so each player whose name is empty
+	/// gets the modal.
+	/// </summary>
+	void Update()
+	{
+		string[] joystickNames = Input.GetJoystickNames();
+		for (int i = 0; i < joystickNames.Length && i < ControllerInputModule.PlayerCount; i++)
+		{
+			if (joystickNames[i] == string.Empty)
+			{
+				ShowControllerDisconnected((PlayerNumber)i);
+			}
+		}
+	}
+
 	public void ShowControllerDisconnected(PlayerNumber playerNumber)
 	{
 		if (playerNumber == PlayerNumber.Player1 && playerOneSuperModal != null || playerNumber == PlayerNumber.Player2 && playerTwoSuperModal != null)

@@ -72,7 +72,7 @@ public class TurretMissileFire : MonoBehaviour {
 	
     
 	private void FixedUpdate () {
-        if (playerType == PlayerType.Human) {
+        if (playerType == PlayerType.User) {
             if (inputController.inputFireDown) { // button down
                 if (currentMissile == null && canFire) { // fire missile
                     fire();

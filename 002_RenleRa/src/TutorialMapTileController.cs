@@ -32,7 +32,7 @@ public class TutorialMapTileController : MonoBehaviour, IPlaceholderReplacementN
 		
 		CoroutineTimer.RunTimer(WaitTimeBeforeShowingMapDialog, gameObject, delegate() {
 			// Single player gets its own dialog text; other modes use the shared one.
-			if (GameStateManager.SharedInstance.currentGameMode == GameMode.SinglePlayer)
+			if (GameStateManager.SharedInstance.currentGameMode == GameMode.Mode1P)
 			{
 				SceneSingleton<DialogBox>.SharedSceneInstance.StartTextSequence(Localizer.SharedInstance.GetStringValue("Dialog.Tutorial.GetMap1Player"), true, null);
 			}

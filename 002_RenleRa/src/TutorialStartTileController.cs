@@ -113,7 +113,7 @@ public class TutorialStartTileController : MonoBehaviour, IPlaceholderReplacemen
 
 		// The CPU player is hidden and its checker collider disabled until the pet carrier is
 		// opened; switching input is blocked for the same span.
-		if (GameStateManager.SharedInstance.currentGameMode == GameMode.Campaign) {
+		if (GameStateManager.SharedInstance.currentGameMode == GameMode.Mode1P) {
 			GameObject cpuPlayer = PlayerManager.SharedInstance.GetCPUPlayer();
 			cpuPlayer.GetComponent<PlayerAnimator>().hidden = true;
 			cpuPlayer.GetComponent<PlayerController>().playerChecker.GetComponent<Collider>().enabled = false;
@@ -287,7 +287,7 @@ public class TutorialStartTileController : MonoBehaviour, IPlaceholderReplacemen
 
 			// Only the last of the four restraints starts the next phase.
 			if (buttonToRestraintMap.Count == 0) {
-				if (GameStateManager.SharedInstance.currentGameMode == GameMode.Campaign) {
+				if (GameStateManager.SharedInstance.currentGameMode == GameMode.Mode1P) {
 					CoroutineTimer.RunTimer(PetTextDelay, gameObject, delegate() {
 						SceneSingleton<DialogBox>.SharedSceneInstance.StartTextSequence(Localizer.SharedInstance.GetStringValue("Dialog.Tutorial.1PIntro"), true,
 							delegate() {
@@ -423,7 +423,7 @@ public class TutorialStartTileController : MonoBehaviour, IPlaceholderReplacemen
 	private void macGuffinAcquiredEventHandler(MacGuffinAcquiredEvent e) {
 		// Only the first MacGuffin starts the door sequence; later ones are ignored.
 		if (e.totalNumberOfMacGuffinsAcquired == 1) {
-			GetComponent<CrystalDoorUnlockSequence>().StartSequence();
+			GetComponent<CrystalDoorUnlockSequence>().StartSequence(null);
 		}
 	}
 }

@@ -23,7 +23,7 @@ public class UrsaChildCollider : MonoBehaviour
 				float damageAmount = customDamageAmount;
 				
 				// Custom amount is used only when CustomAmount is selected.
-				if (impactDamageDealtAmount != DamageAmount.CustomAmount)
+				if (impactDamageDealtAmount != DamageAmount.Custom)
 				{
 					damageAmount = HealthAndDamageNew.DamageForDamageAmount(impactDamageDealtAmount);
 				}
@@ -39,7 +39,7 @@ public class UrsaChildCollider : MonoBehaviour
 			HealthAndDamageNew healthAndDamage = GetComponent<HealthAndDamageNew>();
 			BulletController bulletController = other.GetComponent<BulletController>();
 			
-			if (bulletController.origin == BulletController.BulletOrigin.Player || bulletController.origin == BulletController.BulletOrigin.TrueNeutral || bulletController.origin == BulletController.BulletOrigin.ChaoticNeutral)
+			if (bulletController.origin == BulletController.BulletOrigin.Friendly || bulletController.origin == BulletController.BulletOrigin.TrueNeutral || bulletController.origin == BulletController.BulletOrigin.ChaoticNeutral)
 			{
 				if (bulletController.reflectionProperties.reflectable)
 				{

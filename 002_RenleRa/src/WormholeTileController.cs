@@ -182,7 +182,7 @@ public class WormholeTileController : MonoBehaviour
             if (this.wormholeBoundingColliders.Contains(enemy.transform.position) == false)
             {
                 HealthAndDamageNew healthAndDamage = enemy.GetComponent<HealthAndDamageNew>();
-                healthAndDamage.ForceDamage(healthAndDamage.health);
+                healthAndDamage.ForceDamage(healthAndDamage.health, null);
             }
         }
     }    

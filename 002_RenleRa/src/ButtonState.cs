@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether a floor button is pressed.
+/// </summary>
+public enum ButtonState
+{
+	NotTriggered,
+	Triggered
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Added by RendererExtensions.GetCopiedMaterial: destroys the renderer's copied material together
+/// with its object, since Unity does not free material copies by itself.
+/// </summary>
+public class CleanUpCopiedMaterial : MonoBehaviour
+{
+	void OnDestroy()
+	{
+		Renderer selfRenderer = GetComponent<Renderer>();
+		if (selfRenderer != null)
+		{
+			// The shared material is the copy by now; reading .material here would make another.
+			Destroy(selfRenderer.sharedMaterial);
+		}
+	}
+}

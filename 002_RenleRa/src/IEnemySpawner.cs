@@ -1,0 +1,7 @@
+/// <summary>
+/// Something that spawns enemies and announces each batch it creates.
+/// </summary>
+public interface IEnemySpawner
+{
+	event EnemySpawnerTriggeredEventHandler EnemySpawnerTriggeredEvent;
+}

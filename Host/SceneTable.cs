@@ -1,0 +1,98 @@
+using System;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// The scenes the code loads by name, each built from the project's controller it centres on,
+/// with plain new objects in its inspector fields. No scene files and no art.
+/// </summary>
+public static class SceneTable
+{
+	public static void Install()
+	{
+		EngineLoop.SceneBuilder = Build;
+	}
+
+	public static void Build(string name)
+	{
+		Console.WriteLine("Scene: " + name);
+		switch (name)
+		{
+			case "Logo":
+				Prefabs.SceneObject("ShowLogo", null, typeof(ShowLogoController));
+				break;
+			case "GamepadRecommended":
+				Prefabs.SceneObject("GamepadRecommended", null, typeof(CanvasGroup), typeof(ShowGamepadRecommended));
+				break;
+			case "InitialLoading":
+				Prefabs.SceneObject("InitialLoading", null, typeof(InitialLoading));
+				break;
+			case "TitleScreen":
+				buildTitleScreen();
+				break;
+			default:
+				Console.WriteLine("Scene not in the table: " + name);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// The first scene: the bootstrap with the components that boot beside it; the global objects
+	/// (the game manager and the audio managers) come from GlobalInitializationController.
+	/// </summary>
+	public static void BuildFirstScene()
+	{
+		Console.WriteLine("Scene: Bootstrap");
+		GameObject managers = Prefabs.Make("GlobalObjects", typeof(GameManager), typeof(AudioSource), typeof(Animator), typeof(AudioManager), typeof(GUIAudioManager), typeof(AxisButtonHandler), typeof(EventSystem), typeof(ControllerInputModule));
+		GameManager gameManager = managers.GetComponent<GameManager>();
+		gameManager.blackScreenPrefab = Prefabs.Make("BlackScreen", typeof(CanvasGroup), typeof(BlackScreenController));
+		gameManager.levelLoaderPrefab = Prefabs.Make("LevelLoader", typeof(LevelLoaderController));
+		gameManager.debugProperties.quickLaunchProperties.forceLevelDetails = null;
+		// These two destroy their own object once they have run, so each has one of its own.
+		Prefabs.SceneObject("GlobalInitialization", delegate(GameObject gameObject)
+		{
+			gameObject.GetComponent<GlobalInitializationController>().initializationObjects = new GameObject[] { managers };
+		}, typeof(GlobalInitializationController));
+		Prefabs.SceneObject("PlatformSpecificInitialization", null, typeof(PlatformSpecificInitialization));
+		Prefabs.SceneObject("Bootstrap", null, typeof(BootstrapController), typeof(ApplySettings), typeof(InitializeSteam), typeof(InitializeGoogleAnalytics), typeof(ControlsInit));
+	}
+
+	private static void buildTitleScreen()
+	{
+		GameObject container = Prefabs.SceneObject("ViewControllerContainer", null, typeof(RectTransform), typeof(ViewControllerContainer));
+		GameObject navigation = Prefabs.SceneObject("NavigationController", delegate(GameObject gameObject)
+		{
+			gameObject.GetComponent<NavigationController>().viewControllerContainer = container;
+		}, typeof(NavigationController));
+		Prefabs.SceneObject("MenuController", delegate(GameObject gameObject)
+		{
+			MenuController menuController = gameObject.GetComponent<MenuController>();
+			menuController.navigationControllerGo = navigation;
+			menuController.firstViewControllerPrefab = pressToPlay();
+		}, typeof(MenuController));
+	}
+
+	private static GameObject pressToPlay()
+	{
+		GameObject startMenu = Views.Make(typeof(StartMenuViewController), "PlayGameButtonPressed", "OptionButtonPressed", "AchievementsButtonPressed", "ExitButtonPressed");
+		StartMenuViewController startMenuViewController = startMenu.GetComponent<StartMenuViewController>();
+		startMenuViewController.selectSaveSlotViewControllerPrefab = Views.Make(typeof(SelectSaveSlotViewController), "SlotOneButtonPressed", "SlotTwoButtonPressed", "SlotThreeButtonPressed");
+		startMenuViewController.optionsMenuViewControllerPrefab = Views.Make(typeof(OptionsMenuViewController));
+		GameObject view = Views.Make(typeof(PressToPlayViewController));
+		PressToPlayViewController pressToPlayViewController = view.GetComponent<PressToPlayViewController>();
+		pressToPlayViewController.startMenuViewController = startMenu;
+		pressToPlayViewController.menuOverlayPrefab = Prefabs.Make("MenuOverlay", typeof(Animator));
+		pressToPlayViewController.signinText = null;
+		pressToPlayViewController.gamertagPrefab = null;
+		return view;
+	}
+
+	/// <summary>
+	/// True once the title screen shows its first view.
+	/// </summary>
+	public static bool TitleScreenShown()
+	{
+		PressToPlayViewController view = UnityEngine.Object.FindObjectOfType<PressToPlayViewController>();
+		return Application.loadedLevelName == "TitleScreen" && view != null && view.gameObject.activeInHierarchy;
+	}
+}

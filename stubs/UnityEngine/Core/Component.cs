@@ -1,0 +1,101 @@
+// Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour: component access, messages, coroutines, Invoke.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Component : Object
+	{
+		internal GameObject m_GameObject;
+
+		public GameObject gameObject => m_GameObject;
+		public Transform transform => (object)m_GameObject != null ? m_GameObject.m_Transform : null;
+		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
+		public bool CompareTag(string tag) => m_GameObject.CompareTag(tag);
+
+		public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
+		public T GetComponent<T>() => m_GameObject.GetComponent<T>();
+		public Component GetComponent(string type) => m_GameObject.GetComponent(type);
+		public Component[] GetComponents(Type type) => m_GameObject.GetComponents(type);
+		public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
+		public void GetComponents<T>(List<T> results) { m_GameObject.GetComponents(results); }
+		public void GetComponents(Type type, List<Component> results) { m_GameObject.GetComponents(type, results); }
+		public Component GetComponentInChildren(Type t) => m_GameObject.GetComponentInChildren(t);
+		public Component GetComponentInChildren(Type t, bool includeInactive) => m_GameObject.GetComponentInChildren(t, includeInactive);
+		public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>();
+		public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject.GetComponentInChildren<T>(includeInactive);
+		public Component[] GetComponentsInChildren(Type t) => m_GameObject.GetComponentsInChildren(t);
+		public Component[] GetComponentsInChildren(Type t, bool includeInactive) => m_GameObject.GetComponentsInChildren(t, includeInactive);
+		public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>();
+		public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
+		public void GetComponentsInChildren<T>(List<T> results) { m_GameObject.GetComponentsInChildren(results); }
+		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { m_GameObject.GetComponentsInChildren(includeInactive, results); }
+		public Component GetComponentInParent(Type t) => m_GameObject.GetComponentInParent(t);
+		public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
+		public T GetComponentInParent<T>(bool includeInactive) => m_GameObject.GetComponentInParent<T>(includeInactive);
+		public Component[] GetComponentsInParent(Type t) => m_GameObject.GetComponentsInParent(t);
+		public Component[] GetComponentsInParent(Type t, bool includeInactive) => m_GameObject.GetComponentsInParent(t, includeInactive);
+		public T[] GetComponentsInParent<T>() => m_GameObject.GetComponentsInParent<T>();
+		public T[] GetComponentsInParent<T>(bool includeInactive) => m_GameObject.GetComponentsInParent<T>(includeInactive);
+		public void GetComponentsInParent<T>(bool includeInactive, List<T> results) { m_GameObject.GetComponentsInParent(includeInactive, results); }
+
+		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
+		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
+		public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
+		public void SendMessageUpwards(string methodName) { m_GameObject.SendMessageUpwards(methodName); }
+		public void SendMessageUpwards(string methodName, object value) { m_GameObject.SendMessageUpwards(methodName, value); }
+		public void SendMessageUpwards(string methodName, SendMessageOptions options) { m_GameObject.SendMessageUpwards(methodName, options); }
+		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessageUpwards(methodName, value, options); }
+		public void BroadcastMessage(string methodName) { m_GameObject.BroadcastMessage(methodName); }
+		public void BroadcastMessage(string methodName, object parameter) { m_GameObject.BroadcastMessage(methodName, parameter); }
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, options); }
+		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, parameter, options); }
+	}
+
+	public class Behaviour : Component
+	{
+		internal bool m_Enabled = true;
+		public bool enabled
+		{
+			get { return m_Enabled; }
+			set
+			{
+				if (m_Enabled == value) return;
+				m_Enabled = value;
+				if ((object)m_GameObject != null && !m_Destroyed) EngineLoop.EnabledChanged(this);
+			}
+		}
+		public bool isActiveAndEnabled => m_Enabled && (object)m_GameObject != null && m_GameObject.activeInHierarchy;
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		internal bool m_Awoken, m_OnEnabled, m_Started;
+		public bool useGUILayout { get; set; } = true;
+
+		public static void print(object message) { Debug.Log(message); }
+
+		public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine, null);
+		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			IEnumerator e = EngineLoop.Call(this, methodName, value, true) as IEnumerator;
+			if (e == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+			return Coroutines.Start(this, e, methodName);
+		}
+		public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
+		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, c => c.m_Routine == routine); }
+		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, c => c == routine); }
+		public void StopCoroutine(string methodName) { Coroutines.Stop(this, c => c.m_MethodName == methodName); }
+		public void StopAllCoroutines() { Coroutines.Stop(this, c => true); }
+
+		public void Invoke(string methodName, float time) { Invoker.Add(this, methodName, time, -1f); }
+		public void InvokeRepeating(string methodName, float time, float repeatRate) { Invoker.Add(this, methodName, time, repeatRate); }
+		public void CancelInvoke() { Invoker.Cancel(this, null); }
+		public void CancelInvoke(string methodName) { Invoker.Cancel(this, methodName); }
+		public bool IsInvoking() => Invoker.IsInvoking(this, null);
+		public bool IsInvoking(string methodName) => Invoker.IsInvoking(this, methodName);
+	}
+}
