@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 /// The scenes the code loads by name, each built from the project's controller it centres on,
 /// with plain new objects in its inspector fields. No scene files and no art.
 /// </summary>
-public static class SceneTable
+public static partial class SceneTable
 {
 	public static void Install()
 	{
@@ -30,11 +30,45 @@ public static class SceneTable
 			case "TitleScreen":
 				buildTitleScreen();
 				break;
+			case "CharacterSelectMenu":
+				buildCharacterSelectMenu();
+				break;
+			case "CampaignSelectMenu":
+				buildCampaignSelectMenu();
+				break;
+			case "Level":
+				buildLevel();
+				break;
+			case "MissionComplete":
+				buildMissionComplete();
+				break;
+			case "IntroCutscene":
+				buildIntroCutscene();
+				break;
+			case "EndingCutscene":
+				buildEndingCutscene();
+				break;
+			case "Credits":
+				buildCredits();
+				break;
+			case "ThanksForPlaying":
+				buildThanksForPlaying();
+				break;
 			default:
 				Console.WriteLine("Scene not in the table: " + name);
 				break;
 		}
 	}
+
+	// Each scene's objects are built in its own file beside this one.
+	static partial void buildCharacterSelectMenu();
+	static partial void buildCampaignSelectMenu();
+	static partial void buildLevel();
+	static partial void buildMissionComplete();
+	static partial void buildIntroCutscene();
+	static partial void buildEndingCutscene();
+	static partial void buildCredits();
+	static partial void buildThanksForPlaying();
 
 	/// <summary>
 	/// The first scene: the bootstrap with the components that boot beside it; the global objects
@@ -55,36 +89,6 @@ public static class SceneTable
 		}, typeof(GlobalInitializationController));
 		Prefabs.SceneObject("PlatformSpecificInitialization", null, typeof(PlatformSpecificInitialization));
 		Prefabs.SceneObject("Bootstrap", null, typeof(BootstrapController), typeof(ApplySettings), typeof(InitializeSteam), typeof(InitializeGoogleAnalytics), typeof(ControlsInit));
-	}
-
-	private static void buildTitleScreen()
-	{
-		GameObject container = Prefabs.SceneObject("ViewControllerContainer", null, typeof(RectTransform), typeof(ViewControllerContainer));
-		GameObject navigation = Prefabs.SceneObject("NavigationController", delegate(GameObject gameObject)
-		{
-			gameObject.GetComponent<NavigationController>().viewControllerContainer = container;
-		}, typeof(NavigationController));
-		Prefabs.SceneObject("MenuController", delegate(GameObject gameObject)
-		{
-			MenuController menuController = gameObject.GetComponent<MenuController>();
-			menuController.navigationControllerGo = navigation;
-			menuController.firstViewControllerPrefab = pressToPlay();
-		}, typeof(MenuController));
-	}
-
-	private static GameObject pressToPlay()
-	{
-		GameObject startMenu = Views.Make(typeof(StartMenuViewController), "PlayGameButtonPressed", "OptionButtonPressed", "AchievementsButtonPressed", "ExitButtonPressed");
-		StartMenuViewController startMenuViewController = startMenu.GetComponent<StartMenuViewController>();
-		startMenuViewController.selectSaveSlotViewControllerPrefab = Views.Make(typeof(SelectSaveSlotViewController), "SlotOneButtonPressed", "SlotTwoButtonPressed", "SlotThreeButtonPressed");
-		startMenuViewController.optionsMenuViewControllerPrefab = Views.Make(typeof(OptionsMenuViewController));
-		GameObject view = Views.Make(typeof(PressToPlayViewController));
-		PressToPlayViewController pressToPlayViewController = view.GetComponent<PressToPlayViewController>();
-		pressToPlayViewController.startMenuViewController = startMenu;
-		pressToPlayViewController.menuOverlayPrefab = Prefabs.Make("MenuOverlay", typeof(Animator));
-		pressToPlayViewController.signinText = null;
-		pressToPlayViewController.gamertagPrefab = null;
-		return view;
 	}
 
 	/// <summary>
