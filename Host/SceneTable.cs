@@ -38,6 +38,7 @@ public static partial class SceneTable
 				break;
 			case "Level":
 				buildLevel();
+				buildLevelDebug();
 				break;
 			case "MissionComplete":
 				buildMissionComplete();
@@ -77,18 +78,26 @@ public static partial class SceneTable
 	public static void BuildFirstScene()
 	{
 		Console.WriteLine("Scene: Bootstrap");
-		GameObject managers = Prefabs.Make("GlobalObjects", typeof(GameManager), typeof(AudioSource), typeof(Animator), typeof(AudioManager), typeof(GUIAudioManager), typeof(AxisButtonHandler), typeof(EventSystem), typeof(ControllerInputModule));
+		GameObject managers = Prefabs.Make("GlobalObjects", typeof(GameManager), typeof(AudioSource), typeof(Animator), typeof(AudioManager), typeof(GUIAudioManager), typeof(AxisButtonHandler), typeof(EventSystem), typeof(ControllerInputModule), typeof(SteamStatisticsAndAchievements), typeof(PlayerManager), typeof(PlayerSkinManager));
 		GameManager gameManager = managers.GetComponent<GameManager>();
 		gameManager.blackScreenPrefab = Prefabs.Make("BlackScreen", typeof(CanvasGroup), typeof(BlackScreenController));
 		gameManager.levelLoaderPrefab = Prefabs.Make("LevelLoader", typeof(LevelLoaderController));
+		gameManager.shipManager.ships = new Ship[] { new Ship() };
+		managers.GetComponent<PlayerSkinManager>().playerSkins = new PlayerSkin[] { new PlayerSkin() };
 		gameManager.debugProperties.quickLaunchProperties.forceLevelDetails = null;
+		campaignData(managers);
+		levelDesigns(managers);
+		attractModeDesign(managers);
 		// These two destroy their own object once they have run, so each has one of its own.
 		Prefabs.SceneObject("GlobalInitialization", delegate(GameObject gameObject)
 		{
-			gameObject.GetComponent<GlobalInitializationController>().initializationObjects = new GameObject[] { managers };
+			gameObject.GetComponent<GlobalInitializationController>().initializationObjects = new GameObject[] { managers, diskActivityIndicator(), superModalManager() };
 		}, typeof(GlobalInitializationController));
 		Prefabs.SceneObject("PlatformSpecificInitialization", null, typeof(PlatformSpecificInitialization));
-		Prefabs.SceneObject("Bootstrap", null, typeof(BootstrapController), typeof(ApplySettings), typeof(InitializeSteam), typeof(InitializeGoogleAnalytics), typeof(ControlsInit));
+		Prefabs.SceneObject("Bootstrap", delegate(GameObject gameObject)
+		{
+			gameObject.GetComponent<InitializeGoogleAnalytics>().googleAnalyticsPrefab = Prefabs.Make("GoogleAnalytics", typeof(GoogleAnalyticsV3));
+		}, typeof(BootstrapController), typeof(ApplySettings), typeof(InitializeSteam), typeof(InitializeGoogleAnalytics), typeof(ControlsInit));
 	}
 
 	/// <summary>

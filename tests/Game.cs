@@ -31,6 +31,20 @@ public static class Game
 		};
 	}
 
+	/// <summary>
+	/// The Steam stand-in's account lives on in the process: this starts a new one.
+	/// </summary>
+	public static void ClearSteamAccount()
+	{
+		foreach (FieldInfo field in typeof(Steamworks.SteamUserStats).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+		{
+			if (field.GetValue(null) is System.Collections.IDictionary)
+			{
+				((System.Collections.IDictionary)field.GetValue(null)).Clear();
+			}
+		}
+	}
+
 	public static bool BootToTitleScreen()
 	{
 		Reset();

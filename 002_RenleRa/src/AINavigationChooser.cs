@@ -15,9 +15,11 @@ public class AINavigationChooser : PlayerScript
 	/// </summary>
 	void LateUpdate()
 	{
+		// The raw stick reads right and down as positive while the screen shows world +x on the
+		// left, so the world direction it points is its negative.
 		if (inputMoveDirection.magnitude > Deadzone)
 		{
-			chooseStation(inputMoveDirection.normalized);
+			chooseStation(-inputMoveDirection.normalized);
 		}
 		inputMoveDirection = Vector3.zero;
 	}

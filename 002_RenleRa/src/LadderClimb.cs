@@ -3,6 +3,8 @@ using UnityEngine;
 /// <summary>
 /// Climbs ladders: up from a ladder bottom, down from a ladder top, and off again at the far end,
 /// or sideways or with a jump at an exit point. The ladder triggers report where the checker is.
+/// The input's vertical axis reads up as negative, as the controls' vertical axis does; left and
+/// right are as seen on screen, where left is world +x (as ControlStation.StationFacing has it).
 /// </summary>
 public class LadderClimb : PlayerScript
 {
@@ -16,14 +18,14 @@ public class LadderClimb : PlayerScript
 
 	private bool atLadderTop;
 	private bool atLadderBottom;
-	private GameObject currentExitPoint;
+	public GameObject currentExitPoint { get; private set; }
 	private float climbDirection;
 
 	void Update()
 	{
 		if (playerInputController.isPlayerState(PlayerState.Move))
 		{
-			if (characterMotor.grounded && ((atLadderBottom && inputMoveDirection.y > Deadzone) || (atLadderTop && inputMoveDirection.y < -Deadzone)))
+			if (characterMotor.grounded && ((atLadderBottom && inputMoveDirection.y < -Deadzone) || (atLadderTop && inputMoveDirection.y > Deadzone)))
 			{
 				startClimbing();
 			}
@@ -53,9 +55,9 @@ public class LadderClimb : PlayerScript
 		{
 			LadderExitPoint exitPoint = currentExitPoint.GetComponent<LadderExitPoint>();
 			if (inputJump
-				|| (inputMoveDirection.x < -Deadzone && exitPoint.canExitLeft)
-				|| (inputMoveDirection.x > Deadzone && exitPoint.canExitRight)
-				|| (inputMoveDirection.y < -Deadzone && exitPoint.isBottom))
+				|| (inputMoveDirection.x > Deadzone && exitPoint.canExitLeft)
+				|| (inputMoveDirection.x < -Deadzone && exitPoint.canExitRight)
+				|| (inputMoveDirection.y > Deadzone && exitPoint.isBottom))
 			{
 				stopClimbing();
 				return;
@@ -64,11 +66,11 @@ public class LadderClimb : PlayerScript
 
 		PlayerSpeedMultiplier multiplier = playerController.playerSpeedStack.Combined;
 		climbDirection = 0f;
-		if (inputMoveDirection.y > Deadzone)
+		if (inputMoveDirection.y < -Deadzone)
 		{
 			climbDirection = ladderUpSpeed * multiplier.ladderUpSpeed;
 		}
-		else if (inputMoveDirection.y < -Deadzone)
+		else if (inputMoveDirection.y > Deadzone)
 		{
 			climbDirection = -ladderDownSpeed * multiplier.ladderDownSpeed;
 		}

@@ -297,8 +297,9 @@ public class LevelLayout : MonoBehaviour
 	#region Enemies and powerups
 
 	/// <summary>
-	/// The budget is shared over the terrain and random tiles by area times danger factor, and each
-	/// tile buys spawners up to its share, so no more than the budget is spent.
+	/// The budget is shared over the terrain and random tiles by area times danger factor. Each
+	/// tile buys spawners up to its share plus what earlier tiles left unspent, so fractions are not
+	/// lost and no more than the budget is spent.
 	/// </summary>
 	private void generateEnemySpawners(float budget)
 	{
@@ -306,23 +307,38 @@ public class LevelLayout : MonoBehaviour
 		groups.AddRange(tileMap.randomTiles);
 
 		float totalDangerFactor = 0;
+		List<Vector2> positions = new List<Vector2>();
 		foreach (LevelTileMetadata group in groups)
+		{
 			totalDangerFactor += tileMap.CalculateTotalGroupDangerFactor(group);
+			positions.AddRange(group.positions);
+		}
 
 		if (budget <= 0 || totalDangerFactor <= 0)
 			return;
 
-		foreach (LevelTileMetadata group in groups)
+		positions.Shuffle();
+		float unspent = 0;
+		foreach (Vector2 position in positions)
 		{
-			foreach (Vector2 position in group.positions)
-			{
-				LevelTileProperties tileProperties = tileMap.ContentAtTilePosition(position).GetComponent<LevelTileProperties>();
-				float tileDangerFactor = tileProperties.tileSize.x * tileProperties.tileSize.y * tileProperties.assignedEnemySpawnProperties.dangerFactor;
-				float tileDangerPoints = budget * tileDangerFactor / totalDangerFactor;
-				if (tileDangerPoints > 0)
-					tileProperties.GenerateRandomEnemySpawners(tileDangerPoints);
-			}
+			LevelTileProperties tileProperties = tileMap.ContentAtTilePosition(position).GetComponent<LevelTileProperties>();
+			float tileDangerFactor = tileProperties.tileSize.x * tileProperties.tileSize.y * tileProperties.assignedEnemySpawnProperties.dangerFactor;
+			float tileDangerPoints = budget * tileDangerFactor / totalDangerFactor + unspent;
+			if (tileDangerPoints <= 0)
+				continue;
+
+			float spentBefore = spawnerDangerPoints(tileProperties);
+			tileProperties.GenerateRandomEnemySpawners(tileDangerPoints);
+			unspent = tileDangerPoints - (spawnerDangerPoints(tileProperties) - spentBefore);
 		}
+	}
+
+	private static float spawnerDangerPoints(LevelTileProperties tileProperties)
+	{
+		float points = 0;
+		foreach (EnemySpawnerController spawner in tileProperties.GetComponentsInChildren<EnemySpawnerController>(true))
+			points += DangerChart.GetPoints(spawner.enemyPrefab.name);
+		return points;
 	}
 
 	private static float difficultyDangerModifier(GameDifficulty difficulty)

@@ -107,12 +107,18 @@ public class PlayerAIMovement : PlayerScript
 
 	private Vector3 directionTo(Vector3 position, Vector3 target, bool sameFloor)
 	{
-		float verticalDirection = Mathf.Sign(target.y - position.y);
+		// Up is negative, as on the controls' vertical axis that LadderClimb reads.
+		float verticalDirection = -Mathf.Sign(target.y - position.y);
 
 		if (playerInputController.isPlayerState(PlayerState.Ladder))
 		{
-			// Climb to the station's floor, then step off towards it.
-			return sameFloor ? new Vector3(Mathf.Sign(target.x - position.x), 0f, 0f) : new Vector3(0f, verticalDirection, 0f);
+			// Climb to an exit point on the station's floor, then step off towards it.
+			GameObject exitPoint = ladderClimb.currentExitPoint;
+			if (exitPoint != null && Mathf.Abs(exitPoint.transform.position.y - target.y) <= FloorTolerance)
+			{
+				return new Vector3(Mathf.Sign(target.x - position.x), 0f, 0f);
+			}
+			return new Vector3(0f, verticalDirection, 0f);
 		}
 
 		float goalX = target.x;

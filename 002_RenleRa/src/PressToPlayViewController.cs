@@ -101,6 +101,10 @@ public class PressToPlayViewController : ViewController
                 SaveDataManager.SharedInstance.SetCurrentSaveSlot(0);
                 Singleton<GameManager>.SharedInstance.StartCharacterSelectMenu();
             }
+            else if (Singleton<GameManager>.SharedInstance.debugProperties.enableAttractMode)
+            {
+                Singleton<GameManager>.SharedInstance.StartAttractMode();
+            }
             else
             {
                 // Signal the view controller we are currently hiding itself

@@ -216,13 +216,17 @@ namespace UnityEngine
 				}
 			}
 		}
+		// What OnDestroy destroys goes in the same pass, as in Unity.
 		static void RunDestroyQueue()
 		{
-			foreach (KeyValuePair<Object, float> e in s_DestroyQueue.ToArray())
+			while (s_DestroyQueue.Exists(e => e.Value <= Time.time))
 			{
-				if (e.Value > Time.time) continue;
-				s_DestroyQueue.Remove(e);
-				DestroyNow(e.Key);
+				foreach (KeyValuePair<Object, float> e in s_DestroyQueue.ToArray())
+				{
+					if (e.Value > Time.time) continue;
+					s_DestroyQueue.Remove(e);
+					DestroyNow(e.Key);
+				}
 			}
 		}
 
@@ -293,6 +297,7 @@ namespace UnityEngine
 				Invoker.Run();
 				Coroutines.Resume(0);
 				Broadcast("LateUpdate");
+				Broadcast("OnGUI");
 				Coroutines.Resume(2);
 				Input.EndFrame();
 				RunLoads();

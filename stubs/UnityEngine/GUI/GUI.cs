@@ -41,6 +41,7 @@ namespace UnityEngine
 		public static string GetNameOfFocusedControl() { return focusedControl; }
 	}
 
+	[System.Serializable]
 	public class RectOffset
 	{
 		public int left;
@@ -59,12 +60,14 @@ namespace UnityEngine
 		}
 	}
 
+	[System.Serializable]
 	public class GUIStyleState
 	{
 		public Texture2D background;
 		public Color textColor = Color.black;
 	}
 
+	[System.Serializable]
 	public class GUIStyle
 	{
 		public string name = string.Empty;

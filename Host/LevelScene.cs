@@ -1,0 +1,328 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The Level scene (the campaign level controller and what the level runs beside it) and a level's
+/// design as its prefabs would hold it: the level details object with its tile prefabs, the biome
+/// and fauna that spawn enemies, and a ship. Plain GameObjects with the project's components.
+/// </summary>
+public static partial class SceneTable
+{
+	static partial void buildLevel()
+	{
+		Prefabs.SceneObject("CampaignLevel", delegate(GameObject gameObject)
+		{
+			gameObject.tag = "CampaignLevel";
+		}, typeof(CampaignLevelController), typeof(CampaignLevelAchievementTracker), typeof(LevelStatistics));
+		Prefabs.SceneObject("CameraMount", delegate(GameObject gameObject)
+		{
+			gameObject.tag = "CameraMount";
+			levelPart(gameObject, "Main Camera", typeof(Camera)).tag = "MainCamera";
+		}, typeof(CameraFollow));
+		levelTagged("CameraTarget", "CameraTarget", typeof(CameraTarget));
+		levelTagged("CameraShaker", "CameraShaker", typeof(Animator), typeof(CameraShakerController));
+		levelTagged("Universe", "Universe");
+		Prefabs.SceneObject("MissionText", null, typeof(MissionTextDisplayController));
+		Prefabs.SceneObject("ScreenEffects", delegate(GameObject gameObject)
+		{
+			ScreenEffects screenEffects = gameObject.GetComponent<ScreenEffects>();
+			screenEffects.redVignette = levelPart(gameObject, "RedVignette", typeof(Animation));
+			screenEffects.alarmFlash = levelPart(gameObject, "AlarmFlash", typeof(Animation));
+			screenEffects.underwaterVignette = levelPart(gameObject, "UnderwaterVignette");
+		}, typeof(ScreenEffects));
+		Prefabs.SceneObject("SpawnLord", delegate(GameObject gameObject)
+		{
+			gameObject.tag = "SpawnLord";
+			LevelSpawnRamp ramp = gameObject.GetComponent<LevelSpawnRamp>();
+			ramp.baseDangerPointAccumulationRate = 1f;
+			ramp.accumulationRateMultiplierCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 2f));
+			ramp.maxMacGuffinsThreshold = 10;
+		}, typeof(LevelSpawnLord), typeof(LevelSpawnChooser), typeof(LevelSpawnRamp));
+		PauseMenu();
+	}
+
+	private static GameObject levelTagged(string name, string tag, params Type[] components)
+	{
+		return Prefabs.SceneObject(name, delegate(GameObject gameObject)
+		{
+			gameObject.tag = tag;
+		}, components);
+	}
+
+	/// <summary>
+	/// The level designs on the global objects: every level of every world is laid out from one
+	/// level details prefab, every ship is one ship prefab, and the players are one player prefab.
+	/// </summary>
+	private static void levelDesigns(GameObject managers)
+	{
+		GameManager gameManager = managers.GetComponent<GameManager>();
+		GameObject levelDetails = LevelDetailsPrefab();
+		List<World> worlds = new List<World>(gameManager.worldManager.worlds);
+		worlds.Add(gameManager.worldManager.tutorialWorld);
+		worlds.Add(gameManager.worldManager.attractModeWorld);
+		foreach (World world in worlds)
+		{
+			foreach (Level level in world.levels)
+			{
+				level.levelDetailsPrefab = levelDetails;
+			}
+		}
+		GameObject ship = ShipPrefab();
+		foreach (Ship data in gameManager.shipManager.ships)
+		{
+			data.shipPrefab = ship;
+		}
+		managers.GetComponent<PlayerManager>().playerPrefab = levelPlayer();
+	}
+
+	/// <summary>
+	/// A 6x4 level inside a border: start, exit (whose guards come with the last friend) and two
+	/// jail tiles holding three friends (all required), a terrain group of 2x1 tiles, and random tiles filling the rest. The danger points
+	/// buy enemy spawners on the terrain and random tiles, which also take two health pills; the
+	/// friends and pills are points of interest under clouds.
+	/// </summary>
+	public static GameObject LevelDetailsPrefab()
+	{
+		GameObject details = Prefabs.Make("LevelDetails", typeof(LevelLayout), typeof(LevelDetailsContainer), typeof(MacGuffinDistributions), typeof(ThemeController), typeof(BiomeChooser), typeof(BorderAdditionalLevelLayout), typeof(PointsOfInterestController));
+		details.tag = "LevelDetails";
+		LevelDetailsContainer container = details.GetComponent<LevelDetailsContainer>();
+		container.startupProperties.showWarpSafeRoom = false;
+		container.musicProperties.possibleTracks = new AudioClip[] { new AudioClip() };
+		LevelDetailsContainer.PowerupProperties.PowerupPropertyContainer pills = new LevelDetailsContainer.PowerupProperties.PowerupPropertyContainer();
+		pills.numberAvailable = 2;
+		pills.prefab = levelPowerup("Pill", "Powerup", PowerupController.PowerupType.Pill);
+		container.powerupProperties.powerups = new LevelDetailsContainer.PowerupProperties.PowerupPropertyContainer[] { pills };
+		MacGuffinDistributions distributions = details.GetComponent<MacGuffinDistributions>();
+		distributions.numberOfRequiredMacGuffins = 3;
+		distributions.numberOfAvailableMacGuffins = 3;
+		distributions.allowedDistributions = new MacGuffinDistribution[] { new MacGuffinDistribution(0, 1, 1) };
+		GameObject enemy = Prefabs.Make("Shooter", typeof(Rigidbody), typeof(SphereCollider), typeof(HealthAndDamageNew));
+		enemy.tag = "Enemy";
+		BiomeChooser.BiomeContainer biome = new BiomeChooser.BiomeContainer();
+		biome.weight = 1f;
+		biome.biome = levelBiome(enemy);
+		details.GetComponent<BiomeChooser>().biomes = new BiomeChooser.BiomeContainer[] { biome };
+		details.GetComponent<BorderAdditionalLevelLayout>().borderTilePrefab = levelTile("BorderTile", new Vector2(1, 1));
+		details.GetComponent<PointsOfInterestController>().areaOfInterestRadiusRange = new Rangef(65f, 130f);
+		details.GetComponent<PointsOfInterestController>().cloudRegionPrefab = levelClouds();
+
+		LevelLayout layout = details.GetComponent<LevelLayout>();
+		layout.levelSize = new Vector2(6, 4);
+		layout.dangerPoints = 12f;
+		layout.startTile = levelChoice(levelTile("StartTile", new Vector2(1, 1), typeof(BasicStartTile)));
+		layout.exitTile = levelChoice(levelTile("ExitTile", new Vector2(1, 1), typeof(BasicExitTile)));
+		layout.macGuffinTiles = new LevelLayout.TileChoice[] { levelChoice(levelJailTile()) };
+		LevelLayout.TerrainGroupProperties terrain = new LevelLayout.TerrainGroupProperties();
+		terrain.tiles = new LevelLayout.TileChoice[] { levelChoice(levelTile("TerrainTile", new Vector2(2, 1))) };
+		terrain.numberOfGroups = new Rangei(1, 1);
+		terrain.numberOfTilesPerGroup = new Rangei(2, 2);
+		layout.terrainGroups = new LevelLayout.TerrainGroupProperties[] { terrain };
+		layout.randomTiles = new LevelLayout.TileChoice[] { levelChoice(levelTile("RandomTile", new Vector2(1, 1))) };
+		layout.startTile.tilePrefab.GetComponent<BasicStartTile>().relativeStartPosition = new Vector2(0.5f, 0.5f);
+		BasicExitTile exit = layout.exitTile.tilePrefab.GetComponent<BasicExitTile>();
+		exit.relativeExitPosition = new Vector2(0.5f, 0.5f);
+		exit.warpExitPrefab = Prefabs.Make("WarpExit", typeof(ParticleSystem), typeof(AudioSource), typeof(SphereCollider), typeof(WarpExitController));
+		MacGuffinCountEnemySpawnerController guards = levelPart(exit.gameObject, "ExitGuards", typeof(MacGuffinCountEnemySpawnerController)).GetComponent<MacGuffinCountEnemySpawnerController>();
+		guards.countToTriggerAt = distributions.numberOfRequiredMacGuffins;
+		guards.amountToSpawnRange = new Rangei(2, 2);
+		guards.enemyPrefab = enemy;
+		return details;
+	}
+
+	/// <summary>
+	/// A biome whose every fauna group lays out and spawns Shooters (one danger point each), which
+	/// also come in its jail waves.
+	/// </summary>
+	private static GameObject levelBiome(GameObject enemy)
+	{
+		GameObject spawner = Prefabs.Make("ShooterSpawner", typeof(MeshRenderer), typeof(SphereCollider), typeof(EnemySpawnerController));
+		spawner.tag = "EnemySpawner";
+		spawner.GetComponent<EnemySpawnerController>().enemyPrefab = enemy;
+		spawner.GetComponent<EnemySpawnerController>().amountToSpawnRange = new Rangei(1, 2);
+		GameObject fauna = Prefabs.Make("Fauna", typeof(FaunaGroupController));
+		FaunaGroupController.FaunaContainer container = new FaunaGroupController.FaunaContainer();
+		container.weight = 1f;
+		container.spawnerPrefab = spawner;
+		fauna.GetComponent<FaunaGroupController>().layoutFaunas = new FaunaGroupController.FaunaContainer[] { container };
+		fauna.GetComponent<FaunaGroupController>().spawnLordFaunas = new FaunaGroupController.FaunaContainer[] { container };
+		GameObject biome = Prefabs.Make("Biome", typeof(BiomeController));
+		BiomeController.FaunaGroups faunaGroups = biome.GetComponent<BiomeController>().faunaGroups;
+		faunaGroups.skyAFaunaGroup = faunaGroups.skyBFaunaGroup = faunaGroups.terrainAFaunaGroup = faunaGroups.terrainBFaunaGroup = fauna;
+		biome.GetComponent<BiomeController>().jailWavePropertiesObject = levelJailWaves(enemy);
+		return biome;
+	}
+
+	/// <summary>
+	/// A cloud region whose three layouts each place one cloud.
+	/// </summary>
+	private static GameObject levelClouds()
+	{
+		GameObject cloud = Prefabs.Make("CloudRegionComponent", typeof(SphereCollider), typeof(MeshRenderer), typeof(CloudRegionComponentController));
+		cloud.tag = "CloudRegionComponent";
+		cloud.GetComponent<CloudRegionComponentController>().cloudRenderer = cloud.GetComponent<MeshRenderer>();
+		GameObject region = Prefabs.Make("CloudRegion", typeof(SphereCollider), typeof(CloudRegionController));
+		CloudRegionController controller = region.GetComponent<CloudRegionController>();
+		controller.componentsParentTransform = levelPart(region, "Components").transform;
+		controller.cloudRegionComponentPrefab = cloud;
+		controller.cloudRegionLayoutSmall = controller.cloudRegionLayoutMedium = controller.cloudRegionLayoutLarge = Prefabs.Make("CloudLayout");
+		levelPart(controller.cloudRegionLayoutSmall, "Placement");
+		return region;
+	}
+
+	private static GameObject levelPowerup(string name, string tag, PowerupController.PowerupType type)
+	{
+		GameObject powerup = Prefabs.Make(name, typeof(SphereCollider), typeof(PowerupController));
+		powerup.tag = tag;
+		powerup.GetComponent<PowerupController>().type = type;
+		powerup.GetComponent<PowerupController>().healthRecharge = 1f;
+		return powerup;
+	}
+
+	private static LevelLayout.TileChoice levelChoice(GameObject tilePrefab)
+	{
+		LevelLayout.TileChoice choice = new LevelLayout.TileChoice();
+		choice.tilePrefab = tilePrefab;
+		return choice;
+	}
+
+	/// <summary>
+	/// A tile of the given size with two enemy spawn points.
+	/// </summary>
+	private static GameObject levelTile(string name, Vector2 size, params Type[] components)
+	{
+		GameObject tile = Prefabs.Make(name, typeof(BoxCollider), typeof(LevelTileProperties));
+		foreach (Type type in components)
+		{
+			Prefabs.Fill(tile.AddComponent(type), 1);
+		}
+		LevelTileProperties properties = tile.GetComponent<LevelTileProperties>();
+		properties.tileSize = size;
+		properties.spawnPointsParent = levelPart(tile, "SpawnPoints").transform;
+		levelPart(properties.spawnPointsParent.gameObject, "SpawnPoint").transform.localPosition = new Vector3(-30f, 30f, 0f);
+		levelPart(properties.spawnPointsParent.gameObject, "SpawnPoint").transform.localPosition = new Vector3(30f, -30f, 0f);
+		properties.powerupSpawnPointsParent = null;
+		return tile;
+	}
+
+	/// <summary>
+	/// A tile with a jail whose friends become MacGuffins once it is destroyed, after which the
+	/// biome's jail waves warp in.
+	/// </summary>
+	private static GameObject levelJailTile()
+	{
+		GameObject tile = levelTile("JailTile", new Vector2(1, 1), typeof(JailWaveMacGuffinTileController), typeof(WaveEncounterController));
+		JailWaveMacGuffinTileController controller = tile.GetComponent<JailWaveMacGuffinTileController>();
+		controller.jailSpawnPoints = new Transform[] { levelPart(tile, "JailSpawnPoint").transform };
+		GameObject friend = Prefabs.Make("Friend", typeof(Animator), typeof(MeshRenderer), typeof(HealthAndDamageNew), typeof(FriendController));
+		friend.GetComponent<FriendController>().mainBone = levelPart(friend, "MainBone");
+		friend.GetComponent<FriendController>().rootTransform = friend.transform;
+		controller.jailPrefab = Prefabs.Make("Jail", typeof(Animator), typeof(MeshRenderer), typeof(SphereCollider), typeof(HealthAndDamageNew), typeof(JailController));
+		controller.jailPrefab.tag = "Enemy";
+		JailController jail = controller.jailPrefab.GetComponent<JailController>();
+		jail.jailType = JailController.JailType.Floating;
+		jail.mainTransform = controller.jailPrefab.transform;
+		jail.friendPrefab = friend;
+		controller.macGuffinPrefab = levelPowerup("MacGuffin", "MacGuffin", PowerupController.PowerupType.Pill);
+		controller.macGuffinPrefab.GetComponent<PowerupController>().moveTowardShip = true;
+		controller.macGuffinPrefab.GetComponent<PowerupController>().speed = 40f;
+		WaveEncounterController waves = tile.GetComponent<WaveEncounterController>();
+		waves.waveSource = WaveEncounterController.WaveSource.Jail;
+		waves.warpPrefab = Prefabs.Make("Warp", typeof(WarpSpawner));
+		return tile;
+	}
+
+	/// <summary>
+	/// The jail waves: two waves of one group of two Shooters, whatever the number of friends.
+	/// </summary>
+	private static GameObject levelJailWaves(GameObject enemy)
+	{
+		GameObject group = Prefabs.Make("ShooterPair", typeof(WaveAttackGroupController));
+		WaveAttackGroupController.WaveAttackGroupItem item = new WaveAttackGroupController.WaveAttackGroupItem();
+		item.prefab = enemy;
+		item.amountToSpawnRange = new Rangei(2, 2);
+		group.GetComponent<WaveAttackGroupController>().attackGroupItems = new WaveAttackGroupController.WaveAttackGroupItem[] { item };
+		WaveEncounterProperties.AttackGroupContainer container = new WaveEncounterProperties.AttackGroupContainer();
+		container.attackGroup = group;
+		WaveEncounterProperties.AttackWave wave = new WaveEncounterProperties.AttackWave();
+		wave.numberOfAttackGroupsRange = new Rangei(1, 1);
+		wave.possibleAttackGroups = new WaveEncounterProperties.AttackGroupContainer[] { container };
+		GameObject jailWaves = Prefabs.Make("JailWaves", typeof(WaveEncounterProperties));
+		WaveEncounterProperties properties = jailWaves.GetComponent<WaveEncounterProperties>();
+		properties.oneMacGuffinAttackWaves = properties.twoMacGuffinAttackWaves = properties.threeMacGuffinAttackWaves = new WaveEncounterProperties.AttackWave[] { wave, wave };
+		return jailWaves;
+	}
+
+	/// <summary>
+	/// The ship: hull, hit sphere, interior with the two players' spawn points, and the warp.
+	/// </summary>
+	public static GameObject ShipPrefab()
+	{
+		GameObject ship = Prefabs.Make("Ship", typeof(Rigidbody), typeof(Animator), typeof(HealthAndDamageNew));
+		ship.tag = "Ship";
+		ship.GetComponent<HealthAndDamageNew>().destroyOnDeath = false;
+		ship.GetComponent<HealthAndDamageNew>().health = 20f;
+		ShipController controller = (ShipController)ship.AddComponent(typeof(ShipController));
+		controller.shipPlane = levelPart(ship, "ShipPlane", typeof(Animator), typeof(MeshRenderer));
+		controller.shipHitSphere = levelPart(ship, "ShipHitSphere", typeof(SphereCollider), typeof(ShipHitSphere));
+		controller.shipHitSphere.tag = "ShipHitSphere";
+		controller.shipHitSphere.GetComponent<SphereCollider>().radius = 8f;
+		controller.shipInterior = levelPart(ship, "ShipInterior");
+		controller.playerDustsFolder = levelPart(ship, "PlayerDusts");
+		controller.shipDeathDecoy = levelPart(ship, "ShipDeathDecoy");
+		Prefabs.Fill(controller, 1);
+		controller.particleShipBitMaterial = new Material(Shader.Find("Particles/Alpha Blended"));
+		foreach (PlayerNumber number in new PlayerNumber[] { PlayerNumber.Player1, PlayerNumber.Player2 })
+		{
+			GameObject spawnPoint = levelPart(controller.shipInterior, "PlayerSpawnPoint", typeof(PlayerSpawnPointController));
+			spawnPoint.tag = LevelNode.Identifier.PlayerSpawnPoint.ToString();
+			spawnPoint.GetComponent<PlayerSpawnPointController>().Number = number;
+		}
+		Prefabs.Fill(ship.AddComponent(typeof(WarpInOut)), 1);
+		ShipStartup startup = (ShipStartup)ship.AddComponent(typeof(ShipStartup));
+		Prefabs.Fill(startup, 1);
+		startup.shipAudioPrefab = Prefabs.Make("ShipAudio", typeof(ShipAudioController));
+		return ship;
+	}
+
+	/// <summary>
+	/// A player: its parts as the PlayerScript components look them up.
+	/// </summary>
+	private static GameObject levelPlayer()
+	{
+		GameObject player = Prefabs.Make("Player", typeof(PlayerController));
+		player.tag = "Player";
+		levelPart(player, LevelNode.Identifier.PlayerDusts.ToString());
+		GameObject visual = levelPart(player, "PlayerChild", typeof(Animator));
+		PlayerAnimator animator = player.GetComponent<PlayerAnimator>();
+		animator.playerModel = levelPart(visual, "PlayerModel", typeof(MeshRenderer));
+		animator.petModel = levelPart(visual, "PetModel", typeof(MeshRenderer));
+		levelPart(player, "LadderChecker", typeof(BoxCollider)).tag = "PlayerLadderAndThinPlatformChecker";
+		PlayerController controller = player.GetComponent<PlayerController>();
+		controller.playerChild = visual;
+		controller.playerChecker = levelPart(player, "PlayerChecker", typeof(BoxCollider));
+		CarryItems carryItems = player.GetComponent<CarryItems>();
+		carryItems.hand1 = levelPart(player, "Hand1");
+		carryItems.hand2 = levelPart(player, "Hand2");
+		carryItems.itemHoldPoint = levelPart(player, "HoldPoint").transform;
+		PlayerAI ai = player.GetComponent<PlayerAI>();
+		for (int i = 0; i < ai.turretProperties.Length; i++)
+		{
+			ai.turretProperties[i] = new AITurretProperties();
+			ai.shieldProperties[i] = new AIShieldProperties();
+			ai.yamatoProperties[i] = new AIYamatoProperties();
+		}
+		return player;
+	}
+
+	private static GameObject levelPart(GameObject parent, string name, params Type[] components)
+	{
+		GameObject part = new GameObject(name);
+		part.transform.SetParent(parent.transform, false);
+		foreach (Type type in components)
+		{
+			Prefabs.Fill(part.AddComponent(type), 1);
+		}
+		return part;
+	}
+}
