@@ -261,7 +261,7 @@ public static partial class SceneTable
 		GameObject ship = Prefabs.Make("Ship", typeof(Rigidbody), typeof(Animator), typeof(HealthAndDamageNew));
 		ship.tag = "Ship";
 		ship.GetComponent<HealthAndDamageNew>().destroyOnDeath = false;
-		ship.GetComponent<HealthAndDamageNew>().health = 20f;
+		ship.GetComponent<HealthAndDamageNew>().health = 100f;
 		ShipController controller = (ShipController)ship.AddComponent(typeof(ShipController));
 		controller.shipPlane = levelPart(ship, "ShipPlane", typeof(Animator), typeof(MeshRenderer));
 		controller.shipHitSphere = levelPart(ship, "ShipHitSphere", typeof(SphereCollider), typeof(ShipHitSphere));

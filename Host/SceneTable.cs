@@ -82,8 +82,6 @@ public static partial class SceneTable
 		GameManager gameManager = managers.GetComponent<GameManager>();
 		gameManager.blackScreenPrefab = Prefabs.Make("BlackScreen", typeof(CanvasGroup), typeof(BlackScreenController));
 		gameManager.levelLoaderPrefab = Prefabs.Make("LevelLoader", typeof(LevelLoaderController));
-		gameManager.shipManager.ships = new Ship[] { new Ship() };
-		managers.GetComponent<PlayerSkinManager>().playerSkins = new PlayerSkin[] { new PlayerSkin() };
 		gameManager.debugProperties.quickLaunchProperties.forceLevelDetails = null;
 		campaignData(managers);
 		levelDesigns(managers);

@@ -214,14 +214,6 @@ public class DebugTests : IDisposable
 	}
 
 	/// <summary>
-	/// The Level scene's ship starts with 20 health, under the 40 that ends attract mode at once.
-	/// </summary>
-	private static void shipAboveAttractThreshold()
-	{
-		GameManager.SharedInstance.shipManager.ships[0].shipPrefab.GetComponent<HealthAndDamageNew>().health = 100f;
-	}
-
-	/// <summary>
 	/// With enableAttractMode, press to play starts attract mode: the attract world with two players;
 	/// a key press returns to the title screen.
 	/// </summary>
@@ -229,7 +221,6 @@ public class DebugTests : IDisposable
 	public void AttractModePlaysUntilAKeyReturnsToTheTitle()
 	{
 		Assert.True(Game.BootToTitleScreen());
-		shipAboveAttractThreshold();
 		GameManager.SharedInstance.debugProperties.enableAttractMode = true;
 		press(KeyCode.Return);
 		Assert.True(EngineLoop.RunUntil(delegate { return UnityEngine.Object.FindObjectOfType<AttractModeController>() != null; }, 60 * 30));
@@ -245,7 +236,6 @@ public class DebugTests : IDisposable
 	public void AttractModeEndsWhenTheShipFallsBelowFortyHealth()
 	{
 		Assert.True(Game.BootToTitleScreen());
-		shipAboveAttractThreshold();
 		GameManager.SharedInstance.StartAttractMode();
 		Assert.True(EngineLoop.RunUntil(delegate { return UnityEngine.Object.FindObjectOfType<AttractModeController>() != null; }, 60 * 30));
 		HealthAndDamageNew shipHealth = GameObject.FindWithTag("Ship").GetComponent<HealthAndDamageNew>();
