@@ -1,5 +1,5 @@
 // Stands in for the Google Analytics plugin's EventHitBuilder: an event hit's fields, set fluently
-// and read back.
+// and read back (custom metrics are taken and dropped).
 using System.Collections.Generic;
 
 public class EventHitBuilder
@@ -8,7 +8,6 @@ public class EventHitBuilder
 	private string eventAction = "";
 	private string eventLabel = "";
 	private readonly Dictionary<int, string> customDimensions = new Dictionary<int, string>();
-	private readonly Dictionary<int, string> customMetrics = new Dictionary<int, string>();
 
 	public EventHitBuilder SetEventCategory(string eventCategory)
 	{
@@ -36,7 +35,6 @@ public class EventHitBuilder
 
 	public EventHitBuilder SetCustomMetric(int metricNumber, string value)
 	{
-		customMetrics[metricNumber] = value;
 		return this;
 	}
 
@@ -58,10 +56,5 @@ public class EventHitBuilder
 	public Dictionary<int, string> GetCustomDimensions()
 	{
 		return customDimensions;
-	}
-
-	public Dictionary<int, string> GetCustomMetrics()
-	{
-		return customMetrics;
 	}
 }

@@ -141,14 +141,6 @@ public class cInput : MonoBehaviour
 		forbiddenInputs.Add(key.ToString());
 	}
 
-	public static void ResetInputs()
-	{
-		foreach (string action in actions)
-		{
-			ChangeKey(action, defaultInputs[action][0], defaultInputs[action][1]);
-		}
-	}
-
 	/// <summary>
 	/// Input 0 is the action's name, 1 and 2 its inputs.
 	/// </summary>
@@ -172,11 +164,6 @@ public class cInput : MonoBehaviour
 		return inputWentDown(binding(action, 1)) || inputWentDown(binding(action, 2));
 	}
 
-	public static bool GetKeyUp(string action)
-	{
-		return inputWentUp(binding(action, 1)) || inputWentUp(binding(action, 2));
-	}
-
 	public static bool GetButton(string action)
 	{
 		return GetKey(action);
@@ -185,11 +172,6 @@ public class cInput : MonoBehaviour
 	public static bool GetButtonDown(string action)
 	{
 		return GetKeyDown(action);
-	}
-
-	public static bool GetButtonUp(string action)
-	{
-		return GetKeyUp(action);
 	}
 
 	/// <summary>
@@ -242,7 +224,7 @@ public class cInput : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Notes which bound axis inputs are held this frame, for GetKeyDown/GetKeyUp in the next.
+	/// Notes which bound axis inputs are held this frame, for GetKeyDown in the next.
 	/// </summary>
 	private void LateUpdate()
 	{
@@ -349,18 +331,5 @@ public class cInput : MonoBehaviour
 
 		KeyCode key;
 		return Enum.TryParse(input, out key) && Input.GetKeyDown(key);
-	}
-
-	private static bool inputWentUp(string input)
-	{
-		if (isAxisInput(input))
-		{
-			bool heldLastFrame;
-			axisInputsHeldLastFrame.TryGetValue(input, out heldLastFrame);
-			return inputStrength(input) <= AxisPressThreshold && heldLastFrame;
-		}
-
-		KeyCode key;
-		return Enum.TryParse(input, out key) && Input.GetKeyUp(key);
 	}
 }

@@ -80,12 +80,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool IsPlaying(string name)
-		{
-			AnimationState state;
-			return states.TryGetValue(name, out state) && state.playing;
-		}
-
 		/// <summary>Stops the others and starts the named state from its beginning.</summary>
 		public bool Play(string animation)
 		{
@@ -107,9 +101,6 @@ namespace UnityEngine
 				AddClip(clip, clip.name);
 			return Play(clip.name);
 		}
-
-		public void CrossFade(string animation) { Play(animation); }
-		public void Blend(string animation) { Play(animation); }
 
 		public void Stop()
 		{

@@ -1,26 +1,15 @@
-// Stand-in for UnityEngine Animator, AnimatorStateInfo and RuntimeAnimatorController: parameters,
-// layer weights and the played state are kept; nothing is animated.
+// Stand-in for UnityEngine Animator and AnimatorStateInfo: parameters, layer weights and the played
+// state are kept; nothing is animated.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class RuntimeAnimatorController : Object
-	{
-	}
-
 	public struct AnimatorStateInfo
 	{
 		public int fullPathHash { get; internal set; }
-		public int shortNameHash { get; internal set; }
 		public int nameHash { get { return fullPathHash; } }
 		public float normalizedTime { get; internal set; }
 		public float length { get; internal set; }
-
-		public bool IsName(string name)
-		{
-			int hash = Animator.StringToHash(name);
-			return hash != 0 && (hash == fullPathHash || hash == shortNameHash);
-		}
 	}
 
 	public class Animator : Behaviour
@@ -30,7 +19,6 @@ namespace UnityEngine
 		private readonly Dictionary<int, AnimatorStateInfo> currentStates = new Dictionary<int, AnimatorStateInfo>();
 
 		public float speed = 1f;
-		public RuntimeAnimatorController runtimeAnimatorController;
 
 		/// <summary>Only the base layer is known without a controller's data.</summary>
 		public int layerCount { get { return 1; } }
@@ -80,7 +68,6 @@ namespace UnityEngine
 			string path = stateName.Contains(".") ? stateName : (index == 0 ? "Base Layer" : "Layer " + index) + "." + stateName;
 			AnimatorStateInfo info = new AnimatorStateInfo();
 			info.fullPathHash = StringToHash(path);
-			info.shortNameHash = StringToHash(path.Substring(path.LastIndexOf('.') + 1));
 			info.normalizedTime = normalizedTime;
 			currentStates[index] = info;
 		}
@@ -93,11 +80,6 @@ namespace UnityEngine
 			info.fullPathHash = stateNameHash;
 			info.normalizedTime = normalizedTime;
 			currentStates[index] = info;
-		}
-
-		public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = 0f)
-		{
-			Play(stateName, layer, normalizedTime);
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Audio AudioMixer, AudioMixerSnapshot and AudioMixerGroup: exposed
-// parameters kept, snapshots found by name (made on first request), nothing mixed.
+// Stand-in for UnityEngine.Audio AudioMixer and AudioMixerSnapshot: exposed parameters kept,
+// snapshots found by name (made on first request), nothing mixed.
 using System.Collections.Generic;
 
 namespace UnityEngine.Audio
@@ -25,27 +25,16 @@ namespace UnityEngine.Audio
 			AudioMixerSnapshot snapshot;
 			if (!snapshots.TryGetValue(name, out snapshot))
 			{
-				snapshot = new AudioMixerSnapshot(this);
+				snapshot = new AudioMixerSnapshot();
 				snapshot.name = name;
 				snapshots[name] = snapshot;
 			}
 			return snapshot;
 		}
-
-		public void TransitionToSnapshots(AudioMixerSnapshot[] snapshots, float[] weights, float timeToReach) { }
 	}
 
 	public class AudioMixerSnapshot : Object
 	{
-		public AudioMixerSnapshot(AudioMixer mixer) { audioMixer = mixer; }
-
-		public AudioMixer audioMixer { get; private set; }
-
 		public void TransitionTo(float timeToReach) { }
-	}
-
-	public class AudioMixerGroup : Object
-	{
-		public AudioMixer audioMixer { get; set; }
 	}
 }

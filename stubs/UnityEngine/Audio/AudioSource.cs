@@ -14,12 +14,9 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 		public int priority = 128;
-		public float spatialBlend;
 		public float minDistance = 1f;
 		public float maxDistance = 500f;
-		public Audio.AudioMixerGroup outputAudioMixerGroup;
 		public float time;
 
 		private bool playing;
@@ -30,8 +27,6 @@ namespace UnityEngine
 		public void Play() { playing = true; time = 0f; }
 		public void Play(ulong delay) { Play(); }
 		public void PlayDelayed(float delay) { Play(); }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 		public void Stop() { playing = false; time = 0f; }
 		public void Pause() { playing = false; }
 		public void UnPause() { playing = true; }

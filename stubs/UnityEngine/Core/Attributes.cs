@@ -18,11 +18,10 @@ namespace UnityEngine
 		public AddComponentMenu(string menuName) { }
 		public AddComponentMenu(string menuName, int order) { }
 	}
-	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-	public abstract class PropertyAttribute : Attribute { public int order { get; set; } }
-	public sealed class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class RangeAttribute : Attribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-	public class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+	public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
 }
 
 namespace UnityEngine.Serialization
@@ -30,7 +29,6 @@ namespace UnityEngine.Serialization
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public class FormerlySerializedAsAttribute : Attribute
 	{
-		public string oldName { get; private set; }
-		public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
+		public FormerlySerializedAsAttribute(string oldName) { }
 	}
 }

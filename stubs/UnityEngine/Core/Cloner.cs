@@ -56,7 +56,6 @@ namespace UnityEngine
 			go.tag = src.tag;
 			go.layer = src.layer;
 			go.m_ActiveSelf = src.m_ActiveSelf;
-			go.hideFlags = src.hideFlags;
 			foreach (Component c in src.m_Components)
 			{
 				if (c.m_Destroyed) continue;

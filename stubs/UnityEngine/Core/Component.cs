@@ -34,24 +34,11 @@ namespace UnityEngine
 		public Component GetComponentInParent(Type t) => m_GameObject.GetComponentInParent(t);
 		public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
 		public T GetComponentInParent<T>(bool includeInactive) => m_GameObject.GetComponentInParent<T>(includeInactive);
-		public Component[] GetComponentsInParent(Type t) => m_GameObject.GetComponentsInParent(t);
-		public Component[] GetComponentsInParent(Type t, bool includeInactive) => m_GameObject.GetComponentsInParent(t, includeInactive);
-		public T[] GetComponentsInParent<T>() => m_GameObject.GetComponentsInParent<T>();
-		public T[] GetComponentsInParent<T>(bool includeInactive) => m_GameObject.GetComponentsInParent<T>(includeInactive);
-		public void GetComponentsInParent<T>(bool includeInactive, List<T> results) { m_GameObject.GetComponentsInParent(includeInactive, results); }
 
 		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
-		public void SendMessageUpwards(string methodName) { m_GameObject.SendMessageUpwards(methodName); }
-		public void SendMessageUpwards(string methodName, object value) { m_GameObject.SendMessageUpwards(methodName, value); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { m_GameObject.SendMessageUpwards(methodName, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessageUpwards(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { m_GameObject.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object parameter) { m_GameObject.BroadcastMessage(methodName, parameter); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, parameter, options); }
 	}
 
 	public class Behaviour : Component
@@ -73,7 +60,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool m_Awoken, m_OnEnabled, m_Started;
-		public bool useGUILayout { get; set; } = true;
 
 		public static void print(object message) { Debug.Log(message); }
 
@@ -85,17 +71,10 @@ namespace UnityEngine
 			if (e == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			return Coroutines.Start(this, e, methodName);
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
 		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, c => c.m_Routine == routine); }
 		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, c => c == routine); }
 		public void StopCoroutine(string methodName) { Coroutines.Stop(this, c => c.m_MethodName == methodName); }
-		public void StopAllCoroutines() { Coroutines.Stop(this, c => true); }
 
-		public void Invoke(string methodName, float time) { Invoker.Add(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Invoker.Add(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Invoker.Cancel(this, null); }
-		public void CancelInvoke(string methodName) { Invoker.Cancel(this, methodName); }
-		public bool IsInvoking() => Invoker.IsInvoking(this, null);
-		public bool IsInvoking(string methodName) => Invoker.IsInvoking(this, methodName);
+		public void Invoke(string methodName, float time) { Invoker.Add(this, methodName, time); }
 	}
 }

@@ -5,9 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class YieldInstruction { }
-
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour m_Owner;
 		internal IEnumerator m_Routine;
@@ -20,41 +18,15 @@ namespace UnityEngine
 		internal Coroutine() { }
 	}
 
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float m_Seconds;
 		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
 	}
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
+	public sealed class WaitForEndOfFrame { }
+	public sealed class WaitForFixedUpdate { }
 
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current => null;
-		public bool MoveNext() => keepWaiting;
-		public void Reset() { }
-	}
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		float m_Until;
-		public WaitForSecondsRealtime(float time) { m_Until = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting => Time.realtimeSinceStartup < m_Until;
-	}
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		Func<bool> m_P;
-		public WaitUntil(Func<bool> predicate) { m_P = predicate; }
-		public override bool keepWaiting => !m_P();
-	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		Func<bool> m_P;
-		public WaitWhile(Func<bool> predicate) { m_P = predicate; }
-		public override bool keepWaiting => m_P();
-	}
-
-	public class AsyncOperation : YieldInstruction
+	public class AsyncOperation
 	{
 		internal string m_Scene;
 		internal bool m_Done;
@@ -148,9 +120,8 @@ namespace UnityEngine
 			if (w is WaitForFixedUpdate) return phase == 1;
 			if (phase != 0) return false;
 			if (w is Coroutine) return ((Coroutine)w).m_Done && c.m_YieldFrame < Time.frameCount;
-			if (c.m_YieldFrame >= Time.frameCount && !(w is CustomYieldInstruction)) return false;
+			if (c.m_YieldFrame >= Time.frameCount) return false;
 			if (w is WaitForSeconds) return Time.time >= c.m_ResumeAt;
-			if (w is CustomYieldInstruction) return c.m_YieldFrame < Time.frameCount && !((CustomYieldInstruction)w).keepWaiting;
 			if (w is AsyncOperation) return ((AsyncOperation)w).isDone;
 			return true;
 		}
@@ -160,20 +131,16 @@ namespace UnityEngine
 
 	internal static class Invoker
 	{
-		class Entry { public MonoBehaviour owner; public string method; public float due, rate; }
+		class Entry { public MonoBehaviour owner; public string method; public float due; }
 		static readonly List<Entry> s_Entries = new List<Entry>();
 
-		internal static void Add(MonoBehaviour owner, string method, float time, float rate)
+		internal static void Add(MonoBehaviour owner, string method, float time)
 		{
-			s_Entries.Add(new Entry { owner = owner, method = method, due = Time.time + time, rate = rate });
+			s_Entries.Add(new Entry { owner = owner, method = method, due = Time.time + time });
 		}
 		internal static void Cancel(MonoBehaviour owner, string method)
 		{
 			s_Entries.RemoveAll(e => e.owner == (object)owner && (method == null || e.method == method));
-		}
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return s_Entries.Exists(e => e.owner == (object)owner && (method == null || e.method == method));
 		}
 		internal static void Run()
 		{
@@ -182,7 +149,7 @@ namespace UnityEngine
 				if (!s_Entries.Contains(e)) continue;
 				if (e.owner.m_Destroyed) { s_Entries.Remove(e); continue; }
 				if (Time.time < e.due) continue;
-				if (e.rate > 0f) e.due += e.rate; else s_Entries.Remove(e);
+				s_Entries.Remove(e);
 				EngineLoop.Call(e.owner, e.method, null, false);
 			}
 		}

@@ -252,7 +252,6 @@ namespace UnityEngine
 			s_DestroyQueue.RemoveAll(e => e.Key.m_Destroyed);
 			int index = LevelIndex(name);
 			Application.s_LoadedLevelName = name;
-			Application.s_LoadedLevel = index;
 			Time.s_LevelLoadTime = Time.time;
 			if (SceneBuilder != null) SceneBuilder(name);
 			foreach (MonoBehaviour b in s_Behaviours.ToArray())
@@ -338,7 +337,6 @@ namespace UnityEngine
 			Input.ResetAll();
 			PlayerPrefs.DeleteAll();
 			Application.s_LoadedLevelName = "";
-			Application.s_LoadedLevel = 0;
 			QuitRequested = false;
 		}
 

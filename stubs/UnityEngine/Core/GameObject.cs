@@ -39,7 +39,6 @@ namespace UnityEngine
 		public Transform transform => m_Transform;
 		public GameObject gameObject => this;
 		public int layer { get; set; }
-		public bool isStatic { get; set; }
 		public string tag { get { return m_Tag; } set { m_Tag = value ?? "Untagged"; } }
 		public bool CompareTag(string tag) => m_Tag == tag;
 		public bool activeSelf => m_ActiveSelf;
@@ -53,7 +52,6 @@ namespace UnityEngine
 			}
 		}
 		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-		public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
 
 		public void SetActive(bool value)
 		{
@@ -143,17 +141,6 @@ namespace UnityEngine
 		}
 		public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T), false);
 		public T GetComponentInParent<T>(bool includeInactive) => (T)(object)GetComponentInParent(typeof(T), includeInactive);
-		public Component[] GetComponentsInParent(Type type) => GetComponentsInParent(type, false);
-		public Component[] GetComponentsInParent(Type type, bool includeInactive)
-		{
-			List<Component> l = new List<Component>();
-			for (Transform t = m_Transform; (object)t != null; t = t.m_Parent)
-				if (includeInactive || t.m_GameObject.activeInHierarchy) t.m_GameObject.Collect(type, l);
-			return l.ToArray();
-		}
-		public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-		public T[] GetComponentsInParent<T>(bool includeInactive) => Array.ConvertAll(GetComponentsInParent(typeof(T), includeInactive), c => (T)(object)c);
-		public void GetComponentsInParent<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInParent<T>(includeInactive)); }
 
 		// ---- messages ----
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
@@ -163,30 +150,6 @@ namespace UnityEngine
 		{
 			bool any = EngineLoop.SendToObject(this, methodName, value);
 			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool any = false;
-			for (Transform t = m_Transform; (object)t != null; t = t.m_Parent) any |= EngineLoop.SendToObject(t.m_GameObject, methodName, value);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			bool any = Broadcast(methodName, parameter);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-		bool Broadcast(string methodName, object parameter)
-		{
-			if (!activeInHierarchy) return false;
-			bool any = EngineLoop.SendToObject(this, methodName, parameter);
-			foreach (Transform t in m_Transform.m_Children.ToArray()) any |= t.m_GameObject.Broadcast(methodName, parameter);
-			return any;
 		}
 
 		// ---- find ----

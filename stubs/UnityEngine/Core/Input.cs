@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Input: state that the host or a test sets (SetKey, SetButton, SetAxis,
-// SetMousePosition, SetJoystickNames are the stand-in's own setters); Down/Up edges are per frame.
+// Stand-in for UnityEngine.Input: state that the host or a test sets (SetKey, SetAxis and
+// SetJoystickNames are the stand-in's own setters); Down/Up edges are per frame.
 using System;
 using System.Collections.Generic;
 
@@ -11,12 +11,9 @@ namespace UnityEngine
 		static readonly HashSet<string> s_Buttons = new HashSet<string>(), s_PrevButtons = new HashSet<string>();
 		static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
 		static string[] s_Joysticks = new string[0];
-		static Vector3 s_Mouse;
 
 		public static void SetKey(KeyCode key, bool down) { if (down) s_Keys.Add(key); else s_Keys.Remove(key); }
-		public static void SetButton(string buttonName, bool down) { if (down) s_Buttons.Add(buttonName); else s_Buttons.Remove(buttonName); }
 		public static void SetAxis(string axisName, float value) { s_Axes[axisName] = value; }
-		public static void SetMousePosition(Vector3 position) { s_Mouse = position; }
 		public static void SetJoystickNames(params string[] names) { s_Joysticks = names ?? new string[0]; }
 
 		internal static void EndFrame()
@@ -28,23 +25,17 @@ namespace UnityEngine
 		{
 			s_Keys.Clear(); s_PrevKeys.Clear(); s_Buttons.Clear(); s_PrevButtons.Clear(); s_Axes.Clear();
 			s_Joysticks = new string[0];
-			s_Mouse = Vector3.zero;
 		}
 
 		public static bool GetKey(KeyCode key) => s_Keys.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => s_Keys.Contains(key) && !s_PrevKeys.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => !s_Keys.Contains(key) && s_PrevKeys.Contains(key);
 		public static bool GetKey(string name) => GetKey(KeyFromName(name));
 		public static bool GetKeyDown(string name) => GetKeyDown(KeyFromName(name));
-		public static bool GetKeyUp(string name) => GetKeyUp(KeyFromName(name));
 		public static bool GetButton(string name) => s_Buttons.Contains(name);
 		public static bool GetButtonDown(string name) => s_Buttons.Contains(name) && !s_PrevButtons.Contains(name);
 		public static bool GetButtonUp(string name) => !s_Buttons.Contains(name) && s_PrevButtons.Contains(name);
 		public static float GetAxis(string name) { float v; return s_Axes.TryGetValue(name, out v) ? v : 0f; }
 		public static float GetAxisRaw(string name) => GetAxis(name);
-		public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-		public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-		public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 		public static bool anyKey => s_Keys.Count > 0 || s_Buttons.Count > 0;
 		public static bool anyKeyDown
 		{
@@ -56,13 +47,7 @@ namespace UnityEngine
 			}
 		}
 		public static string[] GetJoystickNames() => (string[])s_Joysticks.Clone();
-		public static Vector3 mousePosition => s_Mouse;
-		public static Vector2 mouseScrollDelta => Vector2.zero;
-		public static bool mousePresent => true;
-		public static string inputString => "";
-		public static int touchCount => 0;
 		public static Vector3 acceleration => Vector3.zero;
-		public static void ResetInputAxes() { s_Axes.Clear(); s_Keys.Clear(); s_Buttons.Clear(); }
 
 		// Unity's key names: "a", "1", "[1]", "up", "left shift", "space", "f1", "mouse 0", "joystick 1 button 3" ...
 		static readonly Dictionary<string, KeyCode> s_Names = BuildNames();

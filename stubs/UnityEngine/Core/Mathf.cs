@@ -17,7 +17,6 @@ namespace UnityEngine
 		public static float Tan(float f) => (float)Math.Tan(f);
 		public static float Asin(float f) => (float)Math.Asin(f);
 		public static float Acos(float f) => (float)Math.Acos(f);
-		public static float Atan(float f) => (float)Math.Atan(f);
 		public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
 		public static float Sqrt(float f) => (float)Math.Sqrt(f);
 		public static float Abs(float f) => Math.Abs(f);
@@ -31,7 +30,6 @@ namespace UnityEngine
 		public static int Max(int a, int b) => a > b ? a : b;
 		public static int Max(params int[] v) { int m = v.Length > 0 ? v[0] : 0; foreach (int x in v) if (x > m) m = x; return m; }
 		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-		public static float Exp(float p) => (float)Math.Exp(p);
 		public static float Log(float f, float b) => (float)Math.Log(f, b);
 		public static float Log(float f) => (float)Math.Log(f);
 		public static float Log10(float f) => (float)Math.Log10(f);
@@ -58,63 +56,14 @@ namespace UnityEngine
 			if (Abs(target - current) <= maxDelta) return target;
 			return current + Sign(target - current) * maxDelta;
 		}
-		public static float MoveTowardsAngle(float current, float target, float maxDelta)
-		{
-			float d = DeltaAngle(current, target);
-			if (-maxDelta < d && d < maxDelta) return target;
-			return MoveTowards(current, current + d, maxDelta);
-		}
 		public static float SmoothStep(float from, float to, float t)
 		{
 			t = Clamp01(t);
 			t = -2f * t * t * t + 3f * t * t;
 			return to * t + from * (1f - t);
 		}
-		public static float Gamma(float value, float absmax, float gamma)
-		{
-			bool neg = value < 0f;
-			float abs = Abs(value);
-			if (abs > absmax) return neg ? -abs : abs;
-			float r = Pow(abs / absmax, gamma) * absmax;
-			return neg ? -r : r;
-		}
 		public static bool Approximately(float a, float b) => Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f);
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed = Infinity)
-			=> SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-		{
-			smoothTime = Max(0.0001f, smoothTime);
-			float omega = 2f / smoothTime;
-			float x = omega * deltaTime;
-			float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-			float change = current - target;
-			float original = target;
-			float maxChange = maxSpeed * smoothTime;
-			change = Clamp(change, -maxChange, maxChange);
-			target = current - change;
-			float temp = (currentVelocity + omega * change) * deltaTime;
-			currentVelocity = (currentVelocity - omega * temp) * exp;
-			float output = target + (change + temp) * exp;
-			if (original - current > 0f == output > original)
-			{
-				output = original;
-				currentVelocity = (output - original) / deltaTime;
-			}
-			return output;
-		}
-		public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed = Infinity)
-			=> SmoothDamp(current, current + DeltaAngle(current, target), ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
 		public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
 		public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Abs(t - length); }
-		public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
-		public static float DeltaAngle(float current, float target)
-		{
-			float d = Repeat(target - current, 360f);
-			if (d > 180f) d -= 360f;
-			return d;
-		}
-		public static bool IsPowerOfTwo(int v) => v > 0 && (v & (v - 1)) == 0;
-		public static int NextPowerOfTwo(int v) { int p = 1; while (p < v) p <<= 1; return p; }
-		public static int ClosestPowerOfTwo(int v) { int n = NextPowerOfTwo(v); int p = n >> 1; return (n - v) <= (v - p) ? n : p; }
 	}
 }

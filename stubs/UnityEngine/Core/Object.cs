@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-
 	public class Object
 	{
 		static int s_nextId;
@@ -16,13 +14,11 @@ namespace UnityEngine
 
 		public Object() { if (!(this is GameObject) && !(this is Component)) s_Loose.Add(this); }
 
-		public HideFlags hideFlags { get; set; }
 		public string name
 		{
 			get { Component c = this as Component; return c != null && (object)c.m_GameObject != null ? c.m_GameObject.m_Name : m_Name; }
 			set { Component c = this as Component; if (c != null && (object)c.m_GameObject != null) c.m_GameObject.m_Name = value; else m_Name = value; }
 		}
-		public int GetInstanceID() => m_InstanceID;
 		public override int GetHashCode() => m_InstanceID;
 		public override bool Equals(object other)
 		{
@@ -70,10 +66,6 @@ namespace UnityEngine
 		// ---- Destroy ----
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { if (Alive(obj)) EngineLoop.QueueDestroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { if (Alive(obj)) EngineLoop.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
-		public static void DestroyObject(Object obj) { Destroy(obj); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 		public static void DontDestroyOnLoad(Object target)
 		{
 			if (!Alive(target)) return;

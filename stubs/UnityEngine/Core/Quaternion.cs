@@ -37,14 +37,6 @@ namespace UnityEngine
 			float h = angle * Mathf.Deg2Rad * 0.5f, s = Mathf.Sin(h);
 			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, Mathf.Cos(h));
 		}
-		public void ToAngleAxis(out float angle, out Vector3 axis)
-		{
-			Quaternion q = Normalize(this);
-			if (q.w < 0f) q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-			angle = 2f * Mathf.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-			float s = Mathf.Sqrt(1f - q.w * q.w);
-			axis = s < 0.0001f ? Vector3.right : new Vector3(q.x / s, q.y / s, q.z / s);
-		}
 		public static Quaternion Euler(float x, float y, float z)
 		{
 			Quaternion qx = AngleAxis(x, Vector3.right), qy = AngleAxis(y, Vector3.up), qz = AngleAxis(z, Vector3.forward);
@@ -114,8 +106,6 @@ namespace UnityEngine
 		}
 		internal static Quaternion FromMatrix(Matrix4x4 m)
 			=> FromBasis(new Vector3(m.m00, m.m10, m.m20).normalized, new Vector3(m.m01, m.m11, m.m21).normalized, new Vector3(m.m02, m.m12, m.m22).normalized);
-		public void SetLookRotation(Vector3 view) { this = LookRotation(view); }
-		public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
 		public static Quaternion FromToRotation(Vector3 from, Vector3 to)
 		{
 			if (from.sqrMagnitude < 1E-12f || to.sqrMagnitude < 1E-12f) return identity;
@@ -131,7 +121,6 @@ namespace UnityEngine
 			Vector3 c = Vector3.Cross(a, b);
 			return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
 		}
-		public void SetFromToRotation(Vector3 from, Vector3 to) { this = FromToRotation(from, to); }
 		public static float Angle(Quaternion a, Quaternion b)
 		{
 			float d = Mathf.Min(Mathf.Abs(Dot(a, b)), 1f);
@@ -216,8 +205,6 @@ namespace UnityEngine
 		public static Matrix4x4 identity { get { Matrix4x4 m = new Matrix4x4(); m.m00 = m.m11 = m.m22 = m.m33 = 1f; return m; } }
 		public Vector4 GetColumn(int c) => new Vector4(this[0, c], this[1, c], this[2, c], this[3, c]);
 		public Vector4 GetRow(int r) => new Vector4(this[r, 0], this[r, 1], this[r, 2], this[r, 3]);
-		public void SetColumn(int c, Vector4 v) { this[0, c] = v.x; this[1, c] = v.y; this[2, c] = v.z; this[3, c] = v.w; }
-		public void SetRow(int r, Vector4 v) { this[r, 0] = v.x; this[r, 1] = v.y; this[r, 2] = v.z; this[r, 3] = v.w; }
 		public static Matrix4x4 Translate(Vector3 v) { Matrix4x4 m = identity; m.m03 = v.x; m.m13 = v.y; m.m23 = v.z; return m; }
 		public static Matrix4x4 Scale(Vector3 v) { Matrix4x4 m = identity; m.m00 = v.x; m.m11 = v.y; m.m22 = v.z; return m; }
 		public static Matrix4x4 Rotate(Quaternion q)
@@ -230,7 +217,6 @@ namespace UnityEngine
 			return m;
 		}
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) => Translate(pos) * Rotate(q) * Scale(s);
-		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
 		{
 			Matrix4x4 r = new Matrix4x4();
@@ -251,9 +237,6 @@ namespace UnityEngine
 			return r.w != 0f ? new Vector3(r.x / r.w, r.y / r.w, r.z / r.w) : new Vector3(r.x, r.y, r.z);
 		}
 		public Vector3 MultiplyPoint3x4(Vector3 p) { Vector4 r = this * new Vector4(p.x, p.y, p.z, 1f); return new Vector3(r.x, r.y, r.z); }
-		public Vector3 MultiplyVector(Vector3 v) { Vector4 r = this * new Vector4(v.x, v.y, v.z, 0f); return new Vector3(r.x, r.y, r.z); }
-		public Matrix4x4 transpose { get { Matrix4x4 r = new Matrix4x4(); for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) r[i, j] = this[j, i]; return r; } }
-		public bool isIdentity => this == identity;
 		public Quaternion rotation => Quaternion.FromMatrix(this);
 		public Vector3 lossyScale => new Vector3(((Vector3)GetColumn(0)).magnitude, ((Vector3)GetColumn(1)).magnitude, ((Vector3)GetColumn(2)).magnitude);
 		public Matrix4x4 inverse
@@ -279,7 +262,6 @@ namespace UnityEngine
 				return m;
 			}
 		}
-		public static Matrix4x4 Inverse(Matrix4x4 m) => m.inverse;
 		public static bool operator ==(Matrix4x4 a, Matrix4x4 b) { for (int i = 0; i < 16; i++) if (a[i] != b[i]) return false; return true; }
 		public static bool operator !=(Matrix4x4 a, Matrix4x4 b) => !(a == b);
 		public override bool Equals(object o) => o is Matrix4x4 && this == (Matrix4x4)o;

@@ -8,8 +8,6 @@ namespace UnityEngine
 {
 	public static class Debug
 	{
-		public static bool isDebugBuild => true;
-		public static bool developerConsoleVisible { get; set; }
 		static void Write(LogType type, object message)
 		{
 			string text = message == null ? "Null" : message.ToString();
@@ -25,27 +23,14 @@ namespace UnityEngine
 		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
 		public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
 		public static void LogException(Exception exception, Object context) { Write(LogType.Exception, exception); }
-		public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
-		public static void LogFormat(Object context, string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
-		public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
-		public static void LogWarningFormat(Object context, string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
-		public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
-		public static void LogErrorFormat(Object context, string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
 		public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
 		public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
 		public static void Assert(bool condition, string message) { if (!condition) Write(LogType.Assert, message); }
 		public static void Assert(bool condition, object message, Object context) { if (!condition) Write(LogType.Assert, message); }
-		public static void AssertFormat(bool condition, string format, params object[] args) { if (!condition) Write(LogType.Assert, string.Format(format, args)); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
-		public static void Break() { }
-		public static void ClearDeveloperConsole() { }
 	}
 
 	public static class PlayerPrefs
@@ -69,9 +54,6 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random s_Rng = new System.Random();
-		static int s_Seed;
-		public static int seed { get { return s_Seed; } set { InitState(value); } }
-		public static void InitState(int seed) { s_Seed = seed; s_Rng = new System.Random(seed); }
 		public static float value => (float)s_Rng.NextDouble();
 		public static float Range(float min, float max) => min + (float)s_Rng.NextDouble() * (max - min);
 		public static int Range(int min, int max) => max > min ? s_Rng.Next(min, max) : (max < min ? max + 1 + s_Rng.Next(min - max) : min);
@@ -86,8 +68,6 @@ namespace UnityEngine
 			}
 		}
 		public static Quaternion rotation => new Quaternion(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)).normalized;
-		public static Quaternion rotationUniform => rotation;
-		public static Color ColorHSV() => Color.HSVToRGB(value, value, value);
 	}
 
 	public class TextAsset : Object
@@ -145,9 +125,6 @@ namespace UnityEngine
 			return null;
 		}
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-		public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-		public static Object[] LoadAll(string path, Type type) { Object o = Load(path, type); return o == null ? new Object[0] : new[] { o }; }
-		public static T[] LoadAll<T>(string path) where T : Object { T o = Load<T>(path); return o == null ? new T[0] : new[] { o }; }
 		public static Object GetBuiltinResource(Type type, string path)
 		{
 			Object o = (Object)Activator.CreateInstance(type, true);
@@ -155,9 +132,5 @@ namespace UnityEngine
 			return o;
 		}
 		public static T GetBuiltinResource<T>(string path) where T : Object => (T)GetBuiltinResource(typeof(T), path);
-		public static Object[] FindObjectsOfTypeAll(Type type) => Object.TypedArray(EngineLoop.FindObjects(type, true), type);
-		public static T[] FindObjectsOfTypeAll<T>() where T : Object => EngineLoop.FindObjects(typeof(T), true).ConvertAll(o => (T)o).ToArray();
-		public static void UnloadAsset(Object asset) { }
-		public static AsyncOperation UnloadUnusedAssets() { AsyncOperation op = new AsyncOperation(); op.Complete(); return op; }
 	}
 }

@@ -14,15 +14,10 @@ namespace UnityEngine
 		public static float unscaledTime => s_Unscaled;
 		public static float unscaledDeltaTime => EngineLoop.FixedStep;
 		public static float realtimeSinceStartup => s_Unscaled;
-		public static float fixedTime => s_FixedTime;
 		public static float fixedDeltaTime { get { return s_FixedDelta; } set { s_FixedDelta = value; } }
-		public static float fixedUnscaledDeltaTime => s_FixedDelta;
-		public static float maximumDeltaTime { get; set; } = 0.3333333f;
 		public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = value < 0f ? 0f : value; } }
 		public static int frameCount => s_Frame;
-		public static int renderedFrameCount => s_Frame;
 		public static float timeSinceLevelLoad => s_Time - s_LevelLoadTime;
-		public static int captureFramerate { get; set; }
 
 		internal static void Advance(float step)
 		{

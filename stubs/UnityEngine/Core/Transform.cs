@@ -48,7 +48,6 @@ namespace UnityEngine
 		public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
 		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-		public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
 
 		// ---- hierarchy ----
 		public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
@@ -90,14 +89,6 @@ namespace UnityEngine
 			return t;
 		}
 		public Transform FindChild(string n) => Find(n);
-		public void DetachChildren() { foreach (Transform c in m_Children.ToArray()) c.SetParent(null, true); }
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; (object)t != null; t = t.m_Parent) if (t == p) return true;
-			return false;
-		}
-		List<Transform> Siblings() => (object)m_Parent != null ? m_Parent.m_Children : EngineLoop.RootTransforms();
-		public int GetSiblingIndex() => Siblings().IndexOf(this);
 		public void SetSiblingIndex(int index)
 		{
 			if ((object)m_Parent == null) { EngineLoop.SetRootIndex(m_GameObject, index); return; }
@@ -105,7 +96,6 @@ namespace UnityEngine
 			s.Remove(this);
 			s.Insert(Mathf.Clamp(index, 0, s.Count), this);
 		}
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
 		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
 		// Moves this component's state into a replacement transform (AddComponent<RectTransform> on a plain object).
@@ -164,14 +154,9 @@ namespace UnityEngine
 
 		// ---- space conversion ----
 		public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint3x4(p);
-		public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
 		public Vector3 InverseTransformPoint(Vector3 p) => worldToLocalMatrix.MultiplyPoint3x4(p);
-		public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
 		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
 		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 		public Vector3 InverseTransformDirection(float x, float y, float z) => InverseTransformDirection(new Vector3(x, y, z));
-		public Vector3 TransformVector(Vector3 v) => localToWorldMatrix.MultiplyVector(v);
-		public Vector3 InverseTransformVector(Vector3 v) => worldToLocalMatrix.MultiplyVector(v);
 	}
 }

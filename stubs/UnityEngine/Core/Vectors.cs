@@ -42,22 +42,10 @@ namespace UnityEngine
 			if (d < 1E-15f) return 0f;
 			return Mathf.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg;
 		}
-		public static float SignedAngle(Vector2 from, Vector2 to) => Angle(from, to) * Mathf.Sign(from.x * to.y - from.y * to.x);
 		public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-		public static Vector2 ClampMagnitude(Vector2 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
 		public static Vector2 Min(Vector2 a, Vector2 b) => new Vector2(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y));
 		public static Vector2 Max(Vector2 a, Vector2 b) => new Vector2(Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y));
 		public static Vector2 Reflect(Vector2 dir, Vector2 n) => -2f * Dot(n, dir) * n + dir;
-		public static Vector2 Perpendicular(Vector2 d) => new Vector2(-d.y, d.x);
-		public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 vel, float smoothTime, float maxSpeed = Mathf.Infinity)
-			=> SmoothDamp(current, target, ref vel, smoothTime, maxSpeed, Time.deltaTime);
-		public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 vel, float smoothTime, float maxSpeed, float deltaTime)
-		{
-			Vector3 v = vel;
-			Vector3 r = Vector3.SmoothDamp(current, target, ref v, smoothTime, maxSpeed, deltaTime);
-			vel = v;
-			return r;
-		}
 		public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
 		public static Vector2 operator *(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
@@ -98,8 +86,6 @@ namespace UnityEngine
 		public static Vector3 right => new Vector3(1f, 0f, 0f);
 		public static Vector3 forward => new Vector3(0f, 0f, 1f);
 		public static Vector3 back => new Vector3(0f, 0f, -1f);
-		public static Vector3 positiveInfinity => new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
-		public static Vector3 negativeInfinity => new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity);
 		public float magnitude => Mathf.Sqrt(x * x + y * y + z * z);
 		public float sqrMagnitude => x * x + y * y + z * z;
 		public Vector3 normalized => Normalize(this);
@@ -109,19 +95,6 @@ namespace UnityEngine
 		public static float SqrMagnitude(Vector3 v) => v.sqrMagnitude;
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
 		public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
-		public static Vector3 Slerp(Vector3 a, Vector3 b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-		public static Vector3 SlerpUnclamped(Vector3 a, Vector3 b, float t)
-		{
-			float ma = a.magnitude, mb = b.magnitude;
-			if (ma < kEpsilon || mb < kEpsilon) return LerpUnclamped(a, b, t);
-			float mag = Mathf.LerpUnclamped(ma, mb, t);
-			Vector3 na = a / ma, nb = b / mb;
-			float dot = Mathf.Clamp(Dot(na, nb), -1f, 1f);
-			if (dot > 0.9999f) return LerpUnclamped(na, nb, t).normalized * mag;
-			Vector3 axis = dot < -0.9999f ? OrthoNormal(na) : Cross(na, nb).normalized;
-			float angle = Mathf.Acos(dot) * Mathf.Rad2Deg * t;
-			return Quaternion.AngleAxis(angle, axis) * na * mag;
-		}
 		static Vector3 OrthoNormal(Vector3 v)
 		{
 			Vector3 o = Cross(v, right);
@@ -146,28 +119,6 @@ namespace UnityEngine
 			Vector3 axis = dot < -0.9999f ? OrthoNormal(nc) : Cross(nc, nt).normalized;
 			return Quaternion.AngleAxis(maxRadiansDelta * Mathf.Rad2Deg, axis) * nc * mag;
 		}
-		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 vel, float smoothTime, float maxSpeed = Mathf.Infinity)
-			=> SmoothDamp(current, target, ref vel, smoothTime, maxSpeed, Time.deltaTime);
-		public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 vel, float smoothTime, float maxSpeed, float deltaTime)
-		{
-			smoothTime = Mathf.Max(0.0001f, smoothTime);
-			float omega = 2f / smoothTime;
-			float x = omega * deltaTime;
-			float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-			Vector3 change = current - target;
-			Vector3 original = target;
-			change = ClampMagnitude(change, maxSpeed * smoothTime);
-			target = current - change;
-			Vector3 temp = (vel + omega * change) * deltaTime;
-			vel = (vel - omega * temp) * exp;
-			Vector3 output = target + (change + temp) * exp;
-			if (Dot(original - current, output - original) > 0f)
-			{
-				output = original;
-				vel = (output - original) / deltaTime;
-			}
-			return output;
-		}
 		public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 		public void Scale(Vector3 s) { x *= s.x; y *= s.y; z *= s.z; }
 		public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
@@ -178,28 +129,15 @@ namespace UnityEngine
 			float s = Dot(n, n);
 			return s < Mathf.Epsilon ? zero : n * Dot(v, n) / s;
 		}
-		public static Vector3 ProjectOnPlane(Vector3 v, Vector3 n) => v - Project(v, n);
 		public static float Angle(Vector3 from, Vector3 to)
 		{
 			float d = Mathf.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
 			if (d < 1E-15f) return 0f;
 			return Mathf.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg;
 		}
-		public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
-		{
-			float a = Angle(from, to);
-			return Dot(axis, Cross(from, to)) < 0f ? -a : a;
-		}
 		public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-		public static Vector3 ClampMagnitude(Vector3 v, float max) => v.sqrMagnitude > max * max ? v.normalized * max : v;
 		public static Vector3 Min(Vector3 a, Vector3 b) => new Vector3(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y), Mathf.Min(a.z, b.z));
 		public static Vector3 Max(Vector3 a, Vector3 b) => new Vector3(Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y), Mathf.Max(a.z, b.z));
-		public static void OrthoNormalize(ref Vector3 normal, ref Vector3 tangent)
-		{
-			normal = normal.normalized;
-			tangent = ProjectOnPlane(tangent, normal).normalized;
-			if (tangent.sqrMagnitude < 0.5f) tangent = OrthoNormal(normal);
-		}
 		public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 		public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);

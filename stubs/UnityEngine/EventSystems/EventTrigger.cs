@@ -11,8 +11,7 @@ namespace UnityEngine.EventSystems
 		UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel
 	}
 
-	public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler,
-		IPointerUpHandler, IPointerClickHandler, IUpdateSelectedHandler, ISelectHandler, IDeselectHandler,
+	public class EventTrigger : MonoBehaviour, IUpdateSelectedHandler, ISelectHandler, IDeselectHandler,
 		IMoveHandler, ISubmitHandler, ICancelHandler
 	{
 		[System.Serializable]
@@ -49,11 +48,6 @@ namespace UnityEngine.EventSystems
 			}
 		}
 
-		public virtual void OnPointerEnter(PointerEventData eventData) { execute(EventTriggerType.PointerEnter, eventData); }
-		public virtual void OnPointerExit(PointerEventData eventData) { execute(EventTriggerType.PointerExit, eventData); }
-		public virtual void OnPointerDown(PointerEventData eventData) { execute(EventTriggerType.PointerDown, eventData); }
-		public virtual void OnPointerUp(PointerEventData eventData) { execute(EventTriggerType.PointerUp, eventData); }
-		public virtual void OnPointerClick(PointerEventData eventData) { execute(EventTriggerType.PointerClick, eventData); }
 		public virtual void OnUpdateSelected(BaseEventData eventData) { execute(EventTriggerType.UpdateSelected, eventData); }
 		public virtual void OnSelect(BaseEventData eventData) { execute(EventTriggerType.Select, eventData); }
 		public virtual void OnDeselect(BaseEventData eventData) { execute(EventTriggerType.Deselect, eventData); }

@@ -16,11 +16,6 @@ namespace UnityEngine.EventSystems
 			return cast;
 		}
 
-		public static readonly EventFunction<IPointerEnterHandler> pointerEnterHandler = delegate(IPointerEnterHandler h, BaseEventData d) { h.OnPointerEnter(ValidateEventData<PointerEventData>(d)); };
-		public static readonly EventFunction<IPointerExitHandler> pointerExitHandler = delegate(IPointerExitHandler h, BaseEventData d) { h.OnPointerExit(ValidateEventData<PointerEventData>(d)); };
-		public static readonly EventFunction<IPointerDownHandler> pointerDownHandler = delegate(IPointerDownHandler h, BaseEventData d) { h.OnPointerDown(ValidateEventData<PointerEventData>(d)); };
-		public static readonly EventFunction<IPointerUpHandler> pointerUpHandler = delegate(IPointerUpHandler h, BaseEventData d) { h.OnPointerUp(ValidateEventData<PointerEventData>(d)); };
-		public static readonly EventFunction<IPointerClickHandler> pointerClickHandler = delegate(IPointerClickHandler h, BaseEventData d) { h.OnPointerClick(ValidateEventData<PointerEventData>(d)); };
 		public static readonly EventFunction<IUpdateSelectedHandler> updateSelectedHandler = delegate(IUpdateSelectedHandler h, BaseEventData d) { h.OnUpdateSelected(d); };
 		public static readonly EventFunction<ISelectHandler> selectHandler = delegate(ISelectHandler h, BaseEventData d) { h.OnSelect(d); };
 		public static readonly EventFunction<IDeselectHandler> deselectHandler = delegate(IDeselectHandler h, BaseEventData d) { h.OnDeselect(d); };

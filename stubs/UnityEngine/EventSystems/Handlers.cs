@@ -2,11 +2,6 @@
 namespace UnityEngine.EventSystems
 {
 	public interface IEventSystemHandler { }
-	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 	public interface IUpdateSelectedHandler : IEventSystemHandler { void OnUpdateSelected(BaseEventData eventData); }
 	public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
 	public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
@@ -49,17 +44,5 @@ namespace UnityEngine.EventSystems
 			moveVector = Vector2.zero;
 			moveDir = MoveDirection.None;
 		}
-	}
-
-	public class PointerEventData : BaseEventData
-	{
-		public enum InputButton { Left, Right, Middle }
-
-		public Vector2 position { get; set; }
-		public InputButton button { get; set; }
-		public int clickCount { get; set; }
-		public GameObject pointerPress { get; set; }
-
-		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 	}
 }

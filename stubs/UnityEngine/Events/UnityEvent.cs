@@ -15,7 +15,6 @@ namespace UnityEngine.Events
 
 		public void AddListener(D call) { listeners.Add(call); }
 		public void RemoveListener(D call) { listeners.Remove(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 		protected D[] Calls() { return listeners.ToArray(); }
 	}
 

@@ -11,7 +11,6 @@ namespace UnityEngine
 		public static readonly HashSet<string> PressedButtons = new HashSet<string>();
 
 		private static GUISkin s_Skin;
-		private static string focusedControl = string.Empty;
 
 		public static int depth;
 
@@ -35,10 +34,9 @@ namespace UnityEngine
 		public static void BeginGroup(Rect position) { }
 		public static void EndGroup() { }
 
-		/// <summary>Controls are not drawn, so only focus by name is kept.</summary>
+		/// <summary>Controls are not drawn, so there is nothing to name or focus.</summary>
 		public static void SetNextControlName(string name) { }
-		public static void FocusControl(string name) { focusedControl = name; }
-		public static string GetNameOfFocusedControl() { return focusedControl; }
+		public static void FocusControl(string name) { }
 	}
 
 	[System.Serializable]

@@ -38,8 +38,6 @@ namespace UnityEngine
 		public void Stop(bool withChildren = true) { playing = false; paused = false; time = 0f; }
 		public void Pause(bool withChildren = true) { if (playing) { playing = false; paused = true; } }
 		public void Clear(bool withChildren = true) { }
-		public void Emit(int count) { }
-		public bool IsAlive(bool withChildren = true) { return playing; }
 
 		public void Simulate(float t, bool withChildren = true, bool restart = true)
 		{

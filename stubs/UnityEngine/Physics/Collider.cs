@@ -17,8 +17,6 @@ namespace UnityEngine
 		/// <summary>World bounds of the shape; a bare collider is a point at its transform.</summary>
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
-		public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
-
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
 		{
 			hitInfo = new RaycastHit();
@@ -94,30 +92,19 @@ namespace UnityEngine
 	{
 	}
 
-	/// <summary>Moves with no collision at all, so it is never grounded.</summary>
+	/// <summary>Moves with no collision at all.</summary>
 	public class CharacterController : Collider
 	{
 		public float height = 2f;
 		public float radius = 0.5f;
 		public Vector3 center;
-		public float slopeLimit = 45f;
-		public float stepOffset = 0.3f;
 		public Vector3 velocity { get; private set; }
-		public CollisionFlags collisionFlags { get; private set; }
-		public bool isGrounded { get { return (collisionFlags & CollisionFlags.Below) != 0; } }
 
 		public CollisionFlags Move(Vector3 motion)
 		{
 			transform.position += motion;
 			velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
-			collisionFlags = CollisionFlags.None;
-			return collisionFlags;
-		}
-
-		public bool SimpleMove(Vector3 speed)
-		{
-			Move(speed * Time.deltaTime);
-			return isGrounded;
+			return CollisionFlags.None;
 		}
 
 		public override Bounds bounds { get { return worldBox(center, new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f)); } }

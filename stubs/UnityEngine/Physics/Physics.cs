@@ -1,6 +1,4 @@
-// Stand-in for UnityEngine.Physics: the queries find no colliders; ignored pairs are kept.
-using System.Collections.Generic;
-
+// Stand-in for UnityEngine.Physics: the queries find no colliders; nothing collides to ignore.
 namespace UnityEngine
 {
 	public static class Physics
@@ -21,27 +19,6 @@ namespace UnityEngine
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers) { return new Collider[0]; }
 		public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers) { return false; }
 
-		private static readonly HashSet<KeyValuePair<Collider, Collider>> ignoredPairs = new HashSet<KeyValuePair<Collider, Collider>>();
-
-		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
-		{
-			KeyValuePair<Collider, Collider> pair = new KeyValuePair<Collider, Collider>(collider1, collider2);
-			KeyValuePair<Collider, Collider> reverse = new KeyValuePair<Collider, Collider>(collider2, collider1);
-			if (ignore)
-			{
-				ignoredPairs.Add(pair);
-				ignoredPairs.Add(reverse);
-			}
-			else
-			{
-				ignoredPairs.Remove(pair);
-				ignoredPairs.Remove(reverse);
-			}
-		}
-
-		public static bool GetIgnoreCollision(Collider collider1, Collider collider2)
-		{
-			return ignoredPairs.Contains(new KeyValuePair<Collider, Collider>(collider1, collider2));
-		}
+		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true) { }
 	}
 }

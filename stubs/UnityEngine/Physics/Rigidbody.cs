@@ -4,13 +4,6 @@ namespace UnityEngine
 {
 	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
 
-	[System.Flags]
-	public enum RigidbodyConstraints
-	{
-		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezePosition = 14,
-		FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112, FreezeAll = 126
-	}
-
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
@@ -18,8 +11,6 @@ namespace UnityEngine
 		public float mass = 1f;
 		public float drag;
 		public bool isKinematic;
-		public bool useGravity = true;
-		public RigidbodyConstraints constraints;
 		private bool sleeping;
 
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
@@ -46,7 +37,6 @@ namespace UnityEngine
 		}
 
 		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
-		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.rotation * force, mode); }
 
 		/// <summary>Torque taken about a unit inertia scaled by mass.</summary>
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
@@ -58,7 +48,6 @@ namespace UnityEngine
 		}
 
 		public void MovePosition(Vector3 position) { transform.position = position; }
-		public void MoveRotation(Quaternion rotation) { transform.rotation = rotation; }
 
 		public void Sleep() { sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
 		public void WakeUp() { sleeping = false; }

@@ -8,8 +8,6 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
-		public int cullingMask = -1;
-		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public float depth;
 		public RenderTexture targetTexture;
 		private float m_Aspect = -1f;

@@ -8,25 +8,11 @@ namespace UnityEngine
 
 	public class Shader : Object
 	{
-		private static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
-
 		public static Shader Find(string name)
 		{
 			Shader shader = new Shader();
 			shader.name = name;
 			return shader;
-		}
-
-		/// <summary>A stable number for each property name.</summary>
-		public static int PropertyToID(string name)
-		{
-			int id;
-			if (!ids.TryGetValue(name, out id))
-			{
-				id = ids.Count + 1;
-				ids[name] = id;
-			}
-			return id;
 		}
 	}
 
@@ -61,7 +47,6 @@ namespace UnityEngine
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
-		public bool HasProperty(string name) { return properties.ContainsKey(name); }
 		public void SetColor(string name, Color value) { properties[name] = value; }
 		public Color GetColor(string name) { return get(name, Color.black); }
 		public void SetFloat(string name, float value) { properties[name] = value; }

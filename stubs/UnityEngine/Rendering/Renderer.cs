@@ -15,8 +15,6 @@ namespace UnityEngine
 		private readonly List<Material> ownMaterials = new List<Material>();
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; }
 		public bool isVisible { get { return false; } }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
@@ -67,8 +65,6 @@ namespace UnityEngine
 	{
 		private Vector3[] positions = new Vector3[0];
 
-		public float startWidth = 1f;
-		public float endWidth = 1f;
 		public Color startColor = Color.white;
 		public Color endColor = Color.white;
 
@@ -80,15 +76,11 @@ namespace UnityEngine
 
 		public void SetVertexCount(int count) { positionCount = count; }
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-		public void SetPositions(Vector3[] newPositions) { positions = (Vector3[])newPositions.Clone(); }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 	}
 
 	public class MeshFilter : Component
 	{
-		public Mesh sharedMesh;
-		public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
+		public Mesh mesh { get; set; }
 	}
 
 	public class TextMesh : Component

@@ -1,10 +1,10 @@
-// Stand-in for UnityEngine.UI.Button: onClick is invoked by a submit or a left click.
+// Stand-in for UnityEngine.UI.Button: onClick is invoked by a submit.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Button : Selectable, ISubmitHandler
 	{
 		[System.Serializable]
 		public class ButtonClickedEvent : UnityEvent { }
@@ -18,13 +18,6 @@ namespace UnityEngine.UI
 			if (!IsActive() || !IsInteractable())
 				return;
 			m_OnClick.Invoke();
-		}
-
-		public virtual void OnPointerClick(PointerEventData eventData)
-		{
-			if (eventData.button != PointerEventData.InputButton.Left)
-				return;
-			press();
 		}
 
 		public virtual void OnSubmit(BaseEventData eventData)

@@ -12,7 +12,6 @@ namespace UnityEngine.UI
 
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
 		public virtual Material material { get { return m_Material; } set { m_Material = value; } }
-		public RectTransform rectTransform { get { return transform as RectTransform; } }
 	}
 
 	public abstract class MaskableGraphic : Graphic

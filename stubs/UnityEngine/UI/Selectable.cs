@@ -26,10 +26,7 @@ namespace UnityEngine.UI
 	{
 		public Color normalColor;
 		public Color highlightedColor;
-		public Color pressedColor;
-		public Color disabledColor;
 		public float colorMultiplier;
-		public float fadeDuration;
 
 		public static ColorBlock defaultColorBlock
 		{
@@ -38,10 +35,7 @@ namespace UnityEngine.UI
 				ColorBlock c = new ColorBlock();
 				c.normalColor = new Color32(255, 255, 255, 255);
 				c.highlightedColor = new Color32(245, 245, 245, 255);
-				c.pressedColor = new Color32(200, 200, 200, 255);
-				c.disabledColor = new Color32(200, 200, 200, 128);
 				c.colorMultiplier = 1f;
-				c.fadeDuration = 0.1f;
 				return c;
 			}
 		}
@@ -62,7 +56,6 @@ namespace UnityEngine.UI
 		public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; } }
 		public Transition transition { get { return m_Transition; } set { m_Transition = value; } }
 		public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
-		public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
 		public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
 		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 		/// <summary>True while this object is the EventSystem's selected one.</summary>

@@ -20,7 +20,6 @@ namespace UnityEngine.UI
 		[SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
 		public Direction direction { get { return m_Direction; } set { m_Direction = value; } }
-		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
 		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
 		public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value); } }
 		public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
@@ -29,12 +28,6 @@ namespace UnityEngine.UI
 		{
 			get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
 			set { Set(value); }
-		}
-
-		public float normalizedValue
-		{
-			get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
-			set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
 		}
 
 		private bool horizontal { get { return m_Direction == Direction.LeftToRight || m_Direction == Direction.RightToLeft; } }

@@ -1,10 +1,10 @@
-// Stand-in for UnityEngine.UI.Toggle: isOn, flipped by submit or click, onValueChanged fired on change.
+// Stand-in for UnityEngine.UI.Toggle: isOn, flipped by submit, onValueChanged fired on change.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Toggle : Selectable, ISubmitHandler
 	{
 		[System.Serializable]
 		public class ToggleEvent : UnityEvent<bool> { }
@@ -31,12 +31,6 @@ namespace UnityEngine.UI
 			if (!IsActive() || !IsInteractable())
 				return;
 			isOn = !isOn;
-		}
-
-		public virtual void OnPointerClick(PointerEventData eventData)
-		{
-			if (eventData.button == PointerEventData.InputButton.Left)
-				internalToggle();
 		}
 
 		public virtual void OnSubmit(BaseEventData eventData)
