@@ -262,7 +262,7 @@ public class ChangeDifficultyViewController : ViewController
                                                                       campaignLevelController.launchOptions.startLevelNumber);
             
             Singleton<GameManager>.SharedInstance.RestartCurrentLevel(options, campaignLevelController.currentLevelNumber, 
-                                                                    campaignLevelController.levelLoadProperties, 0f, restartingAfterDeath: true);
+                                                                    campaignLevelController.levelLoadProperties, 0f, restartingAfterDeath: false);
         }
     }
 }
