@@ -37,13 +37,6 @@ public class SteamManager : MonoBehaviour
 		instance = this;
 		DontDestroyOnLoad(gameObject);
 
-		// A copy not started from Steam is restarted through it, so this one quits.
-		if (SteamAPI.RestartAppIfNecessary(SteamConstants.AppID))
-		{
-			Application.Quit();
-			return;
-		}
-
 		SteamAPI.ExceptionHandler = CallbackDispatcher.ExceptionHandler;
 		initialized = SteamAPI.Init();
 	}

@@ -15,20 +15,10 @@ namespace Steamworks
 		public static Action<Exception> ExceptionHandler;
 
 		internal static bool initialized;
-		internal static AppId_t appID;
+		internal static AppId_t appID; // the running app's id: none is set here, so 0
 
 		private static readonly List<object> pendingCallbacks = new List<object>();
 		private static readonly List<KeyValuePair<Type, Action<object>>> handlers = new List<KeyValuePair<Type, Action<object>>>();
-
-		/// <summary>
-		/// The stand-in counts as the client that launched the game, so no restart through Steam is
-		/// ever needed; the id is kept as the running app's id.
-		/// </summary>
-		public static bool RestartAppIfNecessary(AppId_t unOwnAppID)
-		{
-			appID = unOwnAppID;
-			return false;
-		}
 
 		public static bool Init()
 		{
