@@ -7,11 +7,6 @@ public static class AnimationCurveExtensions
 {
 	public static float EvaluateNormalized(this AnimationCurve curve, float normalizedTime)
 	{
-		if (curve.length == 0)
-		{
-			return 0f;
-		}
-
 		float startTime = curve[0].time;
 		float endTime = curve[curve.length - 1].time;
 		return curve.Evaluate(Mathf.LerpUnclamped(startTime, endTime, normalizedTime));

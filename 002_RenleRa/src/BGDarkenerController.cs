@@ -12,7 +12,6 @@ public class BGDarkenerController : MonoBehaviour
 
 	public void SetDarkener(bool darkened)
 	{
-		if (darkener != null)
-			darkener.SetActive(darkened);
+		darkener.SetActive(darkened);
 	}
 }

@@ -27,10 +27,6 @@ public class CameraShakerController : MonoBehaviour
 		transform.localPosition += directionalOffset - previousOffset;
 	}
 
-	/// <summary>
-	/// vibrate asks for controller vibration along with the shake; no vibration device is reachable
-	/// here, so only the camera shakes.
-	/// </summary>
 	public void ShakeCameraAnimation(CameraShakeAnimationType animationType, bool vibrate = true)
 	{
 		animator.SetTrigger(animationType.ToString());

@@ -93,10 +93,7 @@ public class CarryItems : PlayerScript
 		itemController.hand2 = hand2;
 		itemController.parent = itemHoldPoint;
 		itemController.lastHeldPlayerNumber = playerController.Number;
-		if (itemController.playerSpeedMultiplier != null)
-		{
-			playerController.playerSpeedStack.Push(item, itemController.playerSpeedMultiplier);
-		}
+		playerController.playerSpeedStack.Push(item, itemController.playerSpeedMultiplier);
 		currentCarryState = CarryState.Carrying;
 
 		if (item.GetComponent<CrystalController>() != null)

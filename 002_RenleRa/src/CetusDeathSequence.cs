@@ -25,31 +25,23 @@ public class CetusDeathSequence : MonoBehaviour
 		cameraFollow.following--;
 
 		Vector3 planetPosition = planet.transform.position;
-		if (audioDeathPrefab != null)
-			Instantiate(audioDeathPrefab, planetPosition, Quaternion.identity);
+		Instantiate(audioDeathPrefab, planetPosition, Quaternion.identity);
 
 		yield return StartCoroutine(cameraFollow.PanToPosition(planetPosition, PanTime, null));
 		yield return new WaitForSeconds(DeathSpasmsWaitTime);
 
-		if (cetus != null)
-		{
-			Transform head = cetus.GetComponent<CetusController>().headTransform;
-			StandaloneDeathExplosions explosions = cetus.GetComponent<StandaloneDeathExplosions>();
-			if (explosions != null)
-				DeathExplosionHandler.Create(explosions.deathExplosions, head != null ? head.position : planetPosition, Quaternion.identity);
-			Destroy(cetus);
-		}
+		StandaloneDeathExplosions explosions = cetus.GetComponent<StandaloneDeathExplosions>();
+		if (explosions != null)
+			DeathExplosionHandler.Create(explosions.deathExplosions, cetus.GetComponent<CetusController>().headTransform.position, Quaternion.identity);
+		Destroy(cetus);
 
 		yield return new WaitForSeconds(ExplosionsWaitTime);
 
-		GameObject ship = GameObject.FindWithTag("Ship");
-		if (ship != null)
-			yield return StartCoroutine(cameraFollow.PanToPosition(ship.transform.position, PanTime, null));
+		yield return StartCoroutine(cameraFollow.PanToPosition(GameObject.FindWithTag("Ship").transform.position, PanTime, null));
 
 		cameraFollow.following++;
 		Controls.playerInputEnabled = true;
 
-		if (completionHandler != null)
-			completionHandler();
+		completionHandler();
 	}
 }

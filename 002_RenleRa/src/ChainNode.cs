@@ -33,7 +33,7 @@ public class ChainNode : MonoBehaviour
 
 		// Plain nodes further down are moved from here; a ChainParent moves its own child.
 		ChainNode childNode = childTransform.GetComponent<ChainNode>();
-		if (childNode != null && !(childNode is ChainParent))
+		if (!(childNode is ChainParent))
 		{
 			childNode.QueuePosition();
 			childNode.UpdateChildPosition();

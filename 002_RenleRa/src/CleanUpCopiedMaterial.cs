@@ -8,11 +8,7 @@ public class CleanUpCopiedMaterial : MonoBehaviour
 {
 	void OnDestroy()
 	{
-		Renderer selfRenderer = GetComponent<Renderer>();
-		if (selfRenderer != null)
-		{
-			// The shared material is the copy by now; reading .material here would make another.
-			Destroy(selfRenderer.sharedMaterial);
-		}
+		// The shared material is the copy by now; reading .material here would make another.
+		Destroy(GetComponent<Renderer>().sharedMaterial);
 	}
 }

@@ -12,19 +12,16 @@ public class CollisionForwarder : MonoBehaviour
 
 	void OnTriggerEnter(Collider other)
 	{
-		if (triggerHandler != null)
-			(triggerHandler as ITriggerHandler).OnForwardedTriggerEnter(this, other);
+		(triggerHandler as ITriggerHandler).OnForwardedTriggerEnter(this, other);
 	}
 
 	void OnTriggerStay(Collider other)
 	{
-		if (triggerHandler != null)
-			(triggerHandler as ITriggerHandler).OnForwardedTriggerStay(this, other);
+		(triggerHandler as ITriggerHandler).OnForwardedTriggerStay(this, other);
 	}
 
 	void OnTriggerExit(Collider other)
 	{
-		if (triggerHandler != null)
-			(triggerHandler as ITriggerHandler).OnForwardedTriggerExit(this, other);
+		(triggerHandler as ITriggerHandler).OnForwardedTriggerExit(this, other);
 	}
 }

@@ -34,7 +34,7 @@ public class CoroutineWrapper
 			yield return routine.Current;
 		}
 
-		if (!cancelled && completionHandler != null)
+		if (!cancelled)
 		{
 			completionHandler(this);
 		}

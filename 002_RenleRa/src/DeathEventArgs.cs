@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class DeathEventArgs : HealthAndDamageEventArgs
 {
-	public DeathEventArgs(GameObject other = null, GameObject forwardingOther = null) : base(other, forwardingOther)
+	public DeathEventArgs(GameObject other) : base(other)
 	{
 	}
 }

@@ -22,12 +22,10 @@ public class Language
 	public readonly bool hasNonStandardSpacing;
 	public readonly bool shouldAlwaysLeftAlign;
 
-	public Language(string code, string name, SystemLanguage systemLanguage, bool hasNonStandardSpacing = false, bool shouldAlwaysLeftAlign = false)
+	public Language(string code, string name, SystemLanguage systemLanguage)
 	{
 		this.code = code;
 		this.name = name;
 		this.systemLanguage = systemLanguage;
-		this.hasNonStandardSpacing = hasNonStandardSpacing;
-		this.shouldAlwaysLeftAlign = shouldAlwaysLeftAlign;
 	}
 }

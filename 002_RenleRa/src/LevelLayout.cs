@@ -23,7 +23,7 @@ public class LevelLayout : MonoBehaviour
 		public BiomeController.FaunaGroupType faunaGroupType;
 		public float dangerFactor = 1f;
 		/// <summary>
-		/// Taken from the biome when the level is laid out; kept as set when there is no biome.
+		/// Taken from the biome when the level is laid out.
 		/// </summary>
 		public GameObject faunaGroup;
 	}
@@ -52,7 +52,7 @@ public class LevelLayout : MonoBehaviour
 
 	public Vector2 levelSize;
 	/// <summary>
-	/// Replaced by the BiomeChooser's pick when the object has one.
+	/// The BiomeChooser's pick.
 	/// </summary>
 	public GameObject biome;
 	/// <summary>
@@ -72,9 +72,7 @@ public class LevelLayout : MonoBehaviour
 
 	public void Layout(GameDifficulty difficulty)
 	{
-		BiomeChooser biomeChooser = GetComponent<BiomeChooser>();
-		if (biomeChooser != null)
-			biome = biomeChooser.ChooseBiome();
+		biome = GetComponent<BiomeChooser>().ChooseBiome();
 
 		tileMap = new LevelTileMap(levelSize);
 		tilesTransform = levelTilesTransform();
@@ -84,11 +82,8 @@ public class LevelLayout : MonoBehaviour
 		tileMap.RegisterMainTile(placeMainTile(exitTile, "exit"));
 		layoutMacGuffinTiles();
 
-		if (terrainGroups != null)
-		{
-			foreach (TerrainGroupProperties terrainGroup in terrainGroups)
-				layoutTerrainGroups(terrainGroup);
-		}
+		foreach (TerrainGroupProperties terrainGroup in terrainGroups)
+			layoutTerrainGroups(terrainGroup);
 
 		fillWithRandomTiles();
 
@@ -103,9 +98,7 @@ public class LevelLayout : MonoBehaviour
 		distributePowerups();
 
 		// Powerups are points of interest too, so the regions are made last.
-		PointsOfInterestController pointsOfInterestController = GetComponent<PointsOfInterestController>();
-		if (pointsOfInterestController != null)
-			pointsOfInterestController.Setup(tileMap);
+		GetComponent<PointsOfInterestController>().Setup(tileMap);
 	}
 
 	#region Tile placement
@@ -126,7 +119,7 @@ public class LevelLayout : MonoBehaviour
 	{
 		Vector2 position;
 		Vector2 tileSize = choice.tilePrefab.GetComponent<LevelTileProperties>().tileSize;
-		if (!tileMap.TryGetAvailableTilePosition(tileSize, out position, rangeOf(choice)))
+		if (!tileMap.TryGetAvailableTilePosition(tileSize, out position, choice.allowedRange))
 			throw new Exception("Could not place the " + description + " tile " + choice.tilePrefab.name);
 
 		placeTile(choice, position);
@@ -139,15 +132,7 @@ public class LevelLayout : MonoBehaviour
 	/// </summary>
 	private void layoutMacGuffinTiles()
 	{
-		MacGuffinDistributions distributions = GetComponent<MacGuffinDistributions>();
-		if (distributions == null || macGuffinTiles == null || macGuffinTiles.Length == 0)
-			return;
-
-		MacGuffinDistribution distribution;
-		if (distributions.allowedDistributions != null && distributions.allowedDistributions.Length > 0)
-			distribution = distributions.allowedDistributions.RandomValue();
-		else
-			distribution = new MacGuffinDistribution(0, 0, distributions.numberOfAvailableMacGuffins);
+		MacGuffinDistribution distribution = GetComponent<MacGuffinDistributions>().allowedDistributions.RandomValue();
 
 		List<int> macGuffinCounts = new List<int>();
 		for (int i = 0; i < distribution.threes; i++)
@@ -178,7 +163,7 @@ public class LevelLayout : MonoBehaviour
 
 			TileChoice choice = terrainGroup.tiles.RandomWeightedValue();
 			Vector2 position;
-			if (!tileMap.TryGetAvailableTilePosition(choice.tilePrefab.GetComponent<LevelTileProperties>().tileSize, out position, rangeOf(choice)))
+			if (!tileMap.TryGetAvailableTilePosition(choice.tilePrefab.GetComponent<LevelTileProperties>().tileSize, out position, choice.allowedRange))
 				continue;
 
 			placeTile(choice, position);
@@ -236,13 +221,10 @@ public class LevelLayout : MonoBehaviour
 					continue;
 
 				List<TileChoice> fitting = new List<TileChoice>();
-				if (randomTiles != null)
+				foreach (TileChoice choice in randomTiles)
 				{
-					foreach (TileChoice choice in randomTiles)
-					{
-						if (tileMap.TileCanBePlacedAtPosition(position, choice.tilePrefab.GetComponent<LevelTileProperties>().tileSize))
-							fitting.Add(choice);
-					}
+					if (tileMap.TileCanBePlacedAtPosition(position, choice.tilePrefab.GetComponent<LevelTileProperties>().tileSize))
+						fitting.Add(choice);
 				}
 
 				if (fitting.Count == 0)
@@ -275,21 +257,9 @@ public class LevelLayout : MonoBehaviour
 		if (spawnProperties == null)
 			spawnProperties = new EnemySpawnProperties();
 
-		if (biome != null)
-			spawnProperties.faunaGroup = biome.GetComponent<BiomeController>().GetFaunaGroup(spawnProperties.faunaGroupType);
+		spawnProperties.faunaGroup = biome.GetComponent<BiomeController>().GetFaunaGroup(spawnProperties.faunaGroupType);
 
 		return spawnProperties;
-	}
-
-	/// <summary>
-	/// A range with nothing set up (as left by serialization) allows the whole map.
-	/// </summary>
-	private static TileMapRange rangeOf(TileChoice choice)
-	{
-		TileMapRange range = choice.allowedRange;
-		if (range == null || range.rangeX == null || range.rangeY == null)
-			return null;
-		return range;
 	}
 
 	#endregion
@@ -356,11 +326,7 @@ public class LevelLayout : MonoBehaviour
 	/// </summary>
 	private void distributePowerups()
 	{
-		LevelDetailsContainer detailsContainer = GetComponent<LevelDetailsContainer>();
-		if (detailsContainer == null || detailsContainer.powerupProperties == null || detailsContainer.powerupProperties.powerups == null)
-			return;
-
-		LevelDetailsContainer.PowerupProperties powerups = LevelDetailsContainer.PowerupProperties.GenerateCopy(detailsContainer.powerupProperties);
+		LevelDetailsContainer.PowerupProperties powerups = LevelDetailsContainer.PowerupProperties.GenerateCopy(GetComponent<LevelDetailsContainer>().powerupProperties);
 
 		List<LevelTileProperties> candidates = new List<LevelTileProperties>();
 		List<LevelTileMetadata> groups = new List<LevelTileMetadata>(tileMap.terrainTileGroups);

@@ -13,12 +13,6 @@ public class Localizer
 	/// </summary>
 	public class LanguageChangedEvent : GameEvent
 	{
-		public Language language;
-
-		public LanguageChangedEvent(Language language)
-		{
-			this.language = language;
-		}
 	}
 
 	private static readonly string TableResourceName = "Localization";
@@ -62,7 +56,7 @@ public class Localizer
 			if (language.code == code)
 			{
 				currentLanguage = language;
-				EventManager.SharedInstance.Raise(new LanguageChangedEvent(language));
+				EventManager.SharedInstance.Raise(new LanguageChangedEvent());
 				return;
 			}
 		}
@@ -108,12 +102,6 @@ public class Localizer
 	private void loadTable()
 	{
 		TextAsset tableAsset = Resources.Load(TableResourceName, typeof(TextAsset)) as TextAsset;
-		if (tableAsset == null)
-		{
-			Debug.LogWarning("Localizer: resource " + TableResourceName + " not found; keys are shown as they are.");
-			return;
-		}
-
 		string[] lines = tableAsset.text.Replace("\r", "").Split('\n');
 		string[] codes = lines[0].Split('\t');
 		for (int column = 1; column < codes.Length; column++)
@@ -123,7 +111,7 @@ public class Localizer
 		for (int row = 1; row < lines.Length; row++)
 		{
 			string[] cells = lines[row].Split('\t');
-			for (int column = 1; column < cells.Length && column < codes.Length; column++)
+			for (int column = 1; column < cells.Length; column++)
 			{
 				strings[codes[column]][cells[0]] = cells[column];
 			}

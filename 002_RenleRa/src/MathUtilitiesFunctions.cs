@@ -110,10 +110,6 @@ public static class MathUtilities
 		{
 			return true;
 		}
-		if (direction == Vector3.zero)
-		{
-			return false;
-		}
 		Vector3 unitDirection = direction.normalized;
 		float along = Vector3.Dot(toCenter, unitDirection);
 		if (forwardOnly && along < 0f)

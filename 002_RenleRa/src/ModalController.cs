@@ -69,7 +69,7 @@ public class ModalController : MonoBehaviour
 
 	private void setText(Text textObject, string text)
 	{
-		if (textObject != null && !string.IsNullOrEmpty(text))
+		if (!string.IsNullOrEmpty(text))
 		{
 			textObject.text = text;
 		}

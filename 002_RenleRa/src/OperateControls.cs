@@ -42,7 +42,7 @@ public class OperateControls : PlayerScript
 	/// </summary>
 	public void ControlsAvailable(GameObject controls)
 	{
-		availableStation = controls != null ? controls.GetComponent<ControlStation>() : null;
+		availableStation = controls.GetComponent<ControlStation>();
 	}
 
 	/// <summary>

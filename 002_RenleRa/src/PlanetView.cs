@@ -9,7 +9,6 @@ public class PlanetView : MonoBehaviour
 
 	public void ShowLiberation()
 	{
-		if (rainbow != null)
-			rainbow.SetActive(true);
+		rainbow.SetActive(true);
 	}
 }

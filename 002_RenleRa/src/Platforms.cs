@@ -4,6 +4,5 @@
 public enum Platforms
 {
 	Standalone,
-	Steam,
-	XboxOne
+	Steam
 }

@@ -14,17 +14,14 @@ public class PlayerAIMovement : PlayerScript
 	private static readonly float ArrivalDistance = 0.5f;
 
 	private LadderExitPoint[] ladderExitPoints;
-	private bool _ignoreCollisions;
 
 	/// <summary>
 	/// While set, the partner and the other players pass through each other instead of bumping.
 	/// </summary>
 	public bool ignoreCollisions
 	{
-		get { return _ignoreCollisions; }
 		set
 		{
-			_ignoreCollisions = value;
 			foreach (GameObject player in PlayerManager.SharedInstance.AllPlayers)
 			{
 				if (player != gameObject)

@@ -24,7 +24,6 @@ public class PowerupController : MonoBehaviour
 	public float healthRecharge;
 	public bool moveTowardShip;
 	public float speed;
-	public GameObject poofParticles;
 
 	private GameObject ship;
 
@@ -42,7 +41,7 @@ public class PowerupController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Called once the ship has taken the powerup: tells listeners, shows the poof and removes it.
+	/// Called once the ship has taken the powerup: tells listeners and removes it.
 	/// </summary>
 	public void Poof()
 	{
@@ -50,11 +49,6 @@ public class PowerupController : MonoBehaviour
 		if (PoofEvent != null)
 		{
 			PoofEvent(gameObject);
-		}
-
-		if (poofParticles != null)
-		{
-			Instantiate(poofParticles, transform.position + new Vector3(0f, 0f, 5f), Quaternion.identity);
 		}
 		Destroy(gameObject);
 	}

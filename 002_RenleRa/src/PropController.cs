@@ -16,10 +16,6 @@ public class PropController : MonoBehaviour
 		plane.GetComponent<Renderer>().material = properties.material;
 		plane.GetComponent<Transform>().localPosition += Vector3.up * properties.yOffset;
 
-		Animator swayAnimator = plane.GetComponent<Animator>();
-		if (swayAnimator != null)
-		{
-			swayAnimator.enabled = properties.sway;
-		}
+		plane.GetComponent<Animator>().enabled = properties.sway;
 	}
 }

@@ -20,8 +20,7 @@ public class SnowstormController : MonoBehaviour
 
 	public void ExitShelter()
 	{
-		if (shelterCount > 0)
-			shelterCount--;
+		shelterCount--;
 	}
 
 	void FixedUpdate()

@@ -28,12 +28,6 @@ public class SteamManager : MonoBehaviour
 
 	private void Awake()
 	{
-		if (instance != null)
-		{
-			Destroy(this);
-			return;
-		}
-
 		instance = this;
 		DontDestroyOnLoad(gameObject);
 
@@ -51,11 +45,6 @@ public class SteamManager : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		if (instance != this)
-		{
-			return;
-		}
-
 		instance = null;
 		if (initialized)
 		{

@@ -19,17 +19,12 @@ public class WaterSphereController : MonoBehaviour, IRadiusProvider, IBulletHitP
 
 	public bool orbitEnabled
 	{
-		get { return shipOrbit != null && shipOrbit.activeSelf; }
-		set
-		{
-			if (shipOrbit != null)
-				shipOrbit.SetActive(value);
-		}
+		get { return shipOrbit.activeSelf; }
+		set { shipOrbit.SetActive(value); }
 	}
 
 	public void CreateBulletHit(BulletController bullet, GameObject bulletObject)
 	{
-		if (bulletSplashPrefab != null)
-			Instantiate(bulletSplashPrefab, bulletObject.transform.position, bulletObject.transform.rotation);
+		Instantiate(bulletSplashPrefab, bulletObject.transform.position, bulletObject.transform.rotation);
 	}
 }

@@ -31,8 +31,7 @@ public class WaterWaveController : MonoBehaviour
 
 	void OnDestroy()
 	{
-		if (parentCetus != null)
-			parentCetus.AllSegmentsDestroyedEvent -= cetusDefeated;
+		parentCetus.AllSegmentsDestroyedEvent -= cetusDefeated;
 	}
 
 	private void cetusDefeated(GameObject cetus)

@@ -50,7 +50,7 @@ public class WaveEncounterController : MonoBehaviour
 
 	public int numberOfWaves
 	{
-		get { return waves != null ? waves.Length : 0; }
+		get { return waves.Length; }
 	}
 
 	public int numberOfWavesRemaining
@@ -66,8 +66,6 @@ public class WaveEncounterController : MonoBehaviour
 	public void Setup(int numberOfMacGuffins, Func<Vector3?> spawnPositionProvider = null)
 	{
 		this.spawnPositionProvider = spawnPositionProvider;
-		nextWaveIndex = 0;
-		encounterRunning = false;
 
 		GameObject propertiesObject = customWavePropertiesObject != null ? customWavePropertiesObject : gameObject;
 		if (waveSource != WaveSource.Custom)
@@ -80,7 +78,7 @@ public class WaveEncounterController : MonoBehaviour
 		if (wormholeProperties.Length > 0)
 			waves = wormholeProperties.RandomWeightedValue().GetAttackWaves();
 		else
-			waves = propertiesObject.GetComponents<WaveEncounterProperties>().RandomWeightedValue().GetAttackWaves(Mathf.Clamp(numberOfMacGuffins, 1, 3));
+			waves = propertiesObject.GetComponents<WaveEncounterProperties>().RandomWeightedValue().GetAttackWaves(numberOfMacGuffins);
 	}
 
 	public void SpawnWave()
@@ -102,7 +100,7 @@ public class WaveEncounterController : MonoBehaviour
 		foreach (SpawnableAttackWave.SpawnableAttackGroup attackGroup in waves[waveIndex].attackGroups)
 		{
 			Vector3? position = spawnPositionProvider != null ? spawnPositionProvider() : LoversUtilities.ChooseRandomPointOnScreenNotCollidingWithTerrain(SpawnPointRandomizationRadius, ScreenRectInsetFactor);
-			if (position.HasValue && attackGroup.attackGroupPrefabs.Count > 0)
+			if (position.HasValue)
 				spawnAttackGroup(attackGroup.attackGroupPrefabs, position.Value);
 		}
 	}

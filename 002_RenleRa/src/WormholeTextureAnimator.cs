@@ -12,8 +12,6 @@ public class WormholeTextureAnimator : MonoBehaviour
 	void Update()
 	{
 		offset += textureSpeed * Time.deltaTime;
-		// Offsets wrap at 1, so keeping the fraction avoids precision loss over time.
-		offset = new Vector2(offset.x % 1f, offset.y % 1f);
 		GetComponent<Renderer>().material.SetTextureOffset("_MainTex", offset);
 	}
 }
