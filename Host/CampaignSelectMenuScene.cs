@@ -55,10 +55,7 @@ public static partial class SceneTable
 		options.shipSelectViewControllerPrefab = ships;
 		options.campaignLevelSelectViewControllerPrefab = levelSelect(ships);
 		options.selectLevelButton = view.transform.Find("StartLevelButtonPressed").GetComponent<Button>();
-		options.difficultyButton = difficultyButton(view);
-		options.difficultyArrowController = options.difficultyButton.GetComponent<NavigationArrowButtonController>();
-		options.difficultyButtonText = options.difficultyButton.transform.Find("Text").GetComponent<Text>();
-		options.difficultyMessage = text(view, "DifficultyMessage");
+		difficultyControls(view, options);
 		column(view);
 		return view;
 	}
@@ -102,10 +99,7 @@ public static partial class SceneTable
 		GameObject view = Views.Make(typeof(CampaignResumeViewController), "OnResumeButtonPressed", "OnNewDestinationButtonPressed");
 		CampaignResumeViewController resume = view.GetComponent<CampaignResumeViewController>();
 		resume.campaignProgressBarController = progressBar(view);
-		resume.difficultyButton = difficultyButton(view);
-		resume.difficultyArrowController = resume.difficultyButton.GetComponent<NavigationArrowButtonController>();
-		resume.difficultyButtonText = resume.difficultyButton.transform.Find("Text").GetComponent<Text>();
-		resume.difficultyMessage = text(view, "DifficultyMessage");
+		difficultyControls(view, resume);
 		column(view);
 		return view;
 	}
@@ -119,6 +113,20 @@ public static partial class SceneTable
 		button.AddComponent<Animator>();
 		handle(button, EventTriggerType.Move, "OnMove");
 		return button;
+	}
+
+	/// <summary>
+	/// Sets a difficulty view's button, its arrows, its text and the message (fields of the same
+	/// names on each such view controller).
+	/// </summary>
+	private static void difficultyControls(GameObject view, Component viewController)
+	{
+		GameObject button = difficultyButton(view);
+		Type type = viewController.GetType();
+		type.GetField("difficultyButton").SetValue(viewController, button);
+		type.GetField("difficultyArrowController").SetValue(viewController, button.GetComponent<NavigationArrowButtonController>());
+		type.GetField("difficultyButtonText").SetValue(viewController, button.transform.Find("Text").GetComponent<Text>());
+		type.GetField("difficultyMessage").SetValue(viewController, text(view, "DifficultyMessage"));
 	}
 
 	/// <summary>

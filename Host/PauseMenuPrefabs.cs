@@ -38,10 +38,7 @@ public static partial class SceneTable
 		GameObject view = Views.Make(typeof(ChangeDifficultyViewController), "ApplyButtonPressed");
 		ChangeDifficultyViewController changeDifficulty = view.GetComponent<ChangeDifficultyViewController>();
 		changeDifficulty.applyButton = view.transform.Find("ApplyButtonPressed").GetComponent<Button>();
-		changeDifficulty.difficultyButton = difficultyButton(view);
-		changeDifficulty.difficultyArrowController = changeDifficulty.difficultyButton.GetComponent<NavigationArrowButtonController>();
-		changeDifficulty.difficultyButtonText = changeDifficulty.difficultyButton.transform.Find("Text").GetComponent<Text>();
-		changeDifficulty.difficultyMessage = text(view, "DifficultyMessage");
+		difficultyControls(view, changeDifficulty);
 		column(view);
 		return view;
 	}
