@@ -6,6 +6,5 @@ public enum GameMode
 {
 	Mode1P,
 	Mode2P,
-	Mode1PSavant,
-	Mode2PVersus
+	Mode1PSavant
 }

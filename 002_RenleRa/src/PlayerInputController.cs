@@ -52,11 +52,11 @@ public class PlayerInputController : PlayerScript
             {
                 // Only one button is taken per frame, in this order of priority; holding fire
                 // hides a jump or back pressed in the same frame.
-                if (GameStateManager.SharedInstance.currentGameMode == GameMode.Mode2PVersus && Controls.GetButton(playerController.InputActionSwitch))
+                if (GameStateManager.SharedInstance.currentGameMode == GameMode.Mode1P && Controls.GetButton(playerController.InputActionSwitch))
                 {
 					inputSwitch = true;
 				}
-				else if (GameStateManager.SharedInstance.currentGameMode == GameMode.Mode2PVersus && showingAIOverlay == true)
+				else if (GameStateManager.SharedInstance.currentGameMode == GameMode.Mode1P && showingAIOverlay == true)
 				{
 					// while showing over the top AI names, we want to reset the showingAIOverlay's state on input switch up
 					// this is a compromise. We could pass input switch up, but then we need to change state management here - since it will be after custom mode's overlay update order. We also need to override or remove the play state AI overlay update
