@@ -39,7 +39,34 @@ public static partial class SceneTable
 			ramp.accumulationRateMultiplierCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 2f));
 			ramp.maxMacGuffinsThreshold = 10;
 		}, typeof(LevelSpawnLord), typeof(LevelSpawnChooser), typeof(LevelSpawnRamp));
+		levelTagged("ControlsNone", "ControlsNone", typeof(ControlsNone));
+		BuildDialogBox();
+		Prefabs.SceneObject("WorldMap", delegate(GameObject gameObject)
+		{
+			WorldMapController map = gameObject.GetComponent<WorldMapController>();
+			map.mapTV = levelPart(gameObject, "MapTV", typeof(MapTVController));
+			map.mapPlane = levelPart(gameObject, "MapPlane", typeof(MeshRenderer));
+			map.mapPlaneLoading = levelPart(gameObject, "MapPlaneLoading");
+			map.moveableObjectsTransform = levelPart(gameObject, "MoveableObjects").transform;
+			map.scalableObjectsTransform = levelPart(gameObject, "ScalableObjects").transform;
+			map.macGuffinIconPrefab = levelMapIcon(typeof(MapIconMacGuffinController), typeof(MeshRenderer), typeof(SpriteSheet3x3));
+			map.warpExitIconPrefab = levelMapIcon(typeof(MapIconBasicBorderController), typeof(MeshRenderer));
+		}, typeof(WorldMapController));
 		PauseMenu();
+	}
+
+	/// <summary>
+	/// A map icon: its animation, and the plane it shows on the map inside its holder.
+	/// </summary>
+	private static GameObject levelMapIcon(Type controller, params Type[] plane)
+	{
+		GameObject icon = Prefabs.Make("MapIcon", typeof(Animation), typeof(TimeScaleIndependentAnimation));
+		GameObject holder = levelPart(icon, "PlaneHolder");
+		Component iconController = icon.AddComponent(controller);
+		controller.GetField("planeHolder").SetValue(iconController, holder);
+		controller.GetField("plane").SetValue(iconController, levelPart(holder, "Plane", plane));
+		Prefabs.Fill(iconController, 1);
+		return icon;
 	}
 
 	private static GameObject levelTagged(string name, string tag, params Type[] components)
@@ -68,12 +95,142 @@ public static partial class SceneTable
 				level.levelDetailsPrefab = levelDetails;
 			}
 		}
+		turretModule = levelTurretModule("TurretModule");
 		GameObject ship = ShipPrefab();
 		foreach (Ship data in gameManager.shipManager.ships)
 		{
 			data.shipPrefab = ship;
 		}
 		managers.GetComponent<PlayerManager>().playerPrefab = levelPlayer();
+		PowerupPrefabManager powerups = managers.GetComponent<PowerupPrefabManager>();
+		powerups.crystalMappers = new PowerupPrefabManager.CrystalMapperContainer[] { new PowerupPrefabManager.CrystalMapperContainer() };
+		powerups.crystalMappers[0].crystalType = LevelCrystal;
+		powerups.crystalMappers[0].crystalPrefab = levelItem("Crystal", typeof(CrystalController));
+		CrystalController crystal = powerups.crystalMappers[0].crystalPrefab.GetComponent<CrystalController>();
+		crystal.crystalType = LevelCrystal;
+		crystal.animationObject = levelPart(crystal.gameObject, "CrystalAnimation", typeof(Animation));
+		powerups.powerupMappers = new PowerupPrefabManager.PowerupMapperContainer[] { levelModules(CrystalType.None, turretModule), levelModules(LevelCrystal, levelTurretModule("TurretModuleUpgraded")) };
+		powerups.crowbarPrefab = levelItem("Crowbar", typeof(CrowbarController));
+	}
+
+	/// <summary>
+	/// The crystal kind the level's crystals hold: the prefabs and save data name kinds by number.
+	/// </summary>
+	public static readonly CrystalType LevelCrystal = (CrystalType)2;
+
+	private static GameObject turretModule;
+
+	private static PowerupPrefabManager.PowerupMapperContainer levelModules(CrystalType front, GameObject module)
+	{
+		PowerupPrefabManager.PowerupMapperContainer container = new PowerupPrefabManager.PowerupMapperContainer();
+		container.crystalGrouping = new CrystalGrouping(front, CrystalType.None);
+		container.moduleMappers = new PowerupPrefabManager.ModuleMapperContainer[] { new PowerupPrefabManager.ModuleMapperContainer() };
+		container.moduleMappers[0].controlID = ControlID.Turret;
+		container.moduleMappers[0].modulePrefab = module;
+		return container;
+	}
+
+	/// <summary>
+	/// A turret module: the input module and the fire component, with one cannon that shoots bullets.
+	/// </summary>
+	private static GameObject levelTurretModule(string name)
+	{
+		GameObject module = Prefabs.Make(name, typeof(TurretCannonInputModuleController), typeof(TurretCannonFire));
+		GameObject cannon = levelPart(module, "Cannon");
+		CannonController cannonController = cannon.AddComponent<CannonController>();
+		cannonController.bulletPrefabs = new GameObject[] { BulletPrefab("Bullet", DamageAmount.Medium) };
+		cannonController.bulletSpawnPoint = cannon;
+		TurretCannonFire.FireOrderObject order = new TurretCannonFire.FireOrderObject();
+		order.cannon = cannon;
+		order.waitTimeAfterFiring = 0.2f;
+		module.GetComponent<TurretCannonFire>().fireOrder = new TurretCannonFire.FireOrderObject[] { order };
+		return module;
+	}
+
+	/// <summary>
+	/// An item that lies in the ship: its visual, its collider and the checker players touch.
+	/// </summary>
+	private static GameObject levelItem(string name, Type controller)
+	{
+		GameObject item = Prefabs.Make(name, typeof(Rigidbody));
+		levelPart(item, "ItemCollider", typeof(BoxCollider));
+		levelPart(item, "Checker", typeof(BoxCollider));
+		ItemController itemController = (ItemController)item.AddComponent(controller);
+		Prefabs.Fill(itemController, 1);
+		itemController.visual = levelPart(item, "Visual");
+		return item;
+	}
+
+	/// <summary>
+	/// A bullet prefab of the given damage, flying straight for 5 s.
+	/// </summary>
+	public static GameObject BulletPrefab(string name, DamageAmount damageAmount)
+	{
+		GameObject bullet = Prefabs.Make(name, typeof(Rigidbody), typeof(SphereCollider), typeof(ScreenVisibility), typeof(HealthAndDamageNew), typeof(BulletController));
+		bullet.tag = "Bullet";
+		BulletController bulletController = bullet.GetComponent<BulletController>();
+		bulletController.damageAmount = damageAmount;
+		bulletController.movementType = BulletController.MovementType.Straight;
+		bulletController.lifeTimer = new CoroutineTimer(5f);
+		bulletController.enemyPassThroughProperties.enemies = true;
+		bulletController.friendlyPassThroughProperties.ship = true;
+		bulletController.friendlyPassThroughProperties.shields = true;
+		return bullet;
+	}
+
+	/// <summary>
+	/// An enemy prefab: EnemyController, HealthAndDamageNew, and a BehaviourPattern running the
+	/// given commands in sequence.
+	/// </summary>
+	public static GameObject EnemyPrefab(string name, float health, params Type[] commands)
+	{
+		List<Type> components = new List<Type> { typeof(Rigidbody), typeof(SphereCollider), typeof(Animator), typeof(ScreenVisibility), typeof(HealthAndDamageNew), typeof(EnemyController), typeof(BehaviourPattern), typeof(BehaviourCommandSequence) };
+		components.AddRange(commands);
+		GameObject enemy = Prefabs.Make(name, components.ToArray());
+		enemy.tag = "Enemy";
+		enemy.GetComponent<HealthAndDamageNew>().health = health;
+		EnemyController enemyController = enemy.GetComponent<EnemyController>();
+		enemyController.attackBehaviour = enemy.GetComponent<BehaviourPattern>();
+		enemyController.movementPattern = null;
+		enemyController.animationProperties.root = null;
+
+		List<CommandSequenceItem> items = new List<CommandSequenceItem>();
+		foreach (Type command in commands)
+		{
+			if (!typeof(BehaviourCommand).IsAssignableFrom(command))
+			{
+				continue;
+			}
+			CommandSequenceItem item = new CommandSequenceItem();
+			item.command = (BehaviourCommand)enemy.GetComponent(command);
+			items.Add(item);
+		}
+		enemy.GetComponent<BehaviourCommandSequence>().commandSequence = items.ToArray();
+		BehaviourOption option = new BehaviourOption();
+		option.behaviourCommand = enemy.GetComponent<BehaviourCommandSequence>();
+		BehaviourSituation situation = new BehaviourSituation();
+		situation.behaviourOptions = new BehaviourOption[] { option };
+		situation.waitTimeRandomizationFactor = 0f;
+		enemy.GetComponent<BehaviourPattern>().situations = items.Count == 0 ? new BehaviourSituation[0] : new BehaviourSituation[] { situation };
+		return enemy;
+	}
+
+	/// <summary>
+	/// The Shooter: it winds up and charges at the ship, then fires a small bullet at it, in turn.
+	/// </summary>
+	private static GameObject levelShooter()
+	{
+		GameObject enemy = EnemyPrefab("Shooter", 10f, typeof(ChargeAtCommand), typeof(ShootCommand));
+		enemy.GetComponent<EnemyController>().orientation = EnemyOrientation.Look;
+		ChargeAtCommand charge = enemy.GetComponent<ChargeAtCommand>();
+		charge.preChargeAtTimer = new CoroutineTimer(0.5f);
+		charge.chargeAtTimer = new CoroutineTimer(0.5f);
+		charge.chargeAtVelocityBoost = 30f;
+		charge.audioPrecharge = charge.audioCharge = null;
+		ShootCommand shoot = enemy.GetComponent<ShootCommand>();
+		shoot.shootProperties.bullet = BulletPrefab("ShooterBullet", DamageAmount.Small);
+		shoot.shootProperties.bulletSpawnPoint = enemy;
+		return enemy;
 	}
 
 	/// <summary>
@@ -97,8 +254,7 @@ public static partial class SceneTable
 		distributions.numberOfRequiredMacGuffins = 3;
 		distributions.numberOfAvailableMacGuffins = 3;
 		distributions.allowedDistributions = new MacGuffinDistribution[] { new MacGuffinDistribution(0, 1, 1) };
-		GameObject enemy = Prefabs.Make("Shooter", typeof(Rigidbody), typeof(SphereCollider), typeof(HealthAndDamageNew));
-		enemy.tag = "Enemy";
+		GameObject enemy = levelShooter();
 		BiomeChooser.BiomeContainer biome = new BiomeChooser.BiomeContainer();
 		biome.weight = 1f;
 		biome.biome = levelBiome(enemy);
@@ -254,7 +410,11 @@ public static partial class SceneTable
 	}
 
 	/// <summary>
-	/// The ship: hull, hit sphere, interior with the two players' spawn points, and the warp.
+	/// The ship: hull, hit sphere and warp, and its interior. On floor 0 the players spawn at x 0
+	/// (Player1) and 2, a turret station stands at x -5 (on screen to the right: the camera looks
+	/// from behind, so screen right is world -x) and a ladder at x -1.5 goes up to floor 5 (with a
+	/// side exit half way), where the CPU partner's own turret stands at x 3 and the Yamato, open
+	/// to it too, at x -4.
 	/// </summary>
 	public static GameObject ShipPrefab()
 	{
@@ -268,6 +428,7 @@ public static partial class SceneTable
 		controller.shipHitSphere.tag = "ShipHitSphere";
 		controller.shipHitSphere.GetComponent<SphereCollider>().radius = 8f;
 		controller.shipInterior = levelPart(ship, "ShipInterior");
+		controller.shipContents = levelPart(ship, "ShipContents");
 		controller.playerDustsFolder = levelPart(ship, "PlayerDusts");
 		controller.shipDeathDecoy = levelPart(ship, "ShipDeathDecoy");
 		Prefabs.Fill(controller, 1);
@@ -277,12 +438,66 @@ public static partial class SceneTable
 			GameObject spawnPoint = levelPart(controller.shipInterior, "PlayerSpawnPoint", typeof(PlayerSpawnPointController));
 			spawnPoint.tag = LevelNode.Identifier.PlayerSpawnPoint.ToString();
 			spawnPoint.GetComponent<PlayerSpawnPointController>().Number = number;
+			spawnPoint.transform.localPosition = new Vector3(number == PlayerNumber.Player1 ? 0f : 2f, 0f, 0f);
 		}
+		GameObject yamatoModule = Prefabs.Make("YamatoModule", typeof(YamatoModuleController));
+		yamatoModule.GetComponent<YamatoModuleController>().fireTimer = new CoroutineTimer(1f);
+		yamatoModule.GetComponent<YamatoModuleController>().cooldownTimer = new CoroutineTimer(2f);
+		controller.controlStations = new GameObject[]
+		{
+			levelStation(controller, "Turret", new Vector3(-5f, 0f, 0f), ControlStation.UniqueControlID.Turret1, PlayerNumber.PlayerNone, turretModule),
+			levelStation(controller, "CPUTurret", new Vector3(3f, 5f, 0f), ControlStation.UniqueControlID.Turret2, PlayerNumber.Player2, turretModule),
+			levelStation(controller, "Yamato", new Vector3(-4f, 5f, 0f), ControlStation.UniqueControlID.Yamato1, PlayerNumber.PlayerAll, yamatoModule),
+		};
+		levelMarker(controller, "LadderBottom", 0f, typeof(LadderBottom));
+		levelMarker(controller, "LadderTop", 5f, typeof(LadderTop));
+		levelMarker(controller, "LadderExitLow", 0f, typeof(LadderExitPoint)).GetComponent<LadderExitPoint>().isBottom = true;
+		LadderExitPoint high = levelMarker(controller, "LadderExitHigh", 5f, typeof(LadderExitPoint)).GetComponent<LadderExitPoint>();
+		high.canExitLeft = high.canExitRight = true;
+		levelMarker(controller, "LadderExitMiddle", 2.5f, typeof(LadderExitPoint)).GetComponent<LadderExitPoint>().canExitLeft = true;
 		Prefabs.Fill(ship.AddComponent(typeof(WarpInOut)), 1);
 		ShipStartup startup = (ShipStartup)ship.AddComponent(typeof(ShipStartup));
 		Prefabs.Fill(startup, 1);
 		startup.shipAudioPrefab = Prefabs.Make("ShipAudio", typeof(ShipAudioController));
 		return ship;
+	}
+
+	/// <summary>
+	/// A station in the ship's interior: its device on the ship with the default module, its plane,
+	/// its powerup outline and crystal ports, and the bubble shown over it.
+	/// </summary>
+	private static GameObject levelStation(ShipController ship, string name, Vector3 position, ControlStation.UniqueControlID id, PlayerNumber aiAccess, GameObject defaultModule)
+	{
+		GameObject bubble = Prefabs.Make("ControlBubble", typeof(Animator), typeof(MeshRenderer), typeof(BubbleTextureChooser), typeof(ControlBubbleController));
+		BubbleTextureChooser chooser = bubble.GetComponent<BubbleTextureChooser>();
+		chooser.bubbleRenderer = bubble.GetComponent<MeshRenderer>();
+		chooser.player1Textures = chooser.player2Textures = new Texture[6];
+		GameObject station = levelPart(ship.shipInterior, name, typeof(BoxCollider), typeof(ControlStation));
+		station.tag = "ControlStation";
+		station.transform.localPosition = position;
+		ControlStation controlStation = station.GetComponent<ControlStation>();
+		controlStation.controlsFor = levelPart(ship.gameObject, name + "Device", typeof(StationModuleHandler), typeof(Rotater));
+		controlStation.controlsFor.GetComponent<StationModuleHandler>().defaultModulePrefab = defaultModule;
+		controlStation.controlsPlane = levelPart(station, name + "Plane", typeof(MeshRenderer));
+		controlStation.controlID = id == ControlStation.UniqueControlID.Yamato1 ? ControlID.Yamato : ControlID.Turret;
+		controlStation.uniqueControlID = id;
+		controlStation.shipInterior = ship.shipInterior;
+		controlStation.aiDefaultAccess = aiAccess;
+		controlStation.controlBubblePrefab = bubble;
+		controlStation.powerupProperties.powerupOutline = levelPart(station, name + "Outline", typeof(MeshRenderer));
+		controlStation.powerupProperties.frontCrystalPort = levelPart(station, "FrontPort");
+		controlStation.powerupProperties.backCrystalPort = levelPart(station, "BackPort");
+		return station;
+	}
+
+	/// <summary>
+	/// A ladder marker in the ship's interior at the ladder's x and the given height.
+	/// </summary>
+	private static GameObject levelMarker(ShipController ship, string name, float height, Type component)
+	{
+		GameObject marker = levelPart(ship.shipInterior, name, typeof(BoxCollider), component);
+		marker.transform.localPosition = new Vector3(-1.5f, height, 0f);
+		return marker;
 	}
 
 	/// <summary>
@@ -305,6 +520,7 @@ public static partial class SceneTable
 		carryItems.hand1 = levelPart(player, "Hand1");
 		carryItems.hand2 = levelPart(player, "Hand2");
 		carryItems.itemHoldPoint = levelPart(player, "HoldPoint").transform;
+		carryItems.itemHoldPoint.localPosition = new Vector3(0f, 1f, 0f);
 		PlayerAI ai = player.GetComponent<PlayerAI>();
 		for (int i = 0; i < ai.turretProperties.Length; i++)
 		{

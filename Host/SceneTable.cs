@@ -78,7 +78,7 @@ public static partial class SceneTable
 	public static void BuildFirstScene()
 	{
 		Console.WriteLine("Scene: Bootstrap");
-		GameObject managers = Prefabs.Make("GlobalObjects", typeof(GameManager), typeof(AudioSource), typeof(Animator), typeof(AudioManager), typeof(GUIAudioManager), typeof(AxisButtonHandler), typeof(EventSystem), typeof(ControllerInputModule), typeof(SteamStatisticsAndAchievements), typeof(PlayerManager), typeof(PlayerSkinManager));
+		GameObject managers = Prefabs.Make("GlobalObjects", typeof(GameManager), typeof(AudioSource), typeof(Animator), typeof(AudioManager), typeof(GUIAudioManager), typeof(AxisButtonHandler), typeof(EventSystem), typeof(ControllerInputModule), typeof(SteamStatisticsAndAchievements), typeof(PlayerManager), typeof(PlayerSkinManager), typeof(PowerupPrefabManager));
 		GameManager gameManager = managers.GetComponent<GameManager>();
 		gameManager.blackScreenPrefab = Prefabs.Make("BlackScreen", typeof(CanvasGroup), typeof(BlackScreenController));
 		gameManager.levelLoaderPrefab = Prefabs.Make("LevelLoader", typeof(LevelLoaderController));

@@ -155,8 +155,9 @@ public class CutsceneTests
 	[Fact]
 	public void DialogTriggerTypesItsLinesInOrderLetterByLetterThenCloses()
 	{
-		bootWithNewSlot();
-		DialogBox dialogBox = SceneTable.BuildDialogBox();
+		// The dialog box of the level the game loads.
+		Game.StartLevel(GameMode.Mode1P, 1);
+		DialogBox dialogBox = SceneSingleton<DialogBox>.SharedSceneInstance;
 		Prefabs.SceneObject("StartDialog", delegate(GameObject gameObject)
 		{
 			StartDialogTrigger trigger = gameObject.GetComponent<StartDialogTrigger>();

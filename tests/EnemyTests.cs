@@ -58,19 +58,15 @@ public class EnemyTests : IDisposable
 	}
 
 	/// <summary>
-	/// The ship: its health on the rigidbody's object and its hit sphere as a child collider.
+	/// The level the game loads, at the given difficulty, its ship moved to the origin and its spawn
+	/// lord stopped (as a boss level's toggles keep it): returns the ship.
 	/// </summary>
-	private static GameObject ship(float health)
+	private static GameObject level(GameDifficulty difficulty = GameDifficulty.Normal)
 	{
-		GameObject ship = Prefabs.SceneObject("Ship", delegate(GameObject gameObject)
-		{
-			gameObject.GetComponent<HealthAndDamageNew>().health = health;
-			gameObject.GetComponent<HealthAndDamageNew>().destroyOnDeath = false;
-		}, typeof(Rigidbody), typeof(HealthAndDamageNew));
-		tagged(ship, "Ship");
-		GameObject hitSphere = tagged(new GameObject("ShipHitSphere"), "ShipHitSphere");
-		hitSphere.AddComponent<SphereCollider>();
-		hitSphere.transform.SetParent(ship.transform, false);
+		Game.StartLevel(GameMode.Mode2P, 1, false, difficulty);
+		GameObject.FindWithTag("SpawnLord").SetActive(false);
+		GameObject ship = GameObject.FindWithTag("Ship");
+		ship.transform.position = Vector3.zero;
 		return ship;
 	}
 
@@ -94,78 +90,9 @@ public class EnemyTests : IDisposable
 		return shield;
 	}
 
-	/// <summary>
-	/// The campaign level at the given difficulty, with the camera shaker and the level statistics.
-	/// </summary>
-	private static CampaignLevelController level(GameDifficulty difficulty)
-	{
-		CampaignLevelController campaignLevel = tagged(Prefabs.SceneObject("CampaignLevel", null, typeof(CampaignLevelController)), "CampaignLevel").GetComponent<CampaignLevelController>();
-		campaignLevel.Setup(new CampaignLaunchOptions(null, null, difficulty, 1), 1, null, null);
-		level();
-		return campaignLevel;
-	}
-
-	private static void level()
-	{
-		tagged(Prefabs.SceneObject("CameraShaker", null, typeof(Animator), typeof(CameraShakerController)), "CameraShaker");
-		Prefabs.SceneObject("LevelStatistics", null, typeof(LevelStatistics));
-	}
-
 	private static CoroutineTimer timer(float duration)
 	{
 		return new CoroutineTimer(duration);
-	}
-
-	/// <summary>
-	/// A bullet prefab of the given damage, living 5 s.
-	/// </summary>
-	private static GameObject bullet(DamageAmount damageAmount)
-	{
-		GameObject bullet = tagged(Prefabs.Make("Bullet", typeof(Rigidbody), typeof(SphereCollider), typeof(ScreenVisibility), typeof(HealthAndDamageNew), typeof(BulletController)), "Bullet");
-		BulletController bulletController = bullet.GetComponent<BulletController>();
-		bulletController.damageAmount = damageAmount;
-		bulletController.movementType = BulletController.MovementType.Straight;
-		bulletController.lifeTimer = timer(5f);
-		bulletController.enemyPassThroughProperties.enemies = true;
-		bulletController.friendlyPassThroughProperties.ship = true;
-		bulletController.friendlyPassThroughProperties.shields = true;
-		return bullet;
-	}
-
-	/// <summary>
-	/// An enemy prefab: EnemyController, HealthAndDamageNew, and a BehaviourPattern running the
-	/// given commands in sequence.
-	/// </summary>
-	private static GameObject enemyPrefab(float health, params Type[] commands)
-	{
-		List<Type> components = new List<Type> { typeof(Rigidbody), typeof(SphereCollider), typeof(Animator), typeof(ScreenVisibility), typeof(HealthAndDamageNew), typeof(EnemyController), typeof(BehaviourPattern), typeof(BehaviourCommandSequence) };
-		components.AddRange(commands);
-		GameObject enemy = tagged(Prefabs.Make("Enemy", components.ToArray()), "Enemy");
-		enemy.GetComponent<HealthAndDamageNew>().health = health;
-		EnemyController enemyController = enemy.GetComponent<EnemyController>();
-		enemyController.attackBehaviour = enemy.GetComponent<BehaviourPattern>();
-		enemyController.movementPattern = null;
-		enemyController.animationProperties.root = null;
-
-		List<CommandSequenceItem> items = new List<CommandSequenceItem>();
-		foreach (Type command in commands)
-		{
-			if (!typeof(BehaviourCommand).IsAssignableFrom(command))
-			{
-				continue;
-			}
-			CommandSequenceItem item = new CommandSequenceItem();
-			item.command = (BehaviourCommand)enemy.GetComponent(command);
-			items.Add(item);
-		}
-		enemy.GetComponent<BehaviourCommandSequence>().commandSequence = items.ToArray();
-		BehaviourOption option = new BehaviourOption();
-		option.behaviourCommand = enemy.GetComponent<BehaviourCommandSequence>();
-		BehaviourSituation situation = new BehaviourSituation();
-		situation.behaviourOptions = new BehaviourOption[] { option };
-		situation.waitTimeRandomizationFactor = 0f;
-		enemy.GetComponent<BehaviourPattern>().situations = items.Count == 0 ? new BehaviourSituation[0] : new BehaviourSituation[] { situation };
-		return enemy;
 	}
 
 	private static GameObject spawn(GameObject prefab, Vector3 position)
@@ -188,15 +115,9 @@ public class EnemyTests : IDisposable
 	[Fact]
 	public void AShipBulletDamagesAnEnemyByItsAmountAndTheEnemyDiesAtZeroHealth()
 	{
-		level();
-		GameObject playerShip = ship(100f);
-		GameObject cannon = Prefabs.SceneObject("Cannon", delegate(GameObject gameObject)
-		{
-			gameObject.GetComponent<CannonController>().bulletPrefabs = new GameObject[] { bullet(DamageAmount.Medium) };
-			gameObject.GetComponent<CannonController>().bulletSpawnPoint = gameObject;
-		}, typeof(CannonController));
-		cannon.transform.SetParent(playerShip.transform, false);
-		GameObject prefab = enemyPrefab(6f, typeof(ShakeScreenOnDeath), typeof(GiveMacGuffinsOnDeath));
+		// The ship's turret cannon, pointing up.
+		CannonController cannon = level().GetComponentInChildren<CannonController>();
+		GameObject prefab = SceneTable.EnemyPrefab("Enemy", 6f, typeof(ShakeScreenOnDeath), typeof(GiveMacGuffinsOnDeath));
 		prefab.GetComponent<ShakeScreenOnDeath>().animationType = CameraShakeAnimationType.Medium;
 		prefab.GetComponent<GiveMacGuffinsOnDeath>().numberOfMacGuffinsToSpawn = 2;
 		prefab.GetComponent<GiveMacGuffinsOnDeath>().macGuffinPrefab.name = "MacGuffin";
@@ -206,7 +127,7 @@ public class EnemyTests : IDisposable
 		List<BulletCollisionEventArgs.CollisionType> collisions = new List<BulletCollisionEventArgs.CollisionType>();
 		List<GameObject> killers = new List<GameObject>();
 		enemy.GetComponent<HealthAndDamageNew>().DeathEvent += delegate(GameObject sender, DeathEventArgs e) { killers.Add(e.other); };
-		GameObject first = cannon.GetComponent<CannonController>().Fire();
+		GameObject first = cannon.Fire();
 		first.GetComponent<BulletController>().CollisionEvent += delegate(GameObject sender, BulletCollisionEventArgs e) { collisions.Add(e.impactType); };
 		hit(first, enemy.GetComponent<Collider>());
 		Assert.Equal(2f, enemy.GetComponent<HealthAndDamageNew>().health);
@@ -214,7 +135,7 @@ public class EnemyTests : IDisposable
 		EngineLoop.Step();
 		Assert.True(first == null);
 
-		GameObject second = cannon.GetComponent<CannonController>().Fire();
+		GameObject second = cannon.Fire();
 		hit(second, enemy.GetComponent<Collider>());
 		Assert.Equal(new[] { second }, killers);
 		EngineLoop.Step();
@@ -226,21 +147,11 @@ public class EnemyTests : IDisposable
 	}
 
 	[Fact]
-	public void AnEnemysPatternRunsItsCommandsInTurnAndItsBulletDamagesTheShip()
+	public void TheLevelsShooterChargesAtTheShipThenFiresABulletThatDamagesIt()
 	{
-		level();
-		GameObject playerShip = ship(100f);
-		GameObject prefab = enemyPrefab(10f, typeof(ChargeAtCommand), typeof(ShootCommand));
-		prefab.GetComponent<EnemyController>().orientation = EnemyOrientation.Look;
-		ChargeAtCommand charge = prefab.GetComponent<ChargeAtCommand>();
-		charge.preChargeAtTimer = timer(0.5f);
-		charge.chargeAtTimer = timer(0.5f);
-		charge.chargeAtVelocityBoost = 30f;
-		charge.audioPrecharge = charge.audioCharge = null;
-		ShootCommand shoot = prefab.GetComponent<ShootCommand>();
-		GameObject enemyBullet = bullet(DamageAmount.Small);
-		shoot.shootProperties.bullet = enemyBullet;
-		shoot.shootProperties.bulletSpawnPoint = prefab;
+		GameObject playerShip = level();
+		// The Shooter as the level's exit guards spawn it.
+		GameObject prefab = UnityEngine.Object.FindObjectOfType<MacGuffinCountEnemySpawnerController>().enemyPrefab;
 		GameObject enemy = spawn(prefab, new Vector3(5f, 20f, 0f));
 		Animator animator = enemy.GetComponent<Animator>();
 		Rigidbody body = enemy.GetComponent<Rigidbody>();
@@ -252,12 +163,12 @@ public class EnemyTests : IDisposable
 		Vector3 toShip = (playerShip.transform.position - enemy.transform.position).normalized;
 		Assert.True(Vector3.Dot(body.velocity, toShip) > 29f);
 
-		// Once the charge ends the shot follows, fired at the ship.
+		// Once the charge ends the shot follows, fired at the ship (the level's other Shooters fire too).
 		GameObject fired = null;
-		Assert.True(EngineLoop.RunUntil(delegate { fired = GameObject.Find("Bullet(Clone)"); return fired != null; }, 40));
+		Assert.True(EngineLoop.RunUntil(delegate { fired = GameObject.FindGameObjectsWithTag("Bullet").FirstOrDefault(b => b.name == "ShooterBullet(Clone)" && Vector3.Distance(b.transform.position, enemy.transform.position) < 2f); return fired != null; }, 40));
 		Assert.False(animator.GetBool(AnimationProperties.ChargeAt));
 		Assert.Equal(BulletController.BulletOrigin.Enemy, fired.GetComponent<BulletController>().origin);
-		hit(fired, playerShip.GetComponentInChildren<SphereCollider>());
+		hit(fired, playerShip.GetComponent<ShipController>().shipHitSphere.GetComponent<Collider>());
 		Assert.Equal(98f, playerShip.GetComponent<HealthAndDamageNew>().health);
 		Assert.True(errors.Count == 0, failures);
 	}
@@ -265,13 +176,12 @@ public class EnemyTests : IDisposable
 	[Fact]
 	public void AShieldReflectsEnemyBulletsBackAtEnemiesAndInvincibleEnemiesTakeNoDamage()
 	{
-		level();
-		GameObject playerShip = ship(100f);
+		GameObject playerShip = level();
 		GameObject playerShield = shield(playerShip);
-		GameObject prefab = bullet(DamageAmount.Mini);
+		GameObject prefab = SceneTable.BulletPrefab("Bullet", DamageAmount.Mini);
 		prefab.GetComponent<BulletController>().reflectionProperties.reflectable = true;
 		prefab.GetComponent<BulletController>().reflectionProperties.changeOriginOnReflaction = true;
-		GameObject enemy = spawn(enemyPrefab(10f), new Vector3(0f, 20f, 0f));
+		GameObject enemy = spawn(SceneTable.EnemyPrefab("Enemy", 10f), new Vector3(0f, 20f, 0f));
 		EngineLoop.Run(3);
 
 		// Fired down at the ship, the bullet turns back off the shield as a friendly one of medium
@@ -315,17 +225,15 @@ public class EnemyTests : IDisposable
 	public void DifficultyAndCrystalModifiersChangeAnEnemysHealthAndTheDamageItTakes()
 	{
 		level(GameDifficulty.Easy);
-		Assert.Equal(7.5f, spawn(enemyPrefab(10f), Vector3.zero).GetComponent<HealthAndDamageNew>().health);
-		GameObject infinite = enemyPrefab(float.PositiveInfinity);
+		Assert.Equal(7.5f, spawn(SceneTable.EnemyPrefab("Enemy", 10f), Vector3.zero).GetComponent<HealthAndDamageNew>().health);
+		GameObject infinite = SceneTable.EnemyPrefab("Enemy", float.PositiveInfinity);
 		Assert.Equal(float.PositiveInfinity, spawn(infinite, Vector3.zero).GetComponent<HealthAndDamageNew>().health);
 		GameObject notEnemy = Prefabs.Make("Prop", typeof(HealthAndDamageNew));
 		notEnemy.GetComponent<HealthAndDamageNew>().health = 10f;
 		Assert.Equal(10f, spawn(notEnemy, Vector3.zero).GetComponent<HealthAndDamageNew>().health);
 
-		EngineLoop.Reset();
 		level(GameDifficulty.Hard);
-		ship(100f);
-		GameObject tough = enemyPrefab(10f, typeof(DifficultyHealthModifier), typeof(BulletDamageModifier));
+		GameObject tough = SceneTable.EnemyPrefab("Enemy", 10f, typeof(DifficultyHealthModifier), typeof(BulletDamageModifier));
 		tough.GetComponent<DifficultyHealthModifier>().hardModeMultiplier = 2f;
 		BulletDamageModifier.BulletDamageModifierContainer modifier = new BulletDamageModifier.BulletDamageModifierContainer();
 		modifier.crystalGrouping = new CrystalGrouping(CrystalType.None, CrystalType.Override);
@@ -338,7 +246,7 @@ public class EnemyTests : IDisposable
 
 		// Bullets of a listed crystal grouping (either order) deal the modifier's fixed damage;
 		// others and non-bullets deal their own.
-		GameObject crystalBullet = bullet(DamageAmount.Large);
+		GameObject crystalBullet = SceneTable.BulletPrefab("Bullet", DamageAmount.Large);
 		Prefabs.Fill(crystalBullet.AddComponent<ModuleIdentifier>(), 0);
 		crystalBullet.GetComponent<ModuleIdentifier>().crystalGrouping = new CrystalGrouping(CrystalType.Override, CrystalType.None);
 		health.Damage(8f, spawn(crystalBullet, Vector3.one));
@@ -352,10 +260,9 @@ public class EnemyTests : IDisposable
 	[Fact]
 	public void ArmourReflectsBulletsUntilTheShieldKnocksItOpenForAWhile()
 	{
-		level();
-		GameObject playerShip = ship(100f);
+		GameObject playerShip = level();
 		GameObject playerShield = shield(playerShip);
-		GameObject prefab = enemyPrefab(10f, typeof(MeshRenderer), typeof(ArmourHandler));
+		GameObject prefab = SceneTable.EnemyPrefab("Enemy", 10f, typeof(MeshRenderer), typeof(ArmourHandler));
 		ArmourHandler armour = prefab.GetComponent<ArmourHandler>();
 		armour.vulnerableMat = new Material((Shader)null);
 		armour.shieldReboundProperties.makeVulnerable = true;
@@ -369,7 +276,7 @@ public class EnemyTests : IDisposable
 		HealthAndDamageNew health = enemy.GetComponent<HealthAndDamageNew>();
 		armour = enemy.GetComponent<ArmourHandler>();
 		EngineLoop.Run(3);
-		GameObject reflectable = bullet(DamageAmount.Medium);
+		GameObject reflectable = SceneTable.BulletPrefab("Bullet", DamageAmount.Medium);
 		reflectable.GetComponent<BulletController>().reflectionProperties.reflectable = true;
 		GameObject shot = spawn(reflectable, new Vector3(0f, 17f, 0f));
 		hit(shot, enemy.GetComponent<Collider>());
@@ -415,41 +322,13 @@ public class EnemyTests : IDisposable
 	}
 
 	/// <summary>
-	/// A booted game with a boss level's objects: the campaign level whose exit tile opens the warp
-	/// exit, the camera target, the dialog box and a ship with its controller.
+	/// A boss level: the level the game loads, whose exit tile opens the warp exit; each test places
+	/// its boss's tile there.
 	/// </summary>
-	private CampaignLevelController bossLevel()
+	private void bossLevel()
 	{
-		Assert.True(Game.BootToTitleScreen());
-		CampaignLevelController campaignLevel = level(GameDifficulty.Normal);
-		tagged(Prefabs.SceneObject("CameraTarget", null, typeof(CameraTarget)), "CameraTarget");
-		Prefabs.SceneObject("DialogBox", delegate(GameObject gameObject)
-		{
-			DialogBox dialogBox = gameObject.GetComponent<DialogBox>();
-			dialogBox.backgroundTransform = dialogBox.backgroundAnchorTransform = new GameObject("Background").transform;
-			gameObject.GetComponent<DelayedTextDisplay>().textMesh = dialogBox.textMesh;
-		}, typeof(DelayedTextDisplay), typeof(DialogBox));
-		GameObject exitTile = Prefabs.SceneObject("ExitTile", delegate(GameObject gameObject)
-		{
-			gameObject.GetComponent<BasicExitTile>().warpExitPrefab = Prefabs.Make("WarpExit", typeof(ParticleSystem), typeof(AudioSource), typeof(SphereCollider), typeof(WarpExitController));
-		}, typeof(LevelTileProperties), typeof(BasicExitTile));
-		LevelTileMap tileMap = new LevelTileMap(1, 1);
-		tileMap.Add(exitTile, Vector2.zero, Vector2.one);
-		typeof(CampaignLevelController).GetProperty("tileMap").SetValue(campaignLevel, tileMap);
-		((List<Vector2>)typeof(CampaignLevelController).GetField("_exitTilePositions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(campaignLevel)).Add(Vector2.zero);
+		level();
 		EventManager.SharedInstance.AddListener<WarpExitCreatedEvent>(warpExitCreated);
-
-		tagged(Prefabs.SceneObject("Main Camera", delegate(GameObject gameObject) { gameObject.GetComponent<Camera>().orthographic = true; gameObject.GetComponent<Camera>().orthographicSize = 40f; }, typeof(Camera)), "MainCamera");
-		GameObject playerShip = ship(100f);
-		playerShip.SetActive(false);
-		ShipController shipController = playerShip.AddComponent<ShipController>();
-		Prefabs.Fill(shipController, 1);
-		shipController.particleShipBitMaterial = new Material((Shader)null);
-		parts(playerShip, shipController, typeof(Animator), typeof(MeshRenderer));
-		shipController.shipHitSphere = playerShip.transform.Find("ShipHitSphere").gameObject;
-		shipController.controlStations = new GameObject[0];
-		playerShip.SetActive(true);
-		return campaignLevel;
 	}
 
 	private static GameObject healthBar()
@@ -470,7 +349,7 @@ public class EnemyTests : IDisposable
 	/// </summary>
 	private static GameObject ursaMajor(GameObject constellation)
 	{
-		GameObject ursa = enemyPrefab(24f, typeof(UrsaController), typeof(UrsaMajorBossProperties), typeof(BehaviourPattern), typeof(UrsaShootMissiles), typeof(UrsaCloseCombatCommand));
+		GameObject ursa = SceneTable.EnemyPrefab("Enemy", 24f, typeof(UrsaController), typeof(UrsaMajorBossProperties), typeof(BehaviourPattern), typeof(UrsaShootMissiles), typeof(UrsaCloseCombatCommand));
 		ursa.GetComponent<HealthAndDamageNew>().destroyOnDeath = false;
 		BehaviourPattern[] patterns = ursa.GetComponents<BehaviourPattern>();
 		UrsaMajorBossProperties boss = ursa.GetComponent<UrsaMajorBossProperties>();
@@ -487,16 +366,14 @@ public class EnemyTests : IDisposable
 
 		UrsaShootMissiles missiles = ursa.GetComponent<UrsaShootMissiles>();
 		parts(ursa, missiles, typeof(ParticleSystem));
-		missiles.shootProperties.bullet = bullet(DamageAmount.Small);
-		missiles.shootProperties.bullet.name = "ClawMissile";
+		missiles.shootProperties.bullet = SceneTable.BulletPrefab("ClawMissile", DamageAmount.Small);
 		missiles.shootProperties.preshootParticleSystems = new[] { missiles.rHand.GetComponent<ParticleSystem>() };
 		missiles.shootProperties.shootParticleSystems = new[] { missiles.lHand.GetComponent<ParticleSystem>() };
 		missiles.shootProperties.bulletSpawnPoint = new GameObject("SpawnPoint");
 		missiles.shootProperties.bulletSpawnPoint.transform.SetParent(ursa.transform, false);
 		UrsaCloseCombatCommand claws = ursa.GetComponent<UrsaCloseCombatCommand>();
 		parts(ursa, claws);
-		claws.clawsBulletPrefab = bullet(DamageAmount.Medium);
-		claws.clawsBulletPrefab.name = "Claws";
+		claws.clawsBulletPrefab = SceneTable.BulletPrefab("Claws", DamageAmount.Medium);
 		claws.prePunchTimer = timer(0.3f);
 		claws.durationTimer = timer(0.5f);
 
@@ -552,15 +429,15 @@ public class EnemyTests : IDisposable
 
 		// Below half health it stops shooting and fights with its claws.
 		Collider bossCollider = boss.GetComponent<Collider>();
-		hit(spawn(bullet(DamageAmount.Large), boss.transform.position + Vector3.down * 10f), bossCollider);
-		hit(spawn(bullet(DamageAmount.Large), boss.transform.position + Vector3.down * 10f), bossCollider);
+		hit(spawn(SceneTable.BulletPrefab("Bullet", DamageAmount.Large), boss.transform.position + Vector3.down * 10f), bossCollider);
+		hit(spawn(SceneTable.BulletPrefab("Bullet", DamageAmount.Large), boss.transform.position + Vector3.down * 10f), bossCollider);
 		EngineLoop.Step();
 		Transform healthGraphic = GameObject.FindWithTag("BossHealthBar").GetComponent<BossHealthBarController>().healthGraphic.transform;
 		Assert.Equal(8f / 24f, healthGraphic.localScale.x, 3);
 		Assert.True(EngineLoop.RunUntil(delegate { return GameObject.Find("Claws(Clone)") != null; }, 60 * 5), failures);
 
 		// Its death unlocks the achievements, ends the bar, brings the gear pod and then the exit.
-		hit(spawn(bullet(DamageAmount.Large), boss.transform.position + Vector3.down * 10f), bossCollider);
+		hit(spawn(SceneTable.BulletPrefab("Bullet", DamageAmount.Large), boss.transform.position + Vector3.down * 10f), bossCollider);
 		Assert.True(GameObject.FindWithTag("Ship").GetComponent<HealthAndDamageNew>().isInvincible);
 		Assert.True(EngineLoop.RunUntil(delegate { return boss == null; }, 60 * 3));
 		Assert.True(unlocked(AchievementID.DefeatUrsaMajor) && unlocked(AchievementID.UrsaMajorSpecial));
@@ -586,13 +463,13 @@ public class EnemyTests : IDisposable
 			for (int i = 0; i < 2; i++)
 			{
 				controller.minibosses[i] = new Miniboss();
-				controller.minibosses[i].prefab = enemyPrefab(8f);
+				controller.minibosses[i].prefab = SceneTable.EnemyPrefab("Enemy", 8f);
 				controller.minibosses[i].minibossSpawnPoint = new GameObject("SpawnPoint");
 				controller.minibosses[i].minibossSpawnPoint.transform.position = new Vector3(i * 30f, 20f, 5f);
 			}
 		}, typeof(MinibossTileController)).GetComponent<MinibossTileController>();
 		HealthAndDamageNew[] minibosses = null;
-		Assert.True(EngineLoop.RunUntil(delegate { minibosses = UnityEngine.Object.FindObjectsOfType<HealthAndDamageNew>().Where(h => h.CompareTag("Enemy")).ToArray(); return minibosses.Length == 2; }, 90));
+		Assert.True(EngineLoop.RunUntil(delegate { minibosses = UnityEngine.Object.FindObjectsOfType<HealthAndDamageNew>().Where(h => h.name == "Enemy(Clone)").ToArray(); return minibosses.Length == 2; }, 90));
 		Assert.Equal(new Vector3(30f, 20f, 0f), minibosses[1].transform.position);
 		BossHealthBarController bar = GameObject.FindWithTag("BossHealthBar").GetComponent<BossHealthBarController>();
 		Assert.Equal("Twins", bar.bossNameText.text);
@@ -611,15 +488,6 @@ public class EnemyTests : IDisposable
 		Assert.True(errors.Count == 0, failures);
 	}
 
-	/// <summary>
-	/// The camera mount the boss sequences pan, and the level's world map (closed, never opened).
-	/// </summary>
-	private static void arena()
-	{
-		tagged(Prefabs.SceneObject("CameraMount", null, typeof(CameraFollow)), "CameraMount");
-		Prefabs.SceneObject("WorldMap", delegate(GameObject gameObject) { gameObject.GetComponent<WorldMapController>().enabled = false; }, typeof(WorldMapController));
-	}
-
 	private static GameObject kingCepheusConstellation(GameObject kingCepheus)
 	{
 		GameObject constellation = Prefabs.Make("KingCepheusConstellation", typeof(MeshRenderer), typeof(Animator), typeof(KingCepheusConstellationController));
@@ -635,8 +503,7 @@ public class EnemyTests : IDisposable
 	public void KingCepheusFallsToItsEyesAndTheExitOpensWhenBothEyesAreDestroyed()
 	{
 		bossLevel();
-		arena();
-		GameObject king = enemyPrefab(16f, typeof(StandaloneDeathExplosions));
+		GameObject king = SceneTable.EnemyPrefab("Enemy", 16f, typeof(StandaloneDeathExplosions));
 		Prefabs.Fill(king.AddComponent<ArenaBlinkCommand>(), 1);
 		Prefabs.Fill(king.AddComponent<KingCepheusController>(), 1);
 		king.GetComponent<HealthAndDamageNew>().destroyOnDeath = false;
@@ -646,9 +513,8 @@ public class EnemyTests : IDisposable
 		kingController.soccerShieldPrefab = Prefabs.Make("SoccerShield", typeof(SoccerShieldController));
 		kingController.eyeBlinkTimer = timer(1f);
 
-		GameObject eye = enemyPrefab(4f, typeof(ShootCommand), typeof(StandaloneDeathExplosions));
-		eye.GetComponent<ShootCommand>().shootProperties.bullet = bullet(DamageAmount.Small);
-		eye.GetComponent<ShootCommand>().shootProperties.bullet.name = "EnergyMissile";
+		GameObject eye = SceneTable.EnemyPrefab("Enemy", 4f, typeof(ShootCommand), typeof(StandaloneDeathExplosions));
+		eye.GetComponent<ShootCommand>().shootProperties.bullet = SceneTable.BulletPrefab("EnergyMissile", DamageAmount.Small);
 		Prefabs.Fill(eye.GetComponent<ShootCommand>().shootProperties.bullet.AddComponent<KingCepheusEnergyMissileController>(), 1);
 		eye.GetComponent<ShootCommand>().shootProperties.bulletSpawnPoint = eye;
 		GameObject eyes = Prefabs.Make("KingCepheusEyes", typeof(KingCepheusEyesContainerController));
@@ -727,7 +593,7 @@ public class EnemyTests : IDisposable
 	/// </summary>
 	private static GameObject orionPart(float health, params Type[] components)
 	{
-		GameObject part = enemyPrefab(health);
+		GameObject part = SceneTable.EnemyPrefab("Enemy", health);
 		foreach (Type type in new[] { typeof(MeshRenderer), typeof(OrionArmourHandler), typeof(OrionAttackerController), typeof(SunEnemyTargeter), typeof(StandaloneDeathExplosions), typeof(FocusObjectIdentifier) })
 		{
 			Prefabs.Fill(part.AddComponent(type), 1);
@@ -772,23 +638,20 @@ public class EnemyTests : IDisposable
 	private static void strip(GameObject orion, DamageAmount damage, string bulletName)
 	{
 		Collider collider = orion.GetComponent<Collider>();
-		GameObject fire = bullet(DamageAmount.Mini);
+		GameObject fire = SceneTable.BulletPrefab("Bullet", DamageAmount.Mini);
 		Prefabs.Fill(fire.AddComponent<ElementalFire>(), 0);
 		GameObject fireShot = spawn(fire, orion.transform.position + Vector3.down * 10f);
 		Assert.True(EngineLoop.RunUntil(delegate { return Vector3.Distance(fireShot.transform.position, collider.transform.position) < 1f; }, 600));
 		orion.SendMessage("OnTriggerEnter", fireShot.GetComponent<Collider>());
 		EngineLoop.Run(2);
 		Assert.True(orion.GetComponent<OrionArmourHandler>().vulnerable);
-		GameObject shot = bullet(damage);
-		shot.name = bulletName;
-		hit(spawn(shot, orion.transform.position + Vector3.down * 10f), collider);
+		hit(spawn(SceneTable.BulletPrefab(bulletName, damage), orion.transform.position + Vector3.down * 10f), collider);
 	}
 
 	[Fact]
 	public void OrionSplitsInTwoAtDeathAndTheExitOpensWhenItsTopHalfDies()
 	{
 		bossLevel();
-		arena();
 		GameObject orion = orionPart(8f, typeof(WalkerMovementCommand), typeof(OrionFastRunController), typeof(RegisterKillableCameraFocusTarget), typeof(OrionSplitEffectsController));
 		orion.GetComponent<RegisterKillableCameraFocusTarget>().optionalFocusObject = orion;
 		GameObject top = orionPart(8f, typeof(OrionTopController), typeof(ArenaBlinkIfNearObjectCommand));
@@ -881,8 +744,7 @@ public class EnemyTests : IDisposable
 		foreach (GameObject end in new[] { head, body[9] })
 		{
 			ShootCommand shoot = end.GetComponent<ShootCommand>();
-			shoot.shootProperties.bullet = bullet(DamageAmount.Small);
-			shoot.shootProperties.bullet.name = "CetusBullet";
+			shoot.shootProperties.bullet = SceneTable.BulletPrefab("CetusBullet", DamageAmount.Small);
 			shoot.shootProperties.bulletSpawnPoint = end;
 		}
 		controller.headTransform = controller.cetusPartToFocusOnTransform = head.transform;
@@ -911,7 +773,6 @@ public class EnemyTests : IDisposable
 	public void CetusRunsItsStatesOpensItsHeadWhenItsBodyIsBrokenAndOpensTheExitOnDeath()
 	{
 		bossLevel();
-		arena();
 		GameObject planet = Prefabs.SceneObject("WaterPlanet", delegate(GameObject gameObject)
 		{
 			gameObject.transform.position = new Vector3(0f, 80f, 0f);
@@ -973,7 +834,7 @@ public class EnemyTests : IDisposable
 		GameObject friend = Prefabs.Make("Friend", typeof(Animator), typeof(MeshRenderer), typeof(HealthAndDamageNew), typeof(FriendController));
 		friend.GetComponent<FriendController>().mainBone = friend;
 		friend.GetComponent<FriendController>().rootTransform = friend.transform;
-		GameObject jail = tagged(Prefabs.Make("Jail", typeof(Animator), typeof(MeshRenderer), typeof(SphereCollider), typeof(HealthAndDamageNew), typeof(JailController)), "Enemy");
+		GameObject jail = tagged(Prefabs.Make("WormholeJail", typeof(Animator), typeof(MeshRenderer), typeof(SphereCollider), typeof(HealthAndDamageNew), typeof(JailController)), "Enemy");
 		jail.GetComponent<HealthAndDamageNew>().health = 4f;
 		jail.GetComponent<JailController>().jailType = JailController.JailType.Floating;
 		jail.GetComponent<JailController>().mainTransform = jail.transform;
@@ -985,13 +846,12 @@ public class EnemyTests : IDisposable
 	public void TheWormholeTravelsThroughItsWavesAndTheExitOpensOnceItsLastJailsAreBroken()
 	{
 		bossLevel();
-		tagged(Prefabs.SceneObject("LevelDetails", null, typeof(ThemeController)), "LevelDetails");
 		GameObject wormhole = Prefabs.Make("Wormhole", typeof(WormholeController));
 		parts(wormhole, wormhole.GetComponent<WormholeController>(), typeof(MeshRenderer), typeof(AudioSource), typeof(WormholeTextureAnimator));
 		wormhole.GetComponent<WormholeController>().bgCylinderTextureAnimator = wormhole.GetComponent<WormholeController>().fogCylinderTextureAnimator = wormhole.GetComponent<WormholeController>().endFunnel.GetComponent<WormholeTextureAnimator>();
 		GameObject attackGroup = Prefabs.Make("AttackGroup", typeof(WaveAttackGroupController));
 		WaveAttackGroupController.WaveAttackGroupItem item = new WaveAttackGroupController.WaveAttackGroupItem();
-		item.prefab = enemyPrefab(4f);
+		item.prefab = SceneTable.EnemyPrefab("Enemy", 4f);
 		item.amountToSpawnRange = new Rangei(2, 2);
 		attackGroup.GetComponent<WaveAttackGroupController>().attackGroupItems = new[] { item };
 		GameObject progressBar = Prefabs.Make("WaveProgressBar", typeof(MeshRenderer), typeof(WaveProgressBarController));
@@ -1040,7 +900,7 @@ public class EnemyTests : IDisposable
 
 		// Once both waves are beaten five jails warp in around the ship; breaking them ends the trip.
 		JailController[] jails = null;
-		Assert.True(EngineLoop.RunUntil(delegate { jails = UnityEngine.Object.FindObjectsOfType<JailController>(); return jails.Length == 5; }, 60 * 8), failures);
+		Assert.True(EngineLoop.RunUntil(delegate { jails = UnityEngine.Object.FindObjectsOfType<JailController>().Where(j => j.name == "WormholeJail(Clone)").ToArray(); return jails.Length == 5; }, 60 * 8), failures);
 		EngineLoop.Run(3);
 		Assert.Empty(warpExits);
 		foreach (JailController caught in jails)

@@ -51,4 +51,21 @@ public static class Game
 		SceneTable.BuildFirstScene();
 		return EngineLoop.RunUntil(SceneTable.TitleScreenShown, 60 * 60);
 	}
+
+	/// <summary>
+	/// Boots, picks save slot 1 and starts a level of the first world (or the tutorial) as the ship
+	/// select does; returns once the ship has warped in and the camera follows it.
+	/// </summary>
+	public static CampaignLevelController StartLevel(GameMode mode, int levelNumber, bool tutorial = false, GameDifficulty difficulty = GameDifficulty.Normal)
+	{
+		Assert.True(BootToTitleScreen());
+		SaveDataManager.SharedInstance.UnloadUserSaveData();
+		SaveDataManager.SharedInstance.LoadUserSaveData(delegate(Exception e) { Assert.Null(e); });
+		SaveDataManager.SharedInstance.SetCurrentSaveSlot(0);
+		GameStateManager.SharedInstance.currentGameMode = mode;
+		WorldManager worlds = GameManager.SharedInstance.worldManager;
+		GameManager.SharedInstance.StartGame(new CampaignLaunchOptions(tutorial ? worlds.tutorialWorld : worlds.worlds[0], GameManager.SharedInstance.shipManager.ships[0], difficulty, levelNumber));
+		Assert.True(EngineLoop.RunUntil(delegate { return Application.loadedLevelName == "Level" && GameObject.FindWithTag("CameraMount").GetComponent<CameraFollow>().following; }, 60 * 60));
+		return GameObject.FindWithTag("CampaignLevel").GetComponent<CampaignLevelController>();
+	}
 }

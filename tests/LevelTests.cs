@@ -32,25 +32,6 @@ public class LevelTests : IDisposable
 		}
 	}
 
-	/// <summary>
-	/// Boots, picks save slot 1 and starts a level of the first world (or the tutorial); returns once the ship has warped in
-	/// and the camera follows it. Errors of the boot (other scenes) are not this level's.
-	/// </summary>
-	private CampaignLevelController startLevel(GameMode mode, int levelNumber, bool tutorial = false)
-	{
-		Assert.True(Game.BootToTitleScreen());
-		errors.Clear();
-		SaveDataManager.SharedInstance.UnloadUserSaveData();
-		SaveDataManager.SharedInstance.LoadUserSaveData(delegate(Exception e) { Assert.Null(e); });
-		SaveDataManager.SharedInstance.SetCurrentSaveSlot(0);
-		GameStateManager.SharedInstance.currentGameMode = mode;
-		WorldManager worlds = GameManager.SharedInstance.worldManager;
-		World world = tutorial ? worlds.tutorialWorld : worlds.worlds[0];
-		GameManager.SharedInstance.StartGame(new CampaignLaunchOptions(world, GameManager.SharedInstance.shipManager.ships[0], GameDifficulty.Normal, levelNumber));
-		Assert.True(EngineLoop.RunUntil(delegate { return Application.loadedLevelName == "Level" && GameObject.FindWithTag("CameraMount").GetComponent<CameraFollow>().following; }, 60 * 60));
-		return GameObject.FindWithTag("CampaignLevel").GetComponent<CampaignLevelController>();
-	}
-
 	private static GameObject ship()
 	{
 		return GameObject.FindWithTag("Ship");
@@ -106,7 +87,7 @@ public class LevelTests : IDisposable
 	[Fact]
 	public void StartsTheLaidOutLevelWithThePlayersAboardTheShipAtTheStartTile()
 	{
-		CampaignLevelController level = startLevel(GameMode.Mode1P, 1);
+		CampaignLevelController level = Game.StartLevel(GameMode.Mode1P, 1);
 
 		GameObject startTile = tileWith<BasicStartTile>(level);
 		Assert.Equal(new[] { startTile.GetComponent<LevelTileProperties>().tilePosition }, level.startTilePositions);
@@ -126,11 +107,15 @@ public class LevelTests : IDisposable
 	[Fact]
 	public void EnemiesComeFromTheSpawnLordTheSpawnersAndTheJailWaves()
 	{
-		startLevel(GameMode.Mode2P, 1);
+		Game.StartLevel(GameMode.Mode2P, 1);
 
 		int shooters = count("Shooter");
 		EngineLoop.Run(5 * 60);
 		Assert.True(count("Shooter") > shooters, "the spawn lord spends its danger points");
+		// A Shooter acts: it charges at the ship and fires.
+		Rigidbody shooter = GameObject.Find("Shooter(Clone)").GetComponent<Rigidbody>();
+		Assert.True(EngineLoop.RunUntil(delegate { return shooter.velocity.magnitude > 29f; }, 3 * 60));
+		Assert.True(EngineLoop.RunUntil(delegate { return count("ShooterBullet") > 0; }, 3 * 60));
 
 		// A layout spawner's group comes where it stands, when the ship reaches it.
 		EnemySpawnerController spawner = UnityEngine.Object.FindObjectsOfType<EnemySpawnerController>().First();
@@ -152,7 +137,7 @@ public class LevelTests : IDisposable
 	[Fact]
 	public void RescuingTheRequiredFriendsBringsTheExitGuardsAndOpensTheWarpExitThatEndsTheLevelWithTheSave()
 	{
-		CampaignLevelController level = startLevel(GameMode.Mode2P, 1);
+		CampaignLevelController level = Game.StartLevel(GameMode.Mode2P, 1);
 		List<int> acquired = new List<int>();
 		EventManager.SharedInstance.AddListener<MacGuffinAcquiredEvent>(delegate(MacGuffinAcquiredEvent e) { acquired.Add(e.totalNumberOfMacGuffinsAcquired); });
 
@@ -175,11 +160,14 @@ public class LevelTests : IDisposable
 	[Fact]
 	public void DestroyingTheShipRestartsTheLevel()
 	{
-		CampaignLevelController level = startLevel(GameMode.Mode2P, 2);
+		CampaignLevelController level = Game.StartLevel(GameMode.Mode2P, 2);
 		List<string> events = new List<string>();
 		EventManager.SharedInstance.AddListener<ShipWillDestroyEvent>(delegate(ShipWillDestroyEvent e) { events.Add("will destroy"); });
 		EventManager.SharedInstance.AddListener<ShipDestroyedEvent>(delegate(ShipDestroyedEvent e) { events.Add("destroyed"); });
 
+		// An enemy spawned in the frame the ship dies would find no ship to aim at in its Start.
+		GameObject.FindWithTag("SpawnLord").SetActive(false);
+		EngineLoop.Step();
 		ship().GetComponent<HealthAndDamageNew>().Damage(1000f, null);
 		Assert.Equal(new[] { "will destroy", "destroyed" }, events);
 		Assert.True(EngineLoop.RunUntil(delegate { return Game.Scenes.Count(delegate(string s) { return s == "Level"; }) == 2 && GameObject.FindWithTag("CameraMount").GetComponent<CameraFollow>().following; }, 60 * 60));
@@ -229,7 +217,7 @@ public class LevelTests : IDisposable
 	{
 		// The world's last level completes the world, clears the resume data and shows the
 		// campaign complete screen.
-		CampaignLevelController level = startLevel(GameMode.Mode2P, 5);
+		CampaignLevelController level = Game.StartLevel(GameMode.Mode2P, 5);
 		rescueFriends();
 		SaveSlot saved = finishLevel("MissionComplete");
 		Assert.True(saved.campaignData.GetWorldData(WorldManager.UrsaMajorPrefix).normalCompletionData.completed);
@@ -237,7 +225,7 @@ public class LevelTests : IDisposable
 		Assert.True(MissionCompleteManager.SharedSceneInstance.campaignCompleteUI.activeSelf);
 
 		// The tutorial only marks itself complete and goes back to the campaign select menu.
-		startLevel(GameMode.Mode2P, 1, true);
+		Game.StartLevel(GameMode.Mode2P, 1, true);
 		rescueFriends();
 		saved = finishLevel("CampaignSelectMenu");
 		Assert.True(saved.globalData.tutorialComplete);

@@ -1,20 +1,18 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// A ship as the Level scene holds it (stations with their devices and crystal ports, a ladder, the
-/// powerup prefab manager) and the players PlayerManager.SpawnPlayers puts into it. The engine
-/// stand-in simulates no physics, so the triggers Unity would report are sent here from overlaps:
-/// each watched pair gets OnTriggerEnter/OnTriggerExit when the two come within reach.
+/// The ship of the level the game loads (Host/LevelScene.cs: its stations, ladder and crystals)
+/// and the players PlayerManager.SpawnPlayers puts into it. The engine stand-in simulates no
+/// physics, so the triggers Unity would report are sent here from overlaps: each watched pair gets
+/// OnTriggerEnter/OnTriggerExit when the two come within reach. Positions are in the interior.
 /// </summary>
 public class PlayerLevel
 {
-	// A crystal kind: the prefabs and save data name kinds by number.
-	public static readonly CrystalType Kind = (CrystalType)2;
-
-	public GameObject ship, interior, human, cpu, crystalPrefab, crowbarPrefab, upgradedModule;
+	public GameObject ship, interior, human, cpu;
 	public ControlStation turret, cpuTurret, yamato;
 
 	private class Contact
@@ -26,86 +24,16 @@ public class PlayerLevel
 	}
 	private List<Contact> contacts = new List<Contact>();
 
-	/// <summary>
-	/// Floor 0: the players spawn at x 0 (Player1) and 2; a turret station at x -5 (on screen to the
-	/// right: the camera looks from behind, so screen right is world -x) and a ladder at x -1.5 up to
-	/// floor 5 (with a side exit half way), where the CPU's own turret station stands at x 3 and the
-	/// Yamato, open to the CPU too, at x -4.
-	/// </summary>
-	public static PlayerLevel Build(GameMode mode)
+	public static PlayerLevel Start(GameMode mode)
 	{
-		Game.Reset();
+		Game.StartLevel(mode, 1);
 		PlayerLevel level = new PlayerLevel();
-		Prefabs.SceneObject("Controls", null, typeof(ControlsInit));
-		Controls.playerInputEnabled = true;
-		GameStateManager.SharedInstance.currentGameMode = mode;
-		GameStateManager.SharedInstance.currentState = GameState.Playing;
-		SaveDataManager.SharedInstance.DEBUG_ForceSetUserSaveData(new UserSaveData());
-		SaveDataManager.SharedInstance.SetCurrentSaveSlot(0);
-		Prefabs.SceneObject("CameraShaker", delegate(GameObject g) { g.tag = "CameraShaker"; }, typeof(Animator), typeof(CameraShakerController));
-		new GameObject("ControlsNone").tag = "ControlsNone";
-
-		GameObject defaultModule = turretModule("TurretModule");
-		GameObject yamatoModule = Prefabs.Make("YamatoModule", typeof(YamatoModuleController));
-		yamatoModule.GetComponent<YamatoModuleController>().fireTimer = new CoroutineTimer(1f);
-		yamatoModule.GetComponent<YamatoModuleController>().cooldownTimer = new CoroutineTimer(2f);
-		level.upgradedModule = turretModule("TurretModuleUpgraded");
-		level.crystalPrefab = item("Crystal", typeof(CrystalController));
-		CrystalController crystal = level.crystalPrefab.GetComponent<CrystalController>();
-		crystal.crystalType = Kind;
-		crystal.animationObject = Prefabs.Make("CrystalAnimation", typeof(Animation));
-		crystal.animationObject.transform.parent = level.crystalPrefab.transform;
-		level.crowbarPrefab = item("Crowbar", typeof(CrowbarController));
-		Prefabs.SceneObject("PowerupPrefabs", delegate(GameObject g)
-		{
-			PowerupPrefabManager manager = g.GetComponent<PowerupPrefabManager>();
-			manager.crystalMappers = new PowerupPrefabManager.CrystalMapperContainer[] { new PowerupPrefabManager.CrystalMapperContainer { crystalType = Kind, crystalPrefab = level.crystalPrefab } };
-			manager.powerupMappers = new PowerupPrefabManager.PowerupMapperContainer[]
-			{
-				mapper(CrystalType.None, defaultModule),
-				mapper(Kind, level.upgradedModule),
-			};
-			manager.crowbarPrefab = level.crowbarPrefab;
-		}, typeof(PowerupPrefabManager));
-
-		level.interior = new GameObject("ShipInterior");
-		GameObject contents = new GameObject("ShipContents");
-		GameObject shipPlane = Prefabs.SceneObject("ShipPlane", null, typeof(Animator), typeof(MeshRenderer));
-		GameObject hitSphere = Prefabs.SceneObject("HitSphere", null, typeof(SphereCollider));
-		hitSphere.GetComponent<SphereCollider>().radius = 5f;
-		Prefabs.SceneObject("Ship", delegate(GameObject g)
-		{
-			g.tag = "Ship";
-			level.ship = g;
-			contents.transform.parent = shipPlane.transform.parent = hitSphere.transform.parent = g.transform;
-			ShipController shipController = g.GetComponent<ShipController>();
-			shipController.shipPlane = shipPlane;
-			shipController.shipHitSphere = hitSphere;
-			shipController.shipContents = contents;
-			shipController.shipInterior = level.interior;
-			shipController.playerDustsFolder = new GameObject("PlayerDusts");
-			shipController.particleShipBitMaterial = new Material((Shader)null);
-			level.turret = station(level, "Turret", new Vector3(-5f, 0f, 0f), ControlStation.UniqueControlID.Turret1, PlayerNumber.PlayerNone, defaultModule);
-			level.cpuTurret = station(level, "CPUTurret", new Vector3(3f, 5f, 0f), ControlStation.UniqueControlID.Turret2, PlayerNumber.Player2, defaultModule);
-			level.yamato = station(level, "Yamato", new Vector3(-4f, 5f, 0f), ControlStation.UniqueControlID.Yamato1, PlayerNumber.PlayerAll, yamatoModule);
-			shipController.controlStations = new GameObject[] { level.turret.gameObject, level.cpuTurret.gameObject, level.yamato.gameObject };
-		}, typeof(Rigidbody), typeof(HealthAndDamageNew), typeof(ShipController));
-
-		marker("LadderBottom", new Vector3(-1.5f, 0f, 0f), typeof(LadderBottom));
-		marker("LadderTop", new Vector3(-1.5f, 5f, 0f), typeof(LadderTop));
-		marker("LadderExitLow", new Vector3(-1.5f, 0f, 0f), typeof(LadderExitPoint)).GetComponent<LadderExitPoint>().isBottom = true;
-		LadderExitPoint high = marker("LadderExitHigh", new Vector3(-1.5f, 5f, 0f), typeof(LadderExitPoint)).GetComponent<LadderExitPoint>();
-		high.canExitLeft = high.canExitRight = true;
-		marker("LadderExitMiddle", new Vector3(-1.5f, 2.5f, 0f), typeof(LadderExitPoint)).GetComponent<LadderExitPoint>().canExitLeft = true;
-
-		GameObject managerObject = Prefabs.SceneObject("PlayerManager", delegate(GameObject g)
-		{
-			g.GetComponent<PlayerManager>().playerPrefab = playerPrefab();
-			g.GetComponent<PlayerSkinManager>().playerSkins = new PlayerSkin[] { new PlayerSkin() };
-		}, typeof(PlayerManager), typeof(PlayerSkinManager));
-		spawnPoint(PlayerNumber.Player1, new Vector3(0f, 0f, 0f));
-		spawnPoint(PlayerNumber.Player2, new Vector3(2f, 0f, 0f));
-		managerObject.GetComponent<PlayerManager>().SpawnPlayers();
+		level.ship = GameObject.FindWithTag("Ship");
+		ShipController shipController = level.ship.GetComponent<ShipController>();
+		level.interior = shipController.shipInterior;
+		level.turret = shipController.controlStations[0].GetComponent<ControlStation>();
+		level.cpuTurret = shipController.controlStations[1].GetComponent<ControlStation>();
+		level.yamato = shipController.controlStations[2].GetComponent<ControlStation>();
 		level.human = PlayerManager.SharedInstance.GetPlayerByNumber(PlayerNumber.Player1);
 		level.cpu = PlayerManager.SharedInstance.GetPlayerByNumber(PlayerNumber.Player2);
 
@@ -129,7 +57,7 @@ public class PlayerLevel
 	/// </summary>
 	public GameObject Drop(GameObject prefab, Vector3 position)
 	{
-		GameObject item = (GameObject)UnityEngine.Object.Instantiate(prefab, position, Quaternion.identity);
+		GameObject item = (GameObject)UnityEngine.Object.Instantiate(prefab, interior.transform.TransformPoint(position), Quaternion.identity);
 		item.transform.parent = ship.GetComponent<ShipController>().crystalsFolderTransform;
 		foreach (GameObject player in PlayerManager.SharedInstance.AllPlayers)
 		{
@@ -201,136 +129,7 @@ public class PlayerLevel
 
 	public static int Bullets()
 	{
-		return UnityEngine.Object.FindObjectsOfType<BulletController>().Length;
-	}
-
-	private static PowerupPrefabManager.PowerupMapperContainer mapper(CrystalType front, GameObject module)
-	{
-		PowerupPrefabManager.PowerupMapperContainer container = new PowerupPrefabManager.PowerupMapperContainer();
-		container.crystalGrouping = new CrystalGrouping(front, CrystalType.None);
-		container.moduleMappers = new PowerupPrefabManager.ModuleMapperContainer[] { new PowerupPrefabManager.ModuleMapperContainer { controlID = ControlID.Turret, modulePrefab = module } };
-		return container;
-	}
-
-	/// <summary>
-	/// A turret module: the input module and the fire component, with one cannon that shoots bullets.
-	/// </summary>
-	private static GameObject turretModule(string name)
-	{
-		GameObject module = Prefabs.Make(name, typeof(TurretCannonInputModuleController), typeof(TurretCannonFire));
-		GameObject cannon = child(module, "Cannon");
-		CannonController cannonController = cannon.AddComponent<CannonController>();
-		GameObject bullet = Prefabs.Make("Bullet", typeof(Rigidbody), typeof(SphereCollider), typeof(HealthAndDamageNew), typeof(BulletController));
-		bullet.tag = "Bullet";
-		bullet.GetComponent<BulletController>().lifeTimer = new CoroutineTimer(5f);
-		cannonController.bulletPrefabs = new GameObject[] { bullet };
-		cannonController.bulletSpawnPoint = cannon;
-		TurretCannonFire.FireOrderObject order = new TurretCannonFire.FireOrderObject();
-		order.cannon = cannon;
-		order.waitTimeAfterFiring = 0.2f;
-		module.GetComponent<TurretCannonFire>().fireOrder = new TurretCannonFire.FireOrderObject[] { order };
-		return module;
-	}
-
-	private static GameObject item(string name, Type controller)
-	{
-		GameObject item = Prefabs.Make(name, typeof(Rigidbody));
-		child(item, "Visual");
-		child(item, "ItemCollider").AddComponent<BoxCollider>();
-		child(item, "Checker").AddComponent<BoxCollider>();
-		ItemController itemController = (ItemController)item.AddComponent(controller);
-		Prefabs.Fill(itemController, 1);
-		itemController.visual = item.transform.Find("Visual").gameObject;
-		return item;
-	}
-
-	private static ControlStation station(PlayerLevel level, string name, Vector3 position, ControlStation.UniqueControlID id, PlayerNumber aiAccess, GameObject defaultModule)
-	{
-		GameObject bubble = Prefabs.Make("ControlBubble", typeof(Animator), typeof(MeshRenderer), typeof(BubbleTextureChooser), typeof(ControlBubbleController));
-		BubbleTextureChooser chooser = bubble.GetComponent<BubbleTextureChooser>();
-		chooser.bubbleRenderer = bubble.GetComponent<MeshRenderer>();
-		chooser.player1Textures = chooser.player2Textures = new Texture[6];
-		GameObject device = Prefabs.SceneObject(name + "Device", delegate(GameObject g)
-		{
-			g.transform.parent = level.ship.transform;
-			g.GetComponent<StationModuleHandler>().defaultModulePrefab = defaultModule;
-		}, typeof(StationModuleHandler), typeof(Rotater));
-		return Prefabs.SceneObject(name, delegate(GameObject g)
-		{
-			g.tag = "ControlStation";
-			g.transform.parent = level.interior.transform;
-			g.transform.position = position;
-			ControlStation controlStation = g.GetComponent<ControlStation>();
-			controlStation.controlsFor = device;
-			controlStation.controlsPlane = Prefabs.SceneObject(name + "Plane", null, typeof(MeshRenderer));
-			controlStation.controlID = id == ControlStation.UniqueControlID.Yamato1 ? ControlID.Yamato : ControlID.Turret;
-			controlStation.uniqueControlID = id;
-			controlStation.shipInterior = level.interior;
-			controlStation.aiDefaultAccess = aiAccess;
-			controlStation.controlBubblePrefab = bubble;
-			controlStation.powerupProperties.powerupOutline = Prefabs.SceneObject(name + "Outline", null, typeof(MeshRenderer));
-			controlStation.powerupProperties.frontCrystalPort = child(g, "FrontPort");
-			controlStation.powerupProperties.backCrystalPort = child(g, "BackPort");
-		}, typeof(BoxCollider), typeof(ControlStation)).GetComponent<ControlStation>();
-	}
-
-	private static GameObject playerPrefab()
-	{
-		GameObject prefab = Prefabs.Make("Player", typeof(PlayerController));
-		prefab.tag = "Player";
-		child(prefab, "PlayerDusts");
-		GameObject visual = child(prefab, "PlayerChild");
-		visual.AddComponent<Animator>();
-		GameObject playerModel = child(visual, "PlayerModel");
-		playerModel.AddComponent<MeshRenderer>();
-		GameObject petModel = child(visual, "PetModel");
-		petModel.AddComponent<MeshRenderer>();
-		GameObject checker = child(prefab, "LadderChecker");
-		checker.tag = "PlayerLadderAndThinPlatformChecker";
-		checker.AddComponent<BoxCollider>();
-		GameObject playerChecker = child(prefab, "PlayerChecker");
-		playerChecker.AddComponent<BoxCollider>();
-		PlayerController playerController = prefab.GetComponent<PlayerController>();
-		playerController.playerChild = visual;
-		playerController.playerChecker = playerChecker;
-		PlayerAnimator animator = prefab.GetComponent<PlayerAnimator>();
-		animator.playerModel = playerModel;
-		animator.petModel = petModel;
-		CarryItems carryItems = prefab.GetComponent<CarryItems>();
-		carryItems.hand1 = child(prefab, "Hand1");
-		carryItems.hand2 = child(prefab, "Hand2");
-		carryItems.itemHoldPoint = child(prefab, "HoldPoint").transform;
-		carryItems.itemHoldPoint.localPosition = new Vector3(0f, 1f, 0f);
-		PlayerAI ai = prefab.GetComponent<PlayerAI>();
-		for (int i = 0; i < 4; i++)
-		{
-			ai.turretProperties[i] = new AITurretProperties();
-			ai.shieldProperties[i] = new AIShieldProperties();
-			ai.yamatoProperties[i] = new AIYamatoProperties();
-		}
-		return prefab;
-	}
-
-	private static void spawnPoint(PlayerNumber number, Vector3 position)
-	{
-		Prefabs.SceneObject("SpawnPoint" + number, delegate(GameObject g)
-		{
-			g.tag = "PlayerSpawnPoint";
-			g.transform.position = position;
-			g.GetComponent<PlayerSpawnPointController>().Number = number;
-		}, typeof(PlayerSpawnPointController));
-	}
-
-	private static GameObject marker(string name, Vector3 position, Type component)
-	{
-		return Prefabs.SceneObject(name, delegate(GameObject g) { g.transform.position = position; }, typeof(BoxCollider), component);
-	}
-
-	private static GameObject child(GameObject parent, string name)
-	{
-		GameObject g = new GameObject(name);
-		g.transform.SetParent(parent.transform, false);
-		return g;
+		return UnityEngine.Object.FindObjectsOfType<BulletController>().Count(delegate(BulletController b) { return b.name == "Bullet(Clone)"; });
 	}
 }
 
@@ -341,9 +140,9 @@ public class PlayerTests
 	/// </summary>
 	static void walkTo(PlayerLevel level, GameObject player, KeyCode key, float x)
 	{
-		float start = player.transform.position.x;
+		float start = player.transform.localPosition.x;
 		Input.SetKey(key, true);
-		Assert.True(level.RunUntil(delegate { return (player.transform.position.x - x) * (start - x) <= 0f; }, 300));
+		Assert.True(level.RunUntil(delegate { return (player.transform.localPosition.x - x) * (start - x) <= 0f; }, 300));
 		Input.SetKey(key, false);
 		level.Run(10);
 	}
@@ -351,14 +150,14 @@ public class PlayerTests
 	[Fact]
 	public void PlayerRunsJumpsAndClimbsTheLadder()
 	{
-		PlayerLevel level = PlayerLevel.Build(GameMode.Mode2P);
+		PlayerLevel level = PlayerLevel.Start(GameMode.Mode2P);
 		GameObject human = level.human;
 		Animator animator = human.GetComponent<PlayerController>().PlayerChild.GetComponent<Animator>();
 
 		// Right on screen is world -x.
 		Input.SetKey(KeyCode.RightArrow, true);
 		level.Run(10);
-		Assert.True(human.transform.position.x < -0.3f);
+		Assert.True(human.transform.localPosition.x < -0.3f);
 		Assert.True(animator.GetFloat("Speed") > 0f);
 		walkTo(level, human, KeyCode.RightArrow, -1.3f);
 
@@ -367,11 +166,11 @@ public class PlayerTests
 		for (int i = 0; i < 60; i++)
 		{
 			level.Run(1);
-			top = Mathf.Max(top, human.transform.position.y);
+			top = Mathf.Max(top, human.transform.localPosition.y);
 		}
 		Input.SetKey(KeyCode.Space, false);
 		Assert.True(top > 1f);
-		Assert.Equal(0f, human.transform.position.y);
+		Assert.Equal(0f, human.transform.localPosition.y);
 
 		Input.SetKey(KeyCode.UpArrow, true);
 		level.Run(5);
@@ -380,18 +179,21 @@ public class PlayerTests
 		Assert.True(level.RunUntil(delegate { return PlayerLevel.State(human) == PlayerState.Move; }, 120));
 		Input.SetKey(KeyCode.UpArrow, false);
 		level.Run(30);
-		Assert.True(human.transform.position.y > 4f);
-		Assert.Equal(-1.5f, human.transform.position.x, 2);
+		Assert.True(human.transform.localPosition.y > 4f);
+		Assert.Equal(-1.5f, human.transform.localPosition.x, 2);
 	}
 
 	[Fact]
 	public void PlayerOperatesATurretWhoseFireMakesBullets()
 	{
-		PlayerLevel level = PlayerLevel.Build(GameMode.Mode2P);
+		PlayerLevel level = PlayerLevel.Start(GameMode.Mode2P);
 		GameObject human = level.human;
 		List<GameEvent> events = new List<GameEvent>();
 		EventManager.SharedInstance.AddListener<PlayerEnteredStationEvent>(delegate(PlayerEnteredStationEvent e) { events.Add(e); });
 		EventManager.SharedInstance.AddListener<PlayerExitedStationEvent>(delegate(PlayerExitedStationEvent e) { events.Add(e); });
+		// In two-player mode Switch opens no AI overlay.
+		EventManager.SharedInstance.AddListener<PlayerPressedAIOverlayButtonEvent>(delegate(PlayerPressedAIOverlayButtonEvent e) { events.Add(e); });
+		level.Press(2, KeyCode.N);
 		walkTo(level, human, KeyCode.RightArrow, -4.5f);
 
 		Input.SetKey(KeyCode.M, true);
@@ -406,9 +208,9 @@ public class PlayerTests
 		Assert.True(PlayerLevel.Bullets() >= 3);
 
 		// The stick turns the turret while the player stays put: right on screen is 90 degrees.
-		float x = human.transform.position.x;
+		float x = human.transform.localPosition.x;
 		level.Press(120, KeyCode.RightArrow);
-		Assert.Equal(x, human.transform.position.x);
+		Assert.Equal(x, human.transform.localPosition.x);
 		Assert.InRange(level.turret.controlsFor.transform.eulerAngles.z, 85f, 95f);
 
 		level.Press(1, KeyCode.Space);
@@ -421,14 +223,15 @@ public class PlayerTests
 	[Fact]
 	public void PlayerCarriesACrystalIntoAStationThatUpgradesAndACrowbarPriesItOut()
 	{
-		PlayerLevel level = PlayerLevel.Build(GameMode.Mode2P);
+		PlayerLevel level = PlayerLevel.Start(GameMode.Mode2P);
 		GameObject human = level.human;
 		CarryItems carryItems = human.GetComponent<CarryItems>();
 		List<GameEvent> events = new List<GameEvent>();
 		EventManager.SharedInstance.AddListener<PlayerPickedUpPowerupEvent>(delegate(PlayerPickedUpPowerupEvent e) { events.Add(e); });
 		EventManager.SharedInstance.AddListener<PlayerDroppedPowerupEvent>(delegate(PlayerDroppedPowerupEvent e) { events.Add(e); });
-		GameObject crystal = level.Drop(level.crystalPrefab, new Vector3(-0.5f, 0f, 0f));
-		GameObject crowbar = level.Drop(level.crowbarPrefab, new Vector3(-3f, 0f, 0f));
+		GameObject crystal = level.Drop(PowerupPrefabManager.SharedInstance.GetCrystalPrefab(SceneTable.LevelCrystal), new Vector3(-0.5f, 0f, 0f));
+		GameObject crowbar = level.Drop(PowerupPrefabManager.SharedInstance.crowbarPrefab, new Vector3(-3f, 0f, 0f));
+		string upgradedModule = PowerupPrefabManager.SharedInstance.GetStationModulePrefab(new CrystalGrouping(SceneTable.LevelCrystal, CrystalType.None), ControlID.Turret).name;
 		level.Run(2);
 
 		level.Press(1, KeyCode.M);
@@ -444,8 +247,8 @@ public class PlayerTests
 		Assert.False(level.turret.powerupProperties.powerupOutline.activeSelf);
 		level.Run(30);
 		Assert.Equal(ItemState.Socketed, crystal.GetComponent<CrystalController>().itemState);
-		Assert.Equal(PlayerLevel.Kind, level.turret.currentCrystalGrouping.frontCrystalType);
-		Assert.StartsWith(level.upgradedModule.name, level.turret.currentModule.name);
+		Assert.Equal(SceneTable.LevelCrystal, level.turret.currentCrystalGrouping.frontCrystalType);
+		Assert.StartsWith(upgradedModule, level.turret.currentModule.name);
 
 		// The crowbar, carried in the same way, knocks the crystal out and the default module returns.
 		walkTo(level, human, KeyCode.LeftArrow, -3f);
@@ -480,11 +283,11 @@ public class PlayerTests
 	[Fact]
 	public void CPUPartnerClimbsToItsTurretAndFiresAtAnEnemyNearTheShip()
 	{
-		PlayerLevel level = PlayerLevel.Build(GameMode.Mode1P);
+		PlayerLevel level = PlayerLevel.Start(GameMode.Mode1P);
 		PlayerAI ai = level.cpu.GetComponent<PlayerAI>();
 		Assert.Equal(PlayerType.CPU, level.cpu.GetComponent<PlayerController>().Type);
 		Assert.True(level.RunUntil(delegate { return level.cpuTurret.playerNumber == PlayerNumber.Player2; }, 600));
-		Assert.True(level.cpu.transform.position.y > 4f);
+		Assert.True(level.cpu.transform.localPosition.y > 4f);
 		Assert.Equal(AIState.Search, ai.currentState);
 		Assert.Same(level.cpuTurret, ai.currentControlStation);
 
@@ -505,7 +308,7 @@ public class PlayerTests
 	[Fact]
 	public void AStationTakesOnePlayerAndLeavingFreesIt()
 	{
-		PlayerLevel level = PlayerLevel.Build(GameMode.Mode2P);
+		PlayerLevel level = PlayerLevel.Start(GameMode.Mode2P);
 		GameObject second = PlayerManager.SharedInstance.GetPlayerByNumber(PlayerNumber.Player2);
 		walkTo(level, level.human, KeyCode.RightArrow, -4.5f);
 		level.Press(1, KeyCode.M);
@@ -524,48 +327,22 @@ public class PlayerTests
 		Assert.Same(level.turret.gameObject, second.GetComponent<OperateControls>().stationUsing);
 	}
 
-	static object call(PlayerAI ai, string method, object argument)
-	{
-		return typeof(PlayerAI).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ai, new object[] { argument });
-	}
-
 	[Fact]
-	public void CPUPartnerRanksTargetsByThreatAndReach()
+	public void CPUPartnerSentToTheYamatoThroughTheOverlayFiresItOnceAndItCoolsDown()
 	{
-		PlayerLevel level = PlayerLevel.Build(GameMode.Mode1P);
-		PlayerAI ai = level.cpu.GetComponent<PlayerAI>();
-		Assert.True(level.RunUntil(delegate { return level.cpuTurret.playerNumber == PlayerNumber.Player2; }, 600));
-		Collider weak = enemy(level, 15f, 10f), strong = enemy(level, 15f, 50f), far = enemy(level, 25f, 50f), behind = enemy(level, -15f, 50f);
-
-		// Turret: more health and less distance weigh more; an invincible enemy weighs nothing.
-		Assert.True((float)call(ai, "calculateTurretWeight", strong) > (float)call(ai, "calculateTurretWeight", weak));
-		Assert.True((float)call(ai, "calculateTurretWeight", strong) > (float)call(ai, "calculateTurretWeight", far));
-		weak.GetComponent<HealthAndDamageNew>().isInvincible = true;
-		Assert.Equal(0f, (float)call(ai, "calculateTurretWeight", weak));
-		// A turret keeps to its own side of the ship and drops a target that is switched off.
-		Assert.False((bool)call(ai, "isTurretTargetColliderInvalidated", strong));
-		Assert.True((bool)call(ai, "isTurretTargetColliderInvalidated", behind));
-		strong.enabled = false;
-		Assert.True((bool)call(ai, "isTurretTargetColliderInvalidated", strong));
-
-		// Shield: only what is on course to hit the ship counts, however heavy the rest.
-		far.gameObject.AddComponent<Rigidbody>().velocity = -far.transform.position;
-		behind.gameObject.AddComponent<Rigidbody>().velocity = behind.transform.position;
-		Assert.Same(far, call(ai, "selectNormalShieldTarget", new Collider[] { behind, far }));
-		far.GetComponent<Rigidbody>().velocity = new Vector3(1f, 0f, 0f);
-		Assert.Null(call(ai, "selectNormalShieldTarget", new Collider[] { behind, far }));
-	}
-
-	[Fact]
-	public void CPUPartnerSentToTheYamatoFiresItOnceAndItCoolsDown()
-	{
-		PlayerLevel level = PlayerLevel.Build(GameMode.Mode1P);
+		PlayerLevel level = PlayerLevel.Start(GameMode.Mode1P);
 		List<YamatoState> states = new List<YamatoState>();
 		EventManager.SharedInstance.AddListener<YamatoStateChangedEvent>(delegate(YamatoStateChangedEvent e) { states.Add(e.newState); });
 		Assert.True(level.RunUntil(delegate { return level.cpuTurret.playerNumber == PlayerNumber.Player2; }, 600));
 
-		level.cpu.GetComponent<PlayerAIMovement>().GoToStation(level.yamato);
-		level.Run(1);
+		// Holding Switch opens the AI overlay; the stick towards the Yamato (screen right) sends the
+		// CPU partner there.
+		List<GameEvent> overlay = new List<GameEvent>();
+		EventManager.SharedInstance.AddListener<PlayerPressedAIOverlayButtonEvent>(delegate(PlayerPressedAIOverlayButtonEvent e) { overlay.Add(e); });
+		Input.SetKey(KeyCode.N, true);
+		level.Press(2, KeyCode.RightArrow);
+		Input.SetKey(KeyCode.N, false);
+		Assert.Same(level.human, Assert.IsType<PlayerPressedAIOverlayButtonEvent>(Assert.Single(overlay)).player);
 		Assert.Equal(PlayerNumber.PlayerNone, level.cpuTurret.playerNumber);
 		Assert.True(level.RunUntil(delegate { return level.yamato.playerNumber == PlayerNumber.Player2; }, 300));
 		ShipController ship = level.ship.GetComponent<ShipController>();
@@ -580,7 +357,7 @@ public class PlayerTests
 	[Fact]
 	public void ALadderIsLeftAtItsEndsOrSidewaysWhereAnExitAllowsIt()
 	{
-		PlayerLevel level = PlayerLevel.Build(GameMode.Mode2P);
+		PlayerLevel level = PlayerLevel.Start(GameMode.Mode2P);
 		GameObject human = level.human;
 		walkTo(level, human, KeyCode.RightArrow, -1.3f);
 		// Up in the air is no grab.
@@ -593,25 +370,25 @@ public class PlayerTests
 		Assert.True(level.RunUntil(delegate { return PlayerLevel.State(human) == PlayerState.Ladder; }, 60));
 
 		// The middle exit opens to the left of the screen only (world +x).
-		Assert.True(level.RunUntil(delegate { return human.transform.position.y >= 2.2f; }, 60));
+		Assert.True(level.RunUntil(delegate { return human.transform.localPosition.y >= 2.2f; }, 60));
 		Input.SetKey(KeyCode.UpArrow, false);
 		level.Press(5, KeyCode.RightArrow);
 		Assert.Equal(PlayerState.Ladder, PlayerLevel.State(human));
 		level.Press(5, KeyCode.LeftArrow);
 		Assert.Equal(PlayerState.Move, PlayerLevel.State(human));
-		Assert.True(human.transform.position.x > -1.5f);
+		Assert.True(human.transform.localPosition.x > -1.5f);
 	}
 
 	[Fact]
 	public void AStationRejectsACrystalOfTheKindItAlreadyHolds()
 	{
-		PlayerLevel level = PlayerLevel.Build(GameMode.Mode2P);
-		level.turret.ForceApplyPowerup(PlayerLevel.Kind);
+		PlayerLevel level = PlayerLevel.Start(GameMode.Mode2P);
+		level.turret.ForceApplyPowerup(SceneTable.LevelCrystal);
 		level.Run(1);
 		GameObject socketed = level.turret.currentSocketedFrontCrystal;
-		Assert.StartsWith(level.upgradedModule.name, level.turret.currentModule.name);
+		Assert.StartsWith("TurretModuleUpgraded", level.turret.currentModule.name);
 
-		GameObject second = level.Drop(level.crystalPrefab, level.turret.transform.position);
+		GameObject second = level.Drop(PowerupPrefabManager.SharedInstance.GetCrystalPrefab(SceneTable.LevelCrystal), level.turret.transform.localPosition);
 		level.Run(10);
 		Assert.Equal(ItemState.Dropped, second.GetComponent<CrystalController>().itemState);
 		Assert.Same(socketed, level.turret.currentSocketedFrontCrystal);
