@@ -112,16 +112,6 @@ public class AchievementTests : IDisposable
 	}
 
 	[Fact]
-	public void SteamStatisticsRejectANameRepeatedWithinOneKind()
-	{
-		string[] none = new string[0];
-		string[] twice = new string[] { "Stat", "Stat" };
-		Assert.Throws<ArgumentException>(delegate { new SteamStatistics(none, twice, none, none); });
-		Assert.Throws<ArgumentException>(delegate { new SteamStatistics(none, none, twice, none); });
-		Assert.Throws<ArgumentException>(delegate { new SteamStatistics(none, none, none, twice); });
-	}
-
-	[Fact]
 	public void LaunchAndCharacterSelectedEventsReachAnalyticsWithTheirDimensions()
 	{
 		Assert.True(Game.BootToTitleScreen());

@@ -373,7 +373,7 @@ public class CharacterStageController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Pirate, Dog and Cat are always available. Each animal skin unlocks when its world is
+	/// Lover, Dog and Cat are always available. Each animal skin unlocks when its world is
 	/// completed. Robot unlocks when any single world holds at least as many ship badges as there
 	/// are badge-awarding ships.
 	/// </summary>

@@ -22,7 +22,7 @@ public class UrsaChildCollider : MonoBehaviour
 				
 				float damageAmount = customDamageAmount;
 				
-				// Custom amount is used only when CustomAmount is selected.
+				// Custom amount is used only when Custom is selected.
 				if (impactDamageDealtAmount != DamageAmount.Custom)
 				{
 					damageAmount = HealthAndDamageNew.DamageForDamageAmount(impactDamageDealtAmount);

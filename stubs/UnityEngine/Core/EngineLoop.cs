@@ -73,7 +73,6 @@ namespace UnityEngine
 					if (mi.Name == name && mi.GetParameters().Length <= 1 && !mi.ContainsGenericParameters) { m = mi; if (mi.GetParameters().Length == 0) break; }
 			return byName[name] = m;
 		}
-		internal static bool HasMethod(MonoBehaviour b, string name) => FindMethod(b.GetType(), name) != null;
 
 		// Calls the named method; an IEnumerator result is started as a coroutine unless asked for.
 		internal static object Call(MonoBehaviour b, string name, object arg, bool returnEnumerator)

@@ -37,15 +37,6 @@ namespace UnityEngine
 		public static float GetAxis(string name) { float v; return s_Axes.TryGetValue(name, out v) ? v : 0f; }
 		public static float GetAxisRaw(string name) => GetAxis(name);
 		public static bool anyKey => s_Keys.Count > 0 || s_Buttons.Count > 0;
-		public static bool anyKeyDown
-		{
-			get
-			{
-				foreach (KeyCode k in s_Keys) if (!s_PrevKeys.Contains(k)) return true;
-				foreach (string b in s_Buttons) if (!s_PrevButtons.Contains(b)) return true;
-				return false;
-			}
-		}
 		public static string[] GetJoystickNames() => (string[])s_Joysticks.Clone();
 		public static Vector3 acceleration => Vector3.zero;
 

@@ -24,12 +24,6 @@ namespace UnityEngine
 			set { m_Materials = new Material[] { value }; }
 		}
 
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])m_Materials.Clone(); }
-			set { m_Materials = (Material[])value.Clone(); }
-		}
-
 		/// <summary>This renderer's own copies of its materials, made on first use (a plain one if none).</summary>
 		public Material[] materials
 		{
