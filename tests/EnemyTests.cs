@@ -5,9 +5,9 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// Enemies, bullets and damage, and the bosses: each built as its prefab would be, in a level made
-/// of the few objects they look up. Physics simulates nothing, so the trigger messages Unity would
-/// send are sent here when a bullet reaches what it flies at.
+/// Enemies, bullets and damage, and the bosses (their prefabs test rigs), in the level the game
+/// loads. Physics simulates nothing, so the trigger messages Unity would send are sent here when a
+/// bullet reaches what it flies at.
 /// </summary>
 public class EnemyTests : IDisposable
 {
