@@ -56,7 +56,7 @@ public static partial class SceneTable
 		options.campaignLevelSelectViewControllerPrefab = levelSelect(ships);
 		options.selectLevelButton = view.transform.Find("StartLevelButtonPressed").GetComponent<Button>();
 		difficultyControls(view, options);
-		column(view);
+		Views.Column(view);
 		return view;
 	}
 
@@ -75,7 +75,7 @@ public static partial class SceneTable
 			level.levelTitle = text(button, "Title");
 			levelSelect.campaignLevelButtonControllers[i] = level;
 		}
-		column(view);
+		Views.Column(view);
 		return view;
 	}
 
@@ -100,7 +100,7 @@ public static partial class SceneTable
 		CampaignResumeViewController resume = view.GetComponent<CampaignResumeViewController>();
 		resume.campaignProgressBarController = progressBar(view);
 		difficultyControls(view, resume);
-		column(view);
+		Views.Column(view);
 		return view;
 	}
 
@@ -156,21 +156,6 @@ public static partial class SceneTable
 		GameObject bar = part(parent, "ProgressBar", typeof(Slider), typeof(CampaignProgressBarController));
 		bar.GetComponent<Slider>().interactable = false;
 		return bar.GetComponent<CampaignProgressBarController>();
-	}
-
-	/// <summary>
-	/// Lays the view's buttons out top to bottom in their order, so up and down move between them.
-	/// </summary>
-	private static void column(GameObject view)
-	{
-		int row = 0;
-		foreach (Transform child in view.transform)
-		{
-			if (child.GetComponent<Button>() != null)
-			{
-				child.localPosition = new Vector3(0f, -100f * row++, 0f);
-			}
-		}
 	}
 
 	/// <summary>

@@ -33,6 +33,7 @@ public static class OptionsMenuPrefabs
 		options.settingsMenuViewControllerPrefab = settingsMenu();
 		options.languageMenuViewControllerPrefab = languageMenu();
 		options.controlsMenuViewControllerPrefab = controlsMenu();
+		Views.Column(view);
 		return view;
 	}
 
@@ -49,6 +50,7 @@ public static class OptionsMenuPrefabs
 		settings.resolutionsButton = arrowButton(view, "ResolutionsMove").GetComponent<Button>();
 		settings.vSyncButton = arrowButton(view, "VSyncMove").GetComponent<Button>();
 		arrowButton(view, "TextureQualityMove");
+		Views.Column(view);
 		return view;
 	}
 
@@ -62,6 +64,7 @@ public static class OptionsMenuPrefabs
 		language.languageArrowController = language.languageButton.GetComponent<NavigationArrowButtonController>();
 		language.languageButtonText = language.languageButton.transform.Find("Text").GetComponent<Text>();
 		label(view, "GUI.Default.Back");
+		Views.Column(view);
 		return view;
 	}
 
@@ -72,12 +75,13 @@ public static class OptionsMenuPrefabs
 		controls.controller1PViewControllerPrefab = bindingsView(typeof(Controller1PViewController), PlayerBindingRows);
 		controls.controller2PViewControllerPrefab = bindingsView(typeof(Controller2PViewController), PlayerBindingRows);
 		controls.controllerSavantViewControllerPrefab = bindingsView(typeof(ControllerSavantViewController), SavantBindingRows);
+		Views.Column(view);
 		return view;
 	}
 
 	/// <summary>
 	/// A binding screen: a reset button, then one row an action, each with the button of its
-	/// second input and then of its first, each button with a Text label.
+	/// second input and then, beside it, of its first, each button with a Text label.
 	/// </summary>
 	private static GameObject bindingsView(Type viewType, int rows)
 	{
@@ -88,8 +92,10 @@ public static class OptionsMenuPrefabs
 			rowGos[i] = child(view, "Row" + i);
 			child(child(rowGos[i], "Input2", typeof(Button)), "Text", typeof(Text));
 			child(child(rowGos[i], "Input1", typeof(Button)), "Text", typeof(Text));
+			rowGos[i].transform.Find("Input1").localPosition = Vector3.right * 100f;
 		}
 		view.GetComponent<ControllerViewController>().controllerButtonGos = rowGos;
+		Views.Column(view);
 		return view;
 	}
 

@@ -29,7 +29,7 @@ public static partial class SceneTable
 		pause.quitToCampaignButton = view.transform.Find("QuitToCampaignButtonPressed").GetComponent<Button>();
 		pause.optionsMenuViewControllerPrefab = OptionsMenu();
 		pause.changeDifficultyViewControllerPrefab = changeDifficultyView();
-		column(view);
+		Views.Column(view);
 		return view;
 	}
 
@@ -39,7 +39,7 @@ public static partial class SceneTable
 		ChangeDifficultyViewController changeDifficulty = view.GetComponent<ChangeDifficultyViewController>();
 		changeDifficulty.applyButton = view.transform.Find("ApplyButtonPressed").GetComponent<Button>();
 		difficultyControls(view, changeDifficulty);
-		column(view);
+		Views.Column(view);
 		return view;
 	}
 }

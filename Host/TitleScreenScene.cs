@@ -25,11 +25,13 @@ public static partial class SceneTable
 			menuController.navigationControllerGo = navigation;
 			menuController.firstViewControllerPrefab = pressToPlay();
 		}, typeof(MenuController));
+		Prefabs.SceneObject("VersionInfo", null, typeof(RectTransform), typeof(Text), typeof(VersionInfoController));
 	}
 
 	private static GameObject pressToPlay()
 	{
 		GameObject startMenu = Views.Make(typeof(StartMenuViewController), "PlayGameButtonPressed", "OptionButtonPressed", "AchievementsButtonPressed", "ExitButtonPressed");
+		Views.Column(startMenu);
 		StartMenuViewController startMenuViewController = startMenu.GetComponent<StartMenuViewController>();
 		GameObject selectSaveSlot = saveSlots(typeof(SelectSaveSlotViewController), "ManageSavesButtonPressed");
 		selectSaveSlot.GetComponent<SelectSaveSlotViewController>().manageSaveStateViewControllerPrefab = saveSlots(typeof(ManageSaveSlotViewController));
@@ -68,6 +70,7 @@ public static partial class SceneTable
 			slot.percentageCounter = saveSlotChild(button.gameObject, "PercentageCounter").AddComponent<Text>();
 			viewController.slots[i] = button;
 		}
+		Views.Column(view);
 		return view;
 	}
 

@@ -29,6 +29,22 @@ public static class Views
 		return view;
 	}
 
+	/// <summary>
+	/// Lays the view's selectables (and rows holding them) out top to bottom in their order, so up
+	/// and down move between them.
+	/// </summary>
+	public static void Column(GameObject view)
+	{
+		int row = 0;
+		foreach (Transform child in view.transform)
+		{
+			if (child.GetComponentInChildren<Selectable>(true) != null)
+			{
+				child.localPosition = new Vector3(0f, -100f * row++, 0f);
+			}
+		}
+	}
+
 	private static void addEntry(EventTrigger trigger, EventTriggerType type, Type viewType, string handler)
 	{
 		MethodInfo method = viewType.GetMethod(handler, new Type[] { typeof(BaseEventData) });

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using Steamworks;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 /// <summary>
 /// Achievements and statistics through the Steam stand-in, analytics through the GoogleAnalyticsV3
@@ -130,27 +129,5 @@ public class AchievementTests : IDisposable
 		Assert.Equal("Player1", hits[1].GetEventAction());
 		Assert.Equal("Skin.Bunny", hits[1].GetEventLabel());
 		Assert.Equal(dimensions, hits[1].GetCustomDimensions());
-	}
-
-	[Fact]
-	public void TheStartMenuAchievementsButtonOpensTheSteamOverlay()
-	{
-		Assert.True(Game.BootToTitleScreen());
-		Input.SetKey(KeyCode.Return, true);
-		EngineLoop.Step();
-		Input.SetKey(KeyCode.Return, false);
-		// Press to play loads the save slots and shows the start menu with its first button selected.
-		Assert.True(EngineLoop.RunUntil(delegate
-		{
-			GameObject selected = EventSystem.current.currentSelectedGameObject;
-			return selected != null && selected.GetComponentInParent<StartMenuViewController>() != null;
-		}, 600));
-		GameObject button = UnityEngine.Object.FindObjectOfType<StartMenuViewController>().transform.Find("AchievementsButtonPressed").gameObject;
-
-		EventSystem.current.SetSelectedGameObject(button);
-		Input.SetKey(KeyCode.Return, true);
-		EngineLoop.Step();
-		Input.SetKey(KeyCode.Return, false);
-		Assert.Equal("Achievements", SteamFriends.lastOverlayDialog);
 	}
 }

@@ -11,12 +11,15 @@ public static class Menus
 {
 	public static string SavePath { get { return Path.Combine(SaveDataManager.saveDirectoryPath, "save.dat"); } }
 
-	public static void Press(KeyCode key)
+	public static void Press(KeyCode key, int times = 1)
 	{
-		Input.SetKey(key, true);
-		EngineLoop.Step();
-		Input.SetKey(key, false);
-		EngineLoop.Step();
+		for (int i = 0; i < times; i++)
+		{
+			Input.SetKey(key, true);
+			EngineLoop.Step();
+			Input.SetKey(key, false);
+			EngineLoop.Step();
+		}
 	}
 
 	public static string Selected
@@ -25,20 +28,6 @@ public static class Menus
 		{
 			GameObject selected = EventSystem.current.currentSelectedGameObject;
 			return selected == null ? null : selected.name;
-		}
-	}
-
-	/// <summary>
-	/// Selects the named button of the shown views, as moving onto it would.
-	/// </summary>
-	public static void Select(string name)
-	{
-		foreach (UnityEngine.UI.Button button in Object.FindObjectsOfType<UnityEngine.UI.Button>())
-		{
-			if (button.name == name)
-			{
-				EventSystem.current.SetSelectedGameObject(button.gameObject);
-			}
 		}
 	}
 
@@ -83,6 +72,7 @@ public class MenuTests
 		Assert.Null(Object.FindObjectOfType<StartMenuViewController>());
 		Assert.True(EngineLoop.RunUntil(delegate() { return Menus.Selected == "PlayGameButtonPressed"; }, 20));
 		Assert.Null(Object.FindObjectOfType<ModalController>());
+		Assert.Equal("Version Unknown", GameObject.Find("VersionInfo").GetComponent<UnityEngine.UI.Text>().text);
 	}
 
 	[Fact]
@@ -119,7 +109,7 @@ public class MenuTests
 		Menus.Press(KeyCode.Escape);
 		Assert.Equal("PlayGameButtonPressed", Menus.Selected);
 
-		Menus.Select("OptionButtonPressed");
+		Menus.Press(KeyCode.DownArrow);
 		Menus.Press(KeyCode.Return);
 		Assert.NotNull(Object.FindObjectOfType<OptionsMenuViewController>());
 		Assert.Null(Object.FindObjectOfType<StartMenuViewController>());
@@ -127,11 +117,11 @@ public class MenuTests
 		Assert.Equal("OptionButtonPressed", Menus.Selected);
 
 		SteamFriends.ActivateGameOverlay(null);
-		Menus.Select("AchievementsButtonPressed");
+		Menus.Press(KeyCode.DownArrow);
 		Menus.Press(KeyCode.Return);
 		Assert.Equal("Achievements", SteamFriends.lastOverlayDialog);
 
-		Menus.Select("ExitButtonPressed");
+		Menus.Press(KeyCode.DownArrow);
 		Menus.Press(KeyCode.Return);
 		Assert.Equal(Menus.Localized("GUI.TitleScreen.ExitMessage"), Menus.ModalText());
 		Assert.False(EngineLoop.QuitRequested);

@@ -15,15 +15,20 @@ public class OptionsTests : IDisposable
 	[Fact]
 	public void SettingsSetAudioAtOnceApplyVideoOnConfirmAndABootReadsThemBack()
 	{
-		openOptionsPage("SettingsButtonPressed");
-		submit("AntiAliasingTogglePressed");
+		openOptionsPage(1, "SettingsButtonPressed");
 		move("MusicSliderValueChange", KeyCode.LeftArrow);
 		Assert.Equal(Mathf.Log10(9f) * 80f - 80f, mixerLevel("MusicLevel"));
+		press(KeyCode.DownArrow, 3);
+		submit("AntiAliasingTogglePressed");
+		press(KeyCode.DownArrow, 2);
 		// The saved 1920x1080 (no refresh rate) follows the screen's own list, so two steps left.
 		move("ResolutionsMove", KeyCode.LeftArrow);
 		move("ResolutionsMove", KeyCode.LeftArrow);
+		press(KeyCode.DownArrow);
 		move("VSyncMove", KeyCode.LeftArrow);
+		press(KeyCode.DownArrow);
 		move("TextureQualityMove", KeyCode.LeftArrow);
+		press(KeyCode.UpArrow, 8);
 		submit("ApplyButtonPressed");
 		EngineLoop.Run(60);
 		Assert.Equal(new[] { 1600, 900, 0, 1, 2 }, new[] { Screen.width, Screen.height, QualitySettings.vSyncCount, QualitySettings.masterTextureLimit, QualitySettings.antiAliasing });
@@ -46,13 +51,15 @@ public class OptionsTests : IDisposable
 	[Fact]
 	public void CancellingTheConfirmModalRevertsTheAppliedSettingsAndSavesNothing()
 	{
-		openOptionsPage("SettingsButtonPressed");
+		openOptionsPage(1, "SettingsButtonPressed");
+		press(KeyCode.DownArrow, 5);
 		move("ResolutionsMove", KeyCode.LeftArrow);
 		move("ResolutionsMove", KeyCode.LeftArrow);
+		press(KeyCode.UpArrow, 6);
 		submit("ApplyButtonPressed");
 		EngineLoop.Run(60);
 		Assert.Equal(1600, Screen.width);
-		submit("CancelButton");
+		press(KeyCode.Escape);
 		EngineLoop.Run(60);
 		Assert.Equal(new[] { 1920, 1080 }, new[] { Screen.width, Screen.height });
 		Assert.Equal("1920 X 1080", find("ResolutionsMove").GetComponentInChildren<Text>().text);
@@ -65,9 +72,10 @@ public class OptionsTests : IDisposable
 	[Fact]
 	public void LanguageApplyRelabelsTheTextsSavesAndTheNextBootStartsInIt()
 	{
-		openOptionsPage("LanguageButtonPressed");
+		openOptionsPage(2, "LanguageButtonPressed");
 		move("OnDifficultyMove", KeyCode.RightArrow);
 		Assert.Equal("Русский", find("OnDifficultyMove").GetComponentInChildren<Text>().text);
+		press(KeyCode.UpArrow);
 		submit("ApplyButtonPressed");
 		Assert.Equal("Назад", find("GUI.Default.Back").GetComponent<Text>().text);
 		EngineLoop.Run(90);
@@ -121,6 +129,7 @@ public class OptionsTests : IDisposable
 		Assert.False(cInput.scanning);
 		Assert.Equal(new[] { "Space", "Space" }, new[] { cInput.GetText("1P Fire", 1), cInput.GetText("1P Jump", 1) });
 		Assert.Equal("Space", label("Row5/Input1"));
+		press(KeyCode.UpArrow, 6);
 		submit("ResetInputsButtonPressed");
 		Assert.Equal(new[] { "M", "M" }, new[] { cInput.GetText("1P Fire", 1), label("Row5/Input1") });
 	}
@@ -128,7 +137,7 @@ public class OptionsTests : IDisposable
 	[Fact]
 	public void AnUnreadableSettingsFileShowsItsErrorAndOpensNothing()
 	{
-		openOptionsPage(null);
+		openOptionsPage(1, null);
 		File.WriteAllText(Path.Combine(SaveDataManager.saveDirectoryPath, "settings.dat"), "not json");
 		submit("SettingsButtonPressed");
 		EngineLoop.Run(90);
@@ -142,7 +151,7 @@ public class OptionsTests : IDisposable
 	[Fact]
 	public void CreditsButtonStartsTheCredits()
 	{
-		openOptionsPage("CreditsButtonPressed");
+		openOptionsPage(3, "CreditsButtonPressed");
 		Assert.True(EngineLoop.RunUntil(delegate { return Game.Scenes.Contains("Credits"); }, 300));
 		Assert.Equal("Credits", Application.loadedLevelName);
 	}
@@ -186,13 +195,15 @@ public class OptionsTests : IDisposable
 	/// <summary>
 	/// Boots, presses to play, opens the options and presses one of its buttons.
 	/// </summary>
-	static void openOptionsPage(string button)
+	static void openOptionsPage(int downs, string button)
 	{
 		Assert.True(Game.BootToTitleScreen());
 		press(KeyCode.Return);
 		EngineLoop.Run(120);
+		press(KeyCode.DownArrow);
 		submit("OptionButtonPressed");
 		EngineLoop.Run(30);
+		press(KeyCode.DownArrow, downs);
 		if (button != null)
 		{
 			submit(button);
@@ -201,13 +212,15 @@ public class OptionsTests : IDisposable
 	}
 
 	/// <summary>
-	/// Opens the player one binding screen; row 5 is "1P Fire", its Input1 the keyboard key.
+	/// Opens the player one binding screen and goes to row 5, "1P Fire", its Input1 the keyboard key.
 	/// </summary>
 	static void openBindings()
 	{
-		openOptionsPage("ControlsButtonPressed");
+		openOptionsPage(0, "ControlsButtonPressed");
 		submit("Controls1PButtonPressed");
 		EngineLoop.Run(30);
+		press(KeyCode.DownArrow, 6);
+		press(KeyCode.RightArrow);
 	}
 
 	static Dictionary<string, object> settingsFile()
@@ -232,25 +245,20 @@ public class OptionsTests : IDisposable
 		return find(name).GetComponentInChildren<Text>().text;
 	}
 
-	static void press(KeyCode key)
+	static void press(KeyCode key, int times = 1)
 	{
-		Input.SetKey(key, true);
-		EngineLoop.Step();
-		Input.SetKey(key, false);
-		EngineLoop.Step();
+		Menus.Press(key, times);
 	}
 
 	static void submit(string name)
 	{
-		GameObject target = find(name);
-		Assert.True(target != null, name + " not shown");
-		EventSystem.current.SetSelectedGameObject(target);
-		press(KeyCode.Return);
+		move(name, KeyCode.Return);
 	}
 
 	static void move(string name, KeyCode key)
 	{
-		EventSystem.current.SetSelectedGameObject(find(name));
+		GameObject target = find(name);
+		Assert.True(target != null && target == EventSystem.current.currentSelectedGameObject, name + " not selected");
 		press(key);
 	}
 }

@@ -16,7 +16,7 @@ public class SaveSlotTests
 	{
 		Menus.ToStartMenu();
 		Menus.Press(KeyCode.Return);
-		Menus.Select("SlotTwoButtonPressed");
+		Menus.Press(KeyCode.DownArrow);
 		Menus.Press(KeyCode.Return);
 		Assert.Equal(Menus.Localized("GUI.SaveScreen.CreatingSlotMessage"), Menus.ModalText());
 		Assert.True(EngineLoop.RunUntil(delegate() { return Object.FindObjectOfType<SelectSaveSlotViewController>() == null; }, 80));
@@ -39,7 +39,7 @@ public class SaveSlotTests
 		twoSlots.CreateSaveSlot(1);
 		Menus.ToStartMenu(twoSlots);
 		Menus.Press(KeyCode.Return);
-		Menus.Select("ManageSavesButtonPressed");
+		Menus.Press(KeyCode.DownArrow, 3);
 		Menus.Press(KeyCode.Return);
 		Assert.NotNull(Object.FindObjectOfType<ManageSaveSlotViewController>());
 
