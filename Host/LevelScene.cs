@@ -95,8 +95,8 @@ public static partial class SceneTable
 				level.levelDetailsPrefab = levelDetails;
 			}
 		}
-		turretModule = levelTurretModule("TurretModule");
-		GameObject ship = ShipPrefab();
+		GameObject turretModule = levelTurretModule("TurretModule");
+		GameObject ship = ShipPrefab(turretModule);
 		foreach (Ship data in gameManager.shipManager.ships)
 		{
 			data.shipPrefab = ship;
@@ -117,8 +117,6 @@ public static partial class SceneTable
 	/// The crystal kind the level's crystals hold: the prefabs and save data name kinds by number.
 	/// </summary>
 	public static readonly CrystalType LevelCrystal = (CrystalType)2;
-
-	private static GameObject turretModule;
 
 	private static PowerupPrefabManager.PowerupMapperContainer levelModules(CrystalType front, GameObject module)
 	{
@@ -414,9 +412,9 @@ public static partial class SceneTable
 	/// (Player1) and 2, a turret station stands at x -5 (on screen to the right: the camera looks
 	/// from behind, so screen right is world -x) and a ladder at x -1.5 goes up to floor 5 (with a
 	/// side exit half way), where the CPU partner's own turret stands at x 3 and the Yamato, open
-	/// to it too, at x -4.
+	/// to it too, at x -4. Both turrets start with the given module.
 	/// </summary>
-	public static GameObject ShipPrefab()
+	public static GameObject ShipPrefab(GameObject turretModule)
 	{
 		GameObject ship = Prefabs.Make("Ship", typeof(Rigidbody), typeof(Animator), typeof(HealthAndDamageNew));
 		ship.tag = "Ship";
