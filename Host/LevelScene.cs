@@ -41,6 +41,8 @@ public static partial class SceneTable
 		}, typeof(LevelSpawnLord), typeof(LevelSpawnChooser), typeof(LevelSpawnRamp));
 		levelTagged("ControlsNone", "ControlsNone", typeof(ControlsNone));
 		BuildDialogBox();
+		GameObject macGuffinIcon = levelMapIcon(typeof(MapIconMacGuffinController), typeof(MeshRenderer), typeof(SpriteSheet3x3));
+		GameObject warpExitIcon = levelMapIcon(typeof(MapIconBasicBorderController), typeof(MeshRenderer));
 		Prefabs.SceneObject("WorldMap", delegate(GameObject gameObject)
 		{
 			WorldMapController map = gameObject.GetComponent<WorldMapController>();
@@ -49,9 +51,33 @@ public static partial class SceneTable
 			map.mapPlaneLoading = levelPart(gameObject, "MapPlaneLoading");
 			map.moveableObjectsTransform = levelPart(gameObject, "MoveableObjects").transform;
 			map.scalableObjectsTransform = levelPart(gameObject, "ScalableObjects").transform;
-			map.macGuffinIconPrefab = levelMapIcon(typeof(MapIconMacGuffinController), typeof(MeshRenderer), typeof(SpriteSheet3x3));
-			map.warpExitIconPrefab = levelMapIcon(typeof(MapIconBasicBorderController), typeof(MeshRenderer));
+			map.mapCamera = levelPart(gameObject, "MapCamera", typeof(Camera)).GetComponent<Camera>();
+			map.iconParent = levelPart(gameObject, "IconParent");
+			map.backgroundPlane = levelPart(gameObject, "BackgroundPlane", typeof(MeshRenderer));
+			map.audioMapOpen = levelPart(gameObject, "AudioMapOpen", typeof(AudioSource));
+			map.audioMapClose = levelPart(gameObject, "AudioMapClose", typeof(AudioSource));
+			map.macGuffinIconPrefab = macGuffinIcon;
+			map.warpExitIconPrefab = warpExitIcon;
 		}, typeof(WorldMapController));
+		levelTagged("HudCamera", "HudCamera", typeof(Camera));
+		Prefabs.SceneObject("HudFriendsBar", delegate(GameObject gameObject)
+		{
+			HudFriendsBarController friendsBar = gameObject.GetComponent<HudFriendsBarController>();
+			friendsBar.friendsBarBouncer = levelPart(gameObject, "FriendsBarBouncer", typeof(Animation));
+			friendsBar.friendIconPlane = levelPart(friendsBar.friendsBarBouncer, "FriendIconPlane", typeof(MeshRenderer));
+		}, typeof(HudFriendsBarController));
+		Prefabs.SceneObject("Minimap", delegate(GameObject gameObject)
+		{
+			MinimapController minimap = gameObject.GetComponent<MinimapController>();
+			minimap.minimapPlane = levelPart(gameObject, "MinimapPlane", typeof(MeshRenderer));
+			minimap.outlinePlane = levelPart(gameObject, "OutlinePlane", typeof(MeshRenderer));
+			minimap.minimapCamera.orthographicSize = 2f * LevelTileProperties.TileUnitSize;
+			minimap.iconParent = levelPart(gameObject, "IconParent");
+			minimap.macGuffinIconPrefab = macGuffinIcon;
+			minimap.warpExitIconPrefab = warpExitIcon;
+			// Hidden until the level starts.
+			minimap.hidden = true;
+		}, typeof(MinimapController), typeof(ShowMinimapOnLevelStart));
 		PauseMenu();
 	}
 
@@ -95,8 +121,8 @@ public static partial class SceneTable
 				level.levelDetailsPrefab = levelDetails;
 			}
 		}
-		GameObject turretModule = levelTurretModule("TurretModule");
-		GameObject ship = ShipPrefab(turretModule);
+		Dictionary<ControlID, GameObject> modules = levelStationModules("");
+		GameObject ship = ShipPrefab(modules);
 		foreach (Ship data in gameManager.shipManager.ships)
 		{
 			data.shipPrefab = ship;
@@ -109,7 +135,7 @@ public static partial class SceneTable
 		CrystalController crystal = powerups.crystalMappers[0].crystalPrefab.GetComponent<CrystalController>();
 		crystal.crystalType = LevelCrystal;
 		crystal.animationObject = levelPart(crystal.gameObject, "CrystalAnimation", typeof(Animation));
-		powerups.powerupMappers = new PowerupPrefabManager.PowerupMapperContainer[] { levelModules(CrystalType.None, turretModule), levelModules(LevelCrystal, levelTurretModule("TurretModuleUpgraded")) };
+		powerups.powerupMappers = new PowerupPrefabManager.PowerupMapperContainer[] { levelModules(CrystalType.None, modules), levelModules(LevelCrystal, levelStationModules("Upgraded")) };
 		powerups.crowbarPrefab = levelItem("Crowbar", typeof(CrowbarController));
 	}
 
@@ -118,14 +144,45 @@ public static partial class SceneTable
 	/// </summary>
 	public static readonly CrystalType LevelCrystal = (CrystalType)2;
 
-	private static PowerupPrefabManager.PowerupMapperContainer levelModules(CrystalType front, GameObject module)
+	private static PowerupPrefabManager.PowerupMapperContainer levelModules(CrystalType front, Dictionary<ControlID, GameObject> modules)
 	{
 		PowerupPrefabManager.PowerupMapperContainer container = new PowerupPrefabManager.PowerupMapperContainer();
 		container.crystalGrouping = new CrystalGrouping(front, CrystalType.None);
-		container.moduleMappers = new PowerupPrefabManager.ModuleMapperContainer[] { new PowerupPrefabManager.ModuleMapperContainer() };
-		container.moduleMappers[0].controlID = ControlID.Turret;
-		container.moduleMappers[0].modulePrefab = module;
+		List<PowerupPrefabManager.ModuleMapperContainer> moduleMappers = new List<PowerupPrefabManager.ModuleMapperContainer>();
+		foreach (KeyValuePair<ControlID, GameObject> module in modules)
+		{
+			PowerupPrefabManager.ModuleMapperContainer moduleMapper = new PowerupPrefabManager.ModuleMapperContainer();
+			moduleMapper.controlID = module.Key;
+			moduleMapper.modulePrefab = module.Value;
+			moduleMappers.Add(moduleMapper);
+		}
+		container.moduleMappers = moduleMappers.ToArray();
 		return container;
+	}
+
+	/// <summary>
+	/// The modules of each station kind that takes crystals: the turret's, the Yamato's, the
+	/// engine's (its plane) and the shield's (its plane, its collider and the hit effect it plays).
+	/// </summary>
+	private static Dictionary<ControlID, GameObject> levelStationModules(string suffix)
+	{
+		Dictionary<ControlID, GameObject> modules = new Dictionary<ControlID, GameObject>();
+		modules[ControlID.Turret] = levelTurretModule("TurretModule" + suffix);
+		GameObject yamato = Prefabs.Make("YamatoModule" + suffix, typeof(YamatoModuleController));
+		yamato.GetComponent<YamatoModuleController>().fireTimer = new CoroutineTimer(1f);
+		yamato.GetComponent<YamatoModuleController>().cooldownTimer = new CoroutineTimer(2f);
+		modules[ControlID.Yamato] = yamato;
+		GameObject engine = Prefabs.Make("EngineModule" + suffix, typeof(EngineModuleController));
+		engine.GetComponent<EngineModuleController>().enginePlane = levelPart(engine, "EnginePlane", typeof(MeshRenderer));
+		modules[ControlID.Engine] = engine;
+		GameObject shield = Prefabs.Make("ShieldModule" + suffix, typeof(ShieldModuleController));
+		ShieldModuleController shieldController = shield.GetComponent<ShieldModuleController>();
+		shieldController.shieldPlane = levelPart(shield, "ShieldPlane", typeof(MeshRenderer));
+		shieldController.shieldCollider = levelPart(shield, "ShieldCollider", typeof(SphereCollider), typeof(HealthAndDamageNew), typeof(ShieldCollider));
+		shieldController.shieldCollider.GetComponent<ShieldCollider>().shieldModuleController = shieldController;
+		levelPart(levelPart(shield, "AsteroidShieldHolder"), "AsteroidShield", typeof(ParticleSystem)).tag = "AsteroidShield";
+		modules[ControlID.Shield] = shield;
+		return modules;
 	}
 
 	/// <summary>
@@ -276,7 +333,7 @@ public static partial class SceneTable
 		layout.startTile.tilePrefab.GetComponent<BasicStartTile>().relativeStartPosition = new Vector2(0.5f, 0.5f);
 		BasicExitTile exit = layout.exitTile.tilePrefab.GetComponent<BasicExitTile>();
 		exit.relativeExitPosition = new Vector2(0.5f, 0.5f);
-		exit.warpExitPrefab = Prefabs.Make("WarpExit", typeof(ParticleSystem), typeof(AudioSource), typeof(SphereCollider), typeof(WarpExitController));
+		exit.warpExitPrefab = Prefabs.Make("WarpExit", typeof(ParticleSystem), typeof(AudioSource), typeof(SphereCollider), typeof(SelfTrackingObjectProvider), typeof(WarpExitController));
 		MacGuffinCountEnemySpawnerController guards = levelPart(exit.gameObject, "ExitGuards", typeof(MacGuffinCountEnemySpawnerController)).GetComponent<MacGuffinCountEnemySpawnerController>();
 		guards.countToTriggerAt = distributions.numberOfRequiredMacGuffins;
 		guards.amountToSpawnRange = new Rangei(2, 2);
@@ -412,9 +469,10 @@ public static partial class SceneTable
 	/// (Player1) and 2, a turret station stands at x -5 (on screen to the right: the camera looks
 	/// from behind, so screen right is world -x) and a ladder at x -1.5 goes up to floor 5 (with a
 	/// side exit half way), where the CPU partner's own turret stands at x 3 and the Yamato, open
-	/// to it too, at x -4. Both turrets start with the given module.
+	/// to it too, at x -4. On floor 0 too stand the map at x -8, the shield (open to the CPU partner)
+	/// at x 5 and the engine at x 8. Each station starts with its kind's module.
 	/// </summary>
-	public static GameObject ShipPrefab(GameObject turretModule)
+	public static GameObject ShipPrefab(Dictionary<ControlID, GameObject> modules)
 	{
 		GameObject ship = Prefabs.Make("Ship", typeof(Rigidbody), typeof(Animator), typeof(HealthAndDamageNew));
 		ship.tag = "Ship";
@@ -438,15 +496,17 @@ public static partial class SceneTable
 			spawnPoint.GetComponent<PlayerSpawnPointController>().Number = number;
 			spawnPoint.transform.localPosition = new Vector3(number == PlayerNumber.Player1 ? 0f : 2f, 0f, 0f);
 		}
-		GameObject yamatoModule = Prefabs.Make("YamatoModule", typeof(YamatoModuleController));
-		yamatoModule.GetComponent<YamatoModuleController>().fireTimer = new CoroutineTimer(1f);
-		yamatoModule.GetComponent<YamatoModuleController>().cooldownTimer = new CoroutineTimer(2f);
+		GameObject mapModule = Prefabs.Make("MapModule", typeof(MapModuleController));
 		controller.controlStations = new GameObject[]
 		{
-			levelStation(controller, "Turret", new Vector3(-5f, 0f, 0f), ControlStation.UniqueControlID.Turret1, PlayerNumber.PlayerNone, turretModule),
-			levelStation(controller, "CPUTurret", new Vector3(3f, 5f, 0f), ControlStation.UniqueControlID.Turret2, PlayerNumber.Player2, turretModule),
-			levelStation(controller, "Yamato", new Vector3(-4f, 5f, 0f), ControlStation.UniqueControlID.Yamato1, PlayerNumber.PlayerAll, yamatoModule),
+			levelStation(controller, "Turret", new Vector3(-5f, 0f, 0f), ControlStation.UniqueControlID.Turret1, ControlID.Turret, PlayerNumber.PlayerNone, modules[ControlID.Turret]),
+			levelStation(controller, "CPUTurret", new Vector3(3f, 5f, 0f), ControlStation.UniqueControlID.Turret2, ControlID.Turret, PlayerNumber.Player2, modules[ControlID.Turret]),
+			levelStation(controller, "Yamato", new Vector3(-4f, 5f, 0f), ControlStation.UniqueControlID.Yamato1, ControlID.Yamato, PlayerNumber.PlayerAll, modules[ControlID.Yamato]),
+			levelStation(controller, "Engine", new Vector3(8f, 0f, 0f), ControlStation.UniqueControlID.Engine1, ControlID.Engine, PlayerNumber.PlayerNone, modules[ControlID.Engine]),
+			levelStation(controller, "Shield", new Vector3(5f, 0f, 0f), ControlStation.UniqueControlID.Shield1, ControlID.Shield, PlayerNumber.PlayerAll, modules[ControlID.Shield]),
+			levelStation(controller, "Map", new Vector3(-8f, 0f, 0f), ControlStation.UniqueControlID.None, ControlID.Map, PlayerNumber.PlayerNone, mapModule),
 		};
+		levelPart(controller.controlStations[5].GetComponent<ControlStation>().controlsFor, "MapGrowthPoint");
 		levelMarker(controller, "LadderBottom", 0f, typeof(LadderBottom));
 		levelMarker(controller, "LadderTop", 5f, typeof(LadderTop));
 		levelMarker(controller, "LadderExitLow", 0f, typeof(LadderExitPoint)).GetComponent<LadderExitPoint>().isBottom = true;
@@ -462,9 +522,9 @@ public static partial class SceneTable
 
 	/// <summary>
 	/// A station in the ship's interior: its device on the ship with the default module, its plane,
-	/// its powerup outline and crystal ports, and the bubble shown over it.
+	/// its powerup outline and crystal ports (the map takes no crystals), and the bubble shown over it.
 	/// </summary>
-	private static GameObject levelStation(ShipController ship, string name, Vector3 position, ControlStation.UniqueControlID id, PlayerNumber aiAccess, GameObject defaultModule)
+	private static GameObject levelStation(ShipController ship, string name, Vector3 position, ControlStation.UniqueControlID id, ControlID controlID, PlayerNumber aiAccess, GameObject defaultModule)
 	{
 		GameObject bubble = Prefabs.Make("ControlBubble", typeof(Animator), typeof(MeshRenderer), typeof(BubbleTextureChooser), typeof(ControlBubbleController));
 		BubbleTextureChooser chooser = bubble.GetComponent<BubbleTextureChooser>();
@@ -477,14 +537,17 @@ public static partial class SceneTable
 		controlStation.controlsFor = levelPart(ship.gameObject, name + "Device", typeof(StationModuleHandler), typeof(Rotater));
 		controlStation.controlsFor.GetComponent<StationModuleHandler>().defaultModulePrefab = defaultModule;
 		controlStation.controlsPlane = levelPart(station, name + "Plane", typeof(MeshRenderer));
-		controlStation.controlID = id == ControlStation.UniqueControlID.Yamato1 ? ControlID.Yamato : ControlID.Turret;
+		controlStation.controlID = controlID;
 		controlStation.uniqueControlID = id;
 		controlStation.shipInterior = ship.shipInterior;
 		controlStation.aiDefaultAccess = aiAccess;
 		controlStation.controlBubblePrefab = bubble;
 		controlStation.powerupProperties.powerupOutline = levelPart(station, name + "Outline", typeof(MeshRenderer));
-		controlStation.powerupProperties.frontCrystalPort = levelPart(station, "FrontPort");
-		controlStation.powerupProperties.backCrystalPort = levelPart(station, "BackPort");
+		if (controlID != ControlID.Map)
+		{
+			controlStation.powerupProperties.frontCrystalPort = levelPart(station, "FrontPort");
+			controlStation.powerupProperties.backCrystalPort = levelPart(station, "BackPort");
+		}
 		return station;
 	}
 

@@ -53,16 +53,17 @@ public class LevelTests : IDisposable
 	}
 
 	/// <summary>
-	/// Breaks the jails, then each friend, once it is a MacGuffin, reaches the ship's hit sphere.
+	/// Breaks the jails, then each friend (or the given number), once it is a MacGuffin, reaches
+	/// the ship's hit sphere.
 	/// </summary>
-	private static void rescueFriends()
+	private static void rescueFriends(int friends = int.MaxValue)
 	{
 		foreach (JailController jail in UnityEngine.Object.FindObjectsOfType<JailController>())
 		{
 			jail.GetComponent<HealthAndDamageNew>().Damage(1000f, ship());
 		}
 		EngineLoop.Run(60);
-		foreach (GameObject macGuffin in GameObject.FindGameObjectsWithTag("MacGuffin"))
+		foreach (GameObject macGuffin in GameObject.FindGameObjectsWithTag("MacGuffin").Take(friends))
 		{
 			hitSphere().SendMessage("OnTriggerEnter", macGuffin.GetComponent<Collider>());
 		}
@@ -230,5 +231,35 @@ public class LevelTests : IDisposable
 		saved = finishLevel("CampaignSelectMenu");
 		Assert.True(saved.globalData.tutorialComplete);
 		Assert.Empty(saved.campaignData.worldDataMap);
+	}
+
+	[Fact]
+	public void TheFriendsCounterShowsTheFriendsAboardOfThoseRequired()
+	{
+		Game.StartLevel(GameMode.Mode2P, 1);
+		HudFriendsBarController friendsBar = UnityEngine.Object.FindObjectOfType<HudFriendsBarController>();
+		Assert.Equal("0/3", friendsBar.textMesh.text);
+		rescueFriends(1);
+		Assert.Equal("1/3", friendsBar.textMesh.text);
+		Assert.Empty(errors);
+	}
+
+	[Fact]
+	public void TheMinimapShowsAtLevelStartWithTheFriendsAndGainsTheWarpExitWhenItOpens()
+	{
+		Game.StartLevel(GameMode.Mode2P, 1);
+		MinimapController minimap = MinimapController.SharedSceneInstance;
+		Assert.False(minimap.hidden);
+		Assert.True(minimap.minimapPlane.GetComponent<Renderer>().enabled);
+		MapIconMacGuffinController[] friends = minimap.iconParent.GetComponentsInChildren<MapIconMacGuffinController>(true);
+		Assert.Equal(2, friends.Length);
+		Assert.Equal(3, friends.Sum(delegate(MapIconMacGuffinController icon) { return icon.numberOfMacGuffins; }));
+		Assert.All(friends, delegate(MapIconMacGuffinController icon) { Assert.True(icon.plane.GetComponent<Renderer>().enabled); });
+		Assert.Empty(minimap.iconParent.GetComponentsInChildren<MapIconBasicBorderController>(true));
+
+		rescueFriends();
+		EngineLoop.Step();
+		Assert.Single(minimap.iconParent.GetComponentsInChildren<MapIconBasicBorderController>(true));
+		Assert.Empty(errors);
 	}
 }

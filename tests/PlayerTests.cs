@@ -13,7 +13,7 @@ using UnityEngine;
 public class PlayerLevel
 {
 	public GameObject ship, interior, human, cpu;
-	public ControlStation turret, cpuTurret, yamato;
+	public ControlStation turret, cpuTurret, yamato, engine, shield, map;
 
 	private class Contact
 	{
@@ -34,6 +34,9 @@ public class PlayerLevel
 		level.turret = shipController.controlStations[0].GetComponent<ControlStation>();
 		level.cpuTurret = shipController.controlStations[1].GetComponent<ControlStation>();
 		level.yamato = shipController.controlStations[2].GetComponent<ControlStation>();
+		level.engine = shipController.controlStations[3].GetComponent<ControlStation>();
+		level.shield = shipController.controlStations[4].GetComponent<ControlStation>();
+		level.map = shipController.controlStations[5].GetComponent<ControlStation>();
 		level.human = PlayerManager.SharedInstance.GetPlayerByNumber(PlayerNumber.Player1);
 		level.cpu = PlayerManager.SharedInstance.GetPlayerByNumber(PlayerNumber.Player2);
 
@@ -43,9 +46,7 @@ public class PlayerLevel
 			foreach (LadderBottom zone in UnityEngine.Object.FindObjectsOfType<LadderBottom>()) level.Watch(zone.gameObject, checker, 0.5f, 0.5f);
 			foreach (LadderTop zone in UnityEngine.Object.FindObjectsOfType<LadderTop>()) level.Watch(zone.gameObject, checker, 0.5f, 0.5f);
 			foreach (LadderExitPoint zone in UnityEngine.Object.FindObjectsOfType<LadderExitPoint>()) level.Watch(zone.gameObject, checker, 0.5f, 0.5f);
-			level.Watch(level.turret.gameObject, player.GetComponent<CharacterController>(), 1f, 1f);
-			level.Watch(level.cpuTurret.gameObject, player.GetComponent<CharacterController>(), 1f, 1f);
-			level.Watch(level.yamato.gameObject, player.GetComponent<CharacterController>(), 1f, 1f);
+			foreach (GameObject station in shipController.controlStations) level.Watch(station, player.GetComponent<CharacterController>(), 1f, 1f);
 		}
 		level.Run(2);
 		return level;
@@ -393,5 +394,74 @@ public class PlayerTests
 		Assert.Equal(ItemState.Dropped, second.GetComponent<CrystalController>().itemState);
 		Assert.Same(socketed, level.turret.currentSocketedFrontCrystal);
 		Assert.True(second.GetComponent<Rigidbody>().velocity.y > 0f);
+	}
+
+	[Fact]
+	public void PlayerAtTheEngineThrustsTheShipTheWayItsDeviceTurns()
+	{
+		PlayerLevel level = PlayerLevel.Start(GameMode.Mode2P);
+		Rigidbody ship = level.ship.GetComponent<Rigidbody>();
+		walkTo(level, level.human, KeyCode.LeftArrow, 7.5f);
+		level.Press(1, KeyCode.M);
+		Assert.Same(level.engine.gameObject, level.human.GetComponent<OperateControls>().stationUsing);
+		level.Press(120, KeyCode.RightArrow);
+		Assert.InRange(level.engine.controlsFor.transform.eulerAngles.z, 85f, 95f);
+
+		// Fire runs the engine: it pushes the ship away from where the device points.
+		Vector3 before = ship.velocity;
+		level.Press(30, KeyCode.M);
+		Vector3 thrust = ship.velocity - before;
+		Assert.True(thrust.magnitude > 5f);
+		Assert.True(Vector3.Angle(thrust, -level.engine.controlsFor.transform.up) < 5f);
+	}
+
+	[Fact]
+	public void TheStickLowersAndTurnsTheShieldAndLettingGoRaisesIt()
+	{
+		PlayerLevel level = PlayerLevel.Start(GameMode.Mode2P);
+		walkTo(level, level.human, KeyCode.LeftArrow, 4.5f);
+		level.Press(1, KeyCode.M);
+		ShieldModuleController shield = (ShieldModuleController)level.shield.currentModuleController;
+		int downs = 0;
+		shield.ShieldDownEvent += delegate { downs++; };
+
+		Input.SetKey(KeyCode.RightArrow, true);
+		level.Run(120);
+		Assert.True(shield.isDown);
+		Assert.False(shield.shieldPlane.activeSelf);
+		Assert.True(downs > 0);
+		Assert.InRange(level.shield.controlsFor.transform.eulerAngles.z, 85f, 95f);
+		Input.SetKey(KeyCode.RightArrow, false);
+		Assert.True(level.RunUntil(delegate { return !shield.isDown; }, 60));
+		Assert.True(shield.shieldPlane.activeSelf);
+	}
+
+	[Fact]
+	public void PlayerAtTheMapStationOpensTheWorldMapAndFireLeavesAndClosesIt()
+	{
+		PlayerLevel level = PlayerLevel.Start(GameMode.Mode2P);
+		WorldMapController map = WorldMapController.SharedSceneInstance;
+		walkTo(level, level.human, KeyCode.RightArrow, -7.5f);
+		level.Press(1, KeyCode.M);
+		Assert.True(level.RunUntil(delegate { return map.visible && !map.animating; }, 120));
+		Assert.True(map.mapPlane.activeSelf);
+
+		level.Press(1, KeyCode.M);
+		Assert.Equal(PlayerState.Move, PlayerLevel.State(level.human));
+		Assert.True(level.RunUntil(delegate { return !map.visibleInAnyForm; }, 120));
+		Assert.False(map.mapTV.activeSelf);
+	}
+
+	[Fact]
+	public void CPUPartnerSentToTheShieldThroughTheOverlayTakesIt()
+	{
+		PlayerLevel level = PlayerLevel.Start(GameMode.Mode1P);
+		Assert.True(level.RunUntil(delegate { return level.cpuTurret.playerNumber == PlayerNumber.Player2; }, 600));
+		// The shield lies to the left on screen, down the ladder.
+		Input.SetKey(KeyCode.N, true);
+		level.Press(2, KeyCode.LeftArrow);
+		Input.SetKey(KeyCode.N, false);
+		Assert.True(level.RunUntil(delegate { return level.shield.playerNumber == PlayerNumber.Player2; }, 600));
+		Assert.Equal(AIState.Search, level.cpu.GetComponent<PlayerAI>().currentState);
 	}
 }

@@ -88,6 +88,8 @@ public class OperateControls : PlayerScript
 		GameObject stationObject = stationUsing;
 		ControlStation station = stationObject.GetComponent<ControlStation>();
 		stationUsing = null;
+		// The press that left the station does not take it again.
+		inputFireDown = false;
 		station.inputFire = false;
 		station.inputFireDown = false;
 		station.directionVector = Vector3.zero;
