@@ -125,7 +125,7 @@ public class ArmourHandler: MonoBehaviour
 	
 	void rebound(float velocity)
 	{
-		GetComponent<Rigidbody>().velocity.Set(0, 0, 0);
+		GetComponent<Rigidbody>().velocity = Vector3.zero;
 		// Points away from the ship. z is zeroed after normalising, so the push is shorter than
 		// velocity when the two positions differ in z.
 		Vector3 direction = (transform.position - ship.transform.position).normalized;
