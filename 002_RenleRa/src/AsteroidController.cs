@@ -174,7 +174,8 @@ public class AsteroidController : MonoBehaviour
             // A DamageAmount of None falls back to the raw damage float; otherwise the shared
             // table value is used.
             healthAndDamage.Damage(asteroidProperties.damageAmount == DamageAmount.None ? asteroidProperties.damage : HealthAndDamageNew.DamageForDamageAmount(asteroidProperties.damageAmount), this.gameObject);
-            // This uses shipTransform, which is set only if the ship was active at Start.
+            // This uses shipTransform, which is looked up again if the ship was not active at Start.
+            if (this.shipTransform == null) this.shipTransform = GameObject.FindWithTag("Ship").transform;
             healthAndDamage.Impact(asteroidProperties.impactForce, (this.shipTransform.position - this.selfTransform.position).normalized,true);
         }
         // hit shield
@@ -195,6 +196,7 @@ public class AsteroidController : MonoBehaviour
             
 
             // Shields take only knockback here, not damage.
+            if (this.shipTransform == null) this.shipTransform = GameObject.FindWithTag("Ship").transform;
             healthAndDamage.Impact(asteroidProperties.impactForce, (this.shipTransform.position - this.selfTransform.position).normalized, true);
         }
         else if (other.CompareTag("Enemy"))
