@@ -36,9 +36,8 @@ public class AsteroidFieldController : MonoBehaviour
             // Angles are spaced evenly, so only the radius is random.
             float ang = ((float)i / (float)asteroidFieldProperties.numberOfAsteroids) * 2 * Mathf.PI;
 
-            // The field's own local position is passed through its local-to-world matrix, so the
-            // ring's centre equals the field's position only when that position is the origin.
-            Vector3 position = transform.localToWorldMatrix.MultiplyPoint(transform.localPosition) + new Vector3(Mathf.Cos(ang), Mathf.Sin(ang), 0) * rad;
+            // The ring is centred on the field's world position.
+            Vector3 position = transform.position + new Vector3(Mathf.Cos(ang), Mathf.Sin(ang), 0) * rad;
             GameObject asteroid = Instantiate(asteroidFieldProperties.asteroidPrefab, position, Quaternion.identity) as GameObject;
 
             // setting properties
