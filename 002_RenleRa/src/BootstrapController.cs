@@ -51,8 +51,9 @@ public class BootstrapController : MonoBehaviour
 		bool completed = true;
 
 		// Each check is called on its own so that one false result stops the loop. With no checks
-		// registered the event is null and this line throws.
-		foreach (Func<bool> delegateInstance in BootstrapCompletionCheck.GetInvocationList())
+		// registered the event is null and the loop is skipped.
+		Func<bool> completionCheck = BootstrapCompletionCheck;
+		foreach (Func<bool> delegateInstance in (completionCheck != null ? completionCheck.GetInvocationList() : new Delegate[0]))
 		{
 			if (!delegateInstance())
 			{
