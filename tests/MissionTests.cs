@@ -198,6 +198,15 @@ public class MissionTests
 		Assert.Equal(nextRankAt, UpgradeManager.MacGuffinsRequiredForNextRank(macGuffins));
 	}
 
+	[Fact]
+	public void TheBossLevelsMissionCompleteCountsTheBossTimeUpToTheTimeItself()
+	{
+		boot(15);
+		GameManager.SharedInstance.StartCampaignCompleteScreen(launchOptions(world(0), GameDifficulty.Easy), new CampaignCompletionData(200.0, 1000.0, true, 40, 120, null, false, true));
+		waitFor(delegate { return find<BossLevelMissionCompleteController>() != null && find<BossLevelMissionCompleteController>().friendsAndEnemiesContainer.activeSelf; });
+		Assert.Equal("3:20", find<BossLevelMissionCompleteController>().bossTimeTextMesh.text);
+	}
+
 	[Theory]
 	[InlineData(0, false, "CampaignSelectMenu")]
 	[InlineData(3, true, "EndingCutscene")]

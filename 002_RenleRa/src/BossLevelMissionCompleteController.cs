@@ -319,6 +319,8 @@ public class BossLevelMissionCompleteController : MonoBehaviour, IPlaceholderRep
             bossTimeTextMesh.text = convertToMinutesSeconds(currentTime);
         }));
 
+        bossTimeTextMesh.text = convertToMinutesSeconds((float)campaignCompletionData.bossTime);
+
         audioTimeCalculating.Stop();
 
         // The new record pause adds 0.45 seconds only when a record is set.
