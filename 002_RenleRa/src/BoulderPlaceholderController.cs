@@ -35,7 +35,7 @@ public class BoulderPlaceholderController : MonoBehaviour, ICancellablePlacehold
 		boulderController.useAltTerrainProperties = useAltTerrainProperties;
 
 		//add the z offset if there is one
-		if (zOffset != 0f) 
+		if (zOffset != 0f && boulderController.boulderPlane != null) 
 		{
 			// Adds to the random shadow jitter the boulder's Awake already applied.
 			boulderController.boulderPlane.GetComponent<Transform> ().position += new Vector3 (0f, 0f, zOffset);
