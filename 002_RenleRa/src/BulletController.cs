@@ -756,25 +756,28 @@ public class BulletController : MonoBehaviour
         if (reflector.reflectionProperties.reflectionType == ReflectionProperties.ReflectionType.AwayFromShip)
         {
             var ship = GameObject.FindWithTag("Ship");
-            if (ship.activeSelf) // Avoid a second explosion
+            if (ship != null && ship.activeSelf) // Avoid a second explosion
             {
                 var vectorToShip = this.selfTransform.position - ship.transform.position;
-                rotationDelta = Vector3.Angle(vectorToOldTarget, vectorToShip);
+                rotationDelta = Vector3.Angle(vectorToOldTarget, vectorToShip)
+                    * Mathf.Sign(vectorToOldTarget.x * vectorToShip.y - vectorToOldTarget.y * vectorToShip.x);
             }
         }
         else if (reflector.reflectionProperties.reflectionType == ReflectionProperties.ReflectionType.ToShip)
         {
             var ship = GameObject.FindWithTag("Ship");
-            if (ship.activeSelf) // Avoid a second explosion
+            if (ship != null && ship.activeSelf) // Avoid a second explosion
             {
                 var vectorToShip = ship.transform.position - this.selfTransform.position;
-                rotationDelta = Vector3.Angle(vectorToOldTarget, vectorToShip);
+                rotationDelta = Vector3.Angle(vectorToOldTarget, vectorToShip)
+                    * Mathf.Sign(vectorToOldTarget.x * vectorToShip.y - vectorToOldTarget.y * vectorToShip.x);
             }
         }
         else if (reflector.reflectionProperties.reflectionType == ReflectionProperties.ReflectionType.AwayFromCollider)
         {
             var vectorToObjectCenter = this.selfTransform.position - reflectorCollider.bounds.center;
-            rotationDelta = Vector3.Angle(vectorToOldTarget, vectorToObjectCenter);
+            rotationDelta = Vector3.Angle(vectorToOldTarget, vectorToObjectCenter)
+                * Mathf.Sign(vectorToOldTarget.x * vectorToObjectCenter.y - vectorToOldTarget.y * vectorToObjectCenter.x);
         }
         else if (reflector.reflectionProperties.reflectionType == ReflectionProperties.ReflectionType.AwayFromCustomObject)
         {
@@ -787,7 +790,7 @@ public class BulletController : MonoBehaviour
 
             float angle = Vector3.Angle(vectorToOldTarget, vectorToObjectCenter);
             // The sign of the 2D cross product tells which side the center lies on, so this turn
-            // can go either way, unlike the other reflection types.
+            // can go either way.
             if (vectorToOldTarget.x * vectorToObjectCenter.y < vectorToOldTarget.y * vectorToObjectCenter.x)
             {
                 angle *= -1f;
