@@ -46,6 +46,7 @@ public class CampaignLevelButtonController : MonoBehaviour
 			{
 				friendsRescued[i].friendIcon.color = new Color(0f, 0f, 0f, 1f);
 			}
+			friendsRescued[i].starIcon.SetActive(i < completedHard);
 		}
 	}
 
@@ -72,9 +73,19 @@ public class CampaignLevelButtonController : MonoBehaviour
 			anyNormalText.text = convertToMinutesSeconds(anyNormal);
 		}
 
+		if (anyHard > 0)
+		{
+			anyHardText.text = convertToMinutesSeconds(anyHard);
+		}
+
 		if (allNormal > 0)
 		{
 			allNormalText.text = convertToMinutesSeconds(allNormal);
+		}
+
+		if (allHard > 0)
+		{
+			allHardText.text = convertToMinutesSeconds(allHard);
 		}
 	}
 
