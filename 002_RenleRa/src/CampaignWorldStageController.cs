@@ -109,6 +109,8 @@ public class CampaignWorldStageController : MonoBehaviour {
 	public void SetPosition(int toValue, bool animateTransition) {
 		if (slideBackgroundTransition != null) {
 			slideBackgroundTransition.Cancel();
+			slideBackgroundTransition = null;
+			EventSystem.current.sendNavigationEvents = true;
 		}
 		if (animateTransition) {
 			slideBackgroundTransition = this.StartCoroutineWrapper(slide(toValue));
@@ -134,6 +136,7 @@ public class CampaignWorldStageController : MonoBehaviour {
 		// Snaps to the exact target, since the last eased step can overshoot or fall short.
 		spaceBackgroundTransform.position = new Vector3(toValue * BackgroundOffset + BackgroundOffset, spaceBackgroundTransform.position.y, spaceBackgroundTransform.position.z);
 		EventSystem.current.sendNavigationEvents = true;
+		slideBackgroundTransition = null;
 		EventManager.SharedInstance.Raise(new SlideTransitionEvent());
 	}
 
