@@ -716,6 +716,7 @@ public class EnemyTests : IDisposable
 		part.GetComponent<HealthAndDamageNew>().destroyOnDeath = false;
 		part.GetComponent<EnemyController>().addToEnemiesFolder = false;
 		part.GetComponent<EnemyController>().velocityTilt = 0f;
+		part.GetComponent<EnemyController>().impactDamageDealtAmount = DamageAmount.Small;
 		part.GetComponent<EnemyController>().animationProperties.root = part;
 		if (previous != null)
 		{
@@ -808,6 +809,17 @@ public class EnemyTests : IDisposable
 		Animator shoulders = cetus.shouldersAnimator;
 		Assert.True(EngineLoop.RunUntil(delegate { return shoulders.GetBool(CetusController.AnimationProperties.Surfacing); }, 60 * 15), failures);
 		Assert.True(EngineLoop.RunUntil(delegate { return !shoulders.GetBool(CetusController.AnimationProperties.Surfacing); }, 60 * 15), failures);
+
+		// A body segment that hits the hull deals its damage once, then none until its grace
+		// period ends.
+		HealthAndDamageNew hull = GameObject.FindWithTag("Ship").GetComponent<HealthAndDamageNew>();
+		Collider hitSphere = GameObject.FindWithTag("ShipHitSphere").GetComponent<Collider>();
+		float healthBefore = hull.health;
+		cetus.segments[3].SendMessage("OnTriggerEnter", hitSphere);
+		float healthAfterHit = hull.health;
+		cetus.segments[3].SendMessage("OnTriggerEnter", hitSphere);
+		Assert.True(healthAfterHit < healthBefore);
+		Assert.Equal(healthAfterHit, hull.health);
 
 		// Its head opens once only one breakable part of its body is left standing.
 		HealthAndDamageNew head = cetus.headTransform.GetComponent<HealthAndDamageNew>();

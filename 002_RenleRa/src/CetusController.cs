@@ -687,7 +687,7 @@ public class CetusController : MonoBehaviour, ITriggerHandler {
 
 		WaterWaveController waveController = waterWave.GetComponent<WaterWaveController>();
 		waveController.RegisterParentCetus( gameObject );
-		waveController.Grow( followingEndpointPath, planetTransform, generateWaveSpeed * speedMultiplier, WaveFollowDistance / generateWaveSpeed * speedMultiplier );
+		waveController.Grow( followingEndpointPath, planetTransform, generateWaveSpeed * speedMultiplier, WaveFollowDistance / (generateWaveSpeed * speedMultiplier) );
 
 		headAnimator.SetBool( AnimationProperties.Chomping, false );
 
@@ -939,6 +939,7 @@ public class CetusController : MonoBehaviour, ITriggerHandler {
 			// Hits with no damage type still count when the custom damage is zero or more.
 			if( damageAmount != DamageAmount.None || (damageAmount == DamageAmount.None && customDamage >= 0f) ) {
 				if( bodyDamageTimer.Running == false ) {
+					turnOffBodyDamage();
 					bodyDamageTimer.Start( gameObject, turnOnBodyDamage );
 				}
 			}
