@@ -118,7 +118,7 @@ public class ChargeAtCommand : BehaviourCommand {
 			}
 			
 			if (ignoreShipEnemyPusherWhenCharging) {
-				enemyController.ignoreShipEnemyPusher = false;
+				enemyController.ignoreShipEnemyPusher = true;
 			}
 			
 			chargeHappened = true;
