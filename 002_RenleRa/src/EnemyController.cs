@@ -227,7 +227,7 @@ public class EnemyController: MonoBehaviour {
 	
 	public void Wobble() {
 		// Needs a wobble clip length; Wobbling is cleared by a timer after that long.
-		if(animationProperties.wobbleClipLength != 0.0f && animator != null) {
+		if(animationProperties.wobbleClipLength != 0.0f && animator.hasReference) {
 			animator.reference.SetBool(AnimationProperties.Wobbling, true);
 			CoroutineTimer wobbleTimer = new CoroutineTimer(animationProperties.wobbleClipLength, 0.0f);
 			wobbleTimer.Start(gameObject, wobbleFinished);
