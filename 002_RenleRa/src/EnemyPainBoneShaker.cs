@@ -40,7 +40,8 @@ public class EnemyPainBoneShaker : MonoBehaviour {
 	void damageEventHandler(GameObject sender, DamageEventArgs eventArgs) {
 		currentRotation = UnityEngine.Random.Range(-rotationAmount, rotationAmount);
         // The shake pushes away from the ship.
-        impactVector = (transform.position - ship.transform.position).normalized;
+        if (ship == null) ship = GameObject.FindWithTag("Ship");
+        impactVector = ship != null ? (transform.position - ship.transform.position).normalized : Vector3.zero;
 		currentShakeAmount = 1.0f;
 		shakeTimer = shakeDuration;
 	}
