@@ -74,16 +74,17 @@ public class EngineModuleController : ModuleController {
                 if (speedBoostProperties.force > 0 && speedBoostProperties.canBoost)
                 {
                     //Boost force
+                    Vector3 boostedVelocity = shipRigidbody.velocity - transform.parent.up * speedBoostProperties.force;
                     shipRigidbody.AddForce(-transform.parent.up * speedBoostProperties.force, ForceMode.VelocityChange);
 
                     //Cap velocity if above threshold
                     if (speedBoostProperties.maxVelocity != 0)
                     {
-                        if (shipRigidbody.velocity.magnitude > speedBoostProperties.maxVelocity)
+                        if (boostedVelocity.magnitude > speedBoostProperties.maxVelocity)
                         {
                                 // A velocity change of max minus current speed brings the ship's
                                 // speed back to maxVelocity.
-                                shipRigidbody.AddForce(shipRigidbody.velocity.normalized * (speedBoostProperties.maxVelocity - shipRigidbody.velocity.magnitude), ForceMode.VelocityChange);
+                                shipRigidbody.AddForce(boostedVelocity.normalized * (speedBoostProperties.maxVelocity - boostedVelocity.magnitude), ForceMode.VelocityChange);
                         }
                     }
 
