@@ -19,7 +19,7 @@ public class FriendDead : MonoBehaviour
         this.GetComponent<Rigidbody>().AddForce(new Vector3(0.0f, this.jumpForce, 0.0f), ForceMode.Impulse);
         // The sideways push and the spin direction need the ship to be active; with no active ship
         // the corpse spins clockwise.
-        if (this.ship.activeSelf)
+        if (this.ship != null && this.ship.activeSelf)
         {
             Vector3 angle = (this.transform.position - this.ship.transform.position).normalized;
             angle = new Vector3(angle.x, angle.y, 0.0f);
@@ -27,7 +27,7 @@ public class FriendDead : MonoBehaviour
             this.GetComponent<Rigidbody>().AddForce(angle * this.jumpForce * 0.5f, ForceMode.Impulse);
         }
 
-        if (this.ship.activeSelf && this.transform.position.x < this.ship.transform.position.x)
+        if (this.ship != null && this.ship.activeSelf && this.transform.position.x < this.ship.transform.position.x)
         {
             this.GetComponent<Rigidbody>().AddTorque(new Vector3(0.0f, 0.0f, this.spin), ForceMode.Impulse);
         }
