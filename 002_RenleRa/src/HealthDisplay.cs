@@ -21,8 +21,8 @@ public class HealthDisplay : MonoBehaviour
 
     void Update()
     {
-        // Health is scaled by 2.56 to give a tile index, so health 100 maps to 256.
-        int displayHealthTexture = (int) (healthAndDamage.health * 2.56f); //256 textures to choose from + number offset of 1/10 a health point
+        // Health is scaled by 2.56 to give a tile index, capped at the last tile so health 100 maps to 255.
+        int displayHealthTexture = Mathf.Min((int) (healthAndDamage.health * 2.56f), 255); //256 textures to choose from + number offset of 1/10 a health point
 
         // Picks one tile of a 16x16 atlas; e.g. health 50 gives index 128, so u offset 1 - 129 %
         // 16 / 16 = 0.9375 and v offset 8 / 16 = 0.5.
