@@ -55,7 +55,7 @@ public class HealthPlanetController : MonoBehaviour, IRadiusProvider {
             Vector3 spawnPosition = selfTransform.position + radius * new Vector3(Mathf.Sin(2 * Mathf.PI * T),
                                                                                   Mathf.Cos(2 * Mathf.PI * T));
             GameObject newHealthFlower = Instantiate(healthFlowerPrefab, spawnPosition, Quaternion.Euler(0, 0, -T * 360)) as GameObject;
-            newHealthFlower.transform.Translate(newHealthFlower.transform.up * healthFlowerYOffset);
+            newHealthFlower.transform.Translate(newHealthFlower.transform.up * healthFlowerYOffset, Space.World);
             newHealthFlower.GetComponent<HealthAndDamageNew>().DeathEvent += deathEventHandler;
             
             healthFlowers.Add(newHealthFlower);
