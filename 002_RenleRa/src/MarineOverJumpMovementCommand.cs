@@ -50,10 +50,11 @@ public class MarineOverJumpMovementCommand : BehaviourCommand {
 			return;
 		}
 
-		HomeToTarget returnToWaterHoming = movementObjectTransform.gameObject.AddComponent<HomeToTarget>();
+		Cancel();
+		homeToTarget = movementObjectTransform.gameObject.AddComponent<HomeToTarget>();
 
 		// Homes back to the pool centre with no turn limit or timeout, then starts the jump.
-		returnToWaterHoming.BeginHoming(parentWaterTransform.position, idleSpeed, float.PositiveInfinity, float.PositiveInfinity, HomingPositionTolerance, () => {
+		homeToTarget.BeginHoming(parentWaterTransform.position, idleSpeed, float.PositiveInfinity, float.PositiveInfinity, HomingPositionTolerance, () => {
 																													// Arc centred on the pool passing through the target
 																													// direction scaled by overJumpRadiusFactor; 1.5 puts
 																													// it half again beyond the target.
