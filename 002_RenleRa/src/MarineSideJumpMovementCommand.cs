@@ -48,10 +48,11 @@ public class MarineSideJumpMovementCommand : BehaviourCommand {
 			return;
 		}
 
-		HomeToTarget returnToWaterHoming = movementObjectTransform.gameObject.AddComponent<HomeToTarget>();
+		Cancel();
+		homeToTarget = movementObjectTransform.gameObject.AddComponent<HomeToTarget>();
 
 		// Homes back to the pool centre with no turn limit or timeout, then starts the jump.
-		returnToWaterHoming.BeginHoming(parentWaterTransform.position, idleSpeed, float.PositiveInfinity, float.PositiveInfinity, HomingPositionTolerance, () => {
+		homeToTarget.BeginHoming(parentWaterTransform.position, idleSpeed, float.PositiveInfinity, float.PositiveInfinity, HomingPositionTolerance, () => {
 																													// Arc passes through the midpoint between pool and
 																													// target, e.g. a target 20 units away gives a 10
 																													// unit radius.
