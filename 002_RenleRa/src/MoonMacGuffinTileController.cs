@@ -37,6 +37,10 @@ public class MoonMacGuffinTileController : MacGuffinTileController
 		for (int i = 0; i < moonSpawner.moons.Count; i++)
 		{
 			GameObject moon = moonSpawner.moons.Dequeue();
+			if (moon == null)
+			{
+				continue;
+			}
 			MoonController moonController = moon.GetComponent<MoonController>();
 			// The jail copies the moon's position and orbit settings before the moon is destroyed,
 			// so these reads must come first.
