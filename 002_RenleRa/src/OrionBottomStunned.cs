@@ -80,9 +80,9 @@ public class OrionBottomStunned : MonoBehaviour
 			Instantiate(go, transform.position + (transform.up * TriggerObjectOffsetY), Quaternion.identity);
 		}
 		
-		aiIgnore.turretShouldIgnore						= false;
-		aiIgnore.yamatoShouldIgnore						= false;
-		aiIgnore.shieldShouldIgnore						= false;
+		aiIgnore.turretShouldIgnore						= true;
+		aiIgnore.yamatoShouldIgnore						= true;
+		aiIgnore.shieldShouldIgnore						= true;
 		
 		// The timer calls recover when it expires. The stunned state holds until then, whatever
 		// damage comes in.
