@@ -62,6 +62,11 @@ public class OrionClubController : MonoBehaviour
 	
 	public float StartRotation()
 	{
+		if (currentState == State.Starting || currentState == State.Rotating)
+		{
+			return StartDurationRange.RandomValue();
+		}
+		
 		if (rotationCoroutine != null)
 		{
 			rotationCoroutine.Cancel();
@@ -77,6 +82,11 @@ public class OrionClubController : MonoBehaviour
 	
 	public float StopRotation()
 	{
+		if (currentState == State.Stopping)
+		{
+			return StopDuration;
+		}
+		
 		if (rotationCoroutine != null)
 		{
 			rotationCoroutine.Cancel();
@@ -102,8 +112,8 @@ public class OrionClubController : MonoBehaviour
 	
 	private IEnumerator startRotationCoroutine(float duration)
 	{
-		// A start request is ignored if the club is already starting or rotating. Cancelling the
-		// previous coroutine can leave the state at Starting.
+		// A start request is ignored if the club is already starting or rotating. StartRotation
+		// does not cancel a spin-up that is still running.
 		if (currentState == State.Stopping || currentState == State.None)
 		{
 			currentState				= State.Starting;
