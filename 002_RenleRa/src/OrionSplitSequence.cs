@@ -121,7 +121,10 @@ public class OrionSplitSequence : MonoBehaviour {
 		// resumes.
 		orionTopRigidbody.drag = orionTopInitialDrag;
 		walkerMovementCommand.maxFallingRotationDegrees = fallingRotation;
-		yield return StartCoroutine(cameraFollow.PanToPosition(GameObject.FindWithTag("Ship").transform.position, PanTime));
+		GameObject panBackShip = GameObject.FindWithTag("Ship");
+		if (panBackShip != null) {
+			yield return StartCoroutine(cameraFollow.PanToPosition(panBackShip.transform.position, PanTime));
+		}
 		// Balances the decrement at the start; skipping either breaks camera following.
 		cameraFollow.following++;
 		Controls.playerInputEnabled = true;
