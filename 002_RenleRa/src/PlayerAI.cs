@@ -557,7 +557,7 @@ public class PlayerAI : PlayerScript {
                 if(overrideComponent != null) {
                     target = overrideComponent.AIDirection();
                 } else {
-                    Vector3 currentV = (collider.attachedRigidbody != null ? collider.attachedRigidbody.velocity - this.shipRigidbody.velocity : this.shipRigidbody.velocity);
+                    Vector3 currentV = (collider.attachedRigidbody != null ? collider.attachedRigidbody.velocity - this.shipRigidbody.velocity : -this.shipRigidbody.velocity);
                     // The change in relative velocity since the last frame, divided by
                     // smoothDeltaTime, estimates acceleration. Only its part across the line of
                     // sight is added to the target centre. After a reset currentTargetLastVelocity
@@ -643,7 +643,7 @@ public class PlayerAI : PlayerScript {
                 } else {
                     Vector3 targetPosition = collider.bounds.center;
                     Vector3 shipVelocity = this.shipRigidbody.velocity;
-                    Vector3 targetVelocity = (collider.attachedRigidbody != null ? collider.attachedRigidbody.velocity - shipVelocity : shipVelocity);
+                    Vector3 targetVelocity = (collider.attachedRigidbody != null ? collider.attachedRigidbody.velocity - shipVelocity : -shipVelocity);
                     this.currentTargetLastVelocity = targetVelocity;
 
                     Vector3 perpendicularVector = MathUtilities.PerpendicularVectorXY(this.shipTransform.position - targetPosition);
