@@ -100,6 +100,23 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void AnUnreadableSaveDatShowsItsErrorWhoseOkReturnsToThePromptInsteadOfQuitting()
+	{
+		Assert.True(Game.BootToTitleScreen());
+		File.WriteAllText(Menus.SavePath, "not a save");
+		Menus.Press(KeyCode.Return);
+		string error = Menus.ModalText();
+		Assert.NotEqual(Menus.Localized("GUI.SaveScreen.LoadingMessage"), error);
+		Menus.Press(KeyCode.Return);
+		Assert.False(EngineLoop.QuitRequested);
+		Assert.Null(Menus.ModalText());
+
+		// The prompt takes the next submit and tries the file again.
+		Menus.Press(KeyCode.Return);
+		Assert.Equal(error, Menus.ModalText());
+	}
+
+	[Fact]
 	public void StartMenuPushesSaveSlotsAndOptions_OpensAchievements_AndExitQuitsOnConfirm()
 	{
 		Menus.ToStartMenu();

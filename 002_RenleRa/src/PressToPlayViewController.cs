@@ -21,6 +21,8 @@ public class PressToPlayViewController : ViewController
     private GameObject menuOverlay;
     private GameObject gamertag;
     private bool starting;
+    private bool exitModalOpen;
+    private string visibleAnimationState;
 
     public override void ViewWillAppear()
     {
@@ -75,6 +77,7 @@ public class PressToPlayViewController : ViewController
         // The quit prompt only opens for input that is not tied to a single player.
         if (playerEventData.playerNumber == PlayerNumber.PlayerAll)
         {
+            exitModalOpen = true;
             showModalTwoButton(eventData.selectedObject, localize("GUI.TitleScreen.ExitMessage"), localize("GUI.TitleScreen.ExitConfirm"), localize("GUI.Default.Back"));
         }
     }
@@ -108,6 +111,7 @@ public class PressToPlayViewController : ViewController
             else
             {
                 // Signal the view controller we are currently hiding itself
+                visibleAnimationState = viewControllerAnimationState;
                 viewControllerAnimationState = ViewControllerAnimationState.FadeOut;
                 animator.Play(viewControllerAnimationState);
 
@@ -193,8 +197,10 @@ public class PressToPlayViewController : ViewController
             if (exception != null)
             {
                 Singleton<ModalManager>.SharedInstance.DismissCurrentModal();
-                // On a load error, starting remains true, so further submits are ignored until the
-                // view appears again.
+                // On a load error, the view is shown again and the prompt may be started again.
+                viewControllerAnimationState = visibleAnimationState;
+                animator.Play(viewControllerAnimationState);
+                starting = false;
                 showModalOneButton(EventSystem.current.currentSelectedGameObject, exception.Message, localize("GUI.Default.OK"));
             }
             else
@@ -233,10 +239,14 @@ public class PressToPlayViewController : ViewController
     {
         base.dismissModalEventHandler(sender, eventArgs);
 
-        // Only the exit modal is opened here, so any confirm quits the application.
-        if (eventArgs.buttonCallback == ButtonCallback.Confirm)
+        // Only a confirm on the exit modal quits the application.
+        if (exitModalOpen)
         {
-            Application.Quit();
+            exitModalOpen = false;
+            if (eventArgs.buttonCallback == ButtonCallback.Confirm)
+            {
+                Application.Quit();
+            }
         }
     }
 }
