@@ -39,7 +39,7 @@ public class ShipController : MonoBehaviour, IRadiusProvider {
 		private set;
 	}
 	
-	private List<ControlStation> yamatoStations;
+	private List<ControlStation> yamatoStations = new List<ControlStation>();
 	
 	private static readonly float ResetRotationDuration = 4f;
 	
