@@ -30,6 +30,6 @@ public class SpriteSheet3x3 : MonoBehaviour {
     }
 
     public void SetTexture(int xIndex, int yIndex) {
-        textureIndex = xIndex * 3 + yIndex;
+        textureIndex = yIndex * 3 + xIndex;
     }
 }
