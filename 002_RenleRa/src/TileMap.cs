@@ -176,7 +176,7 @@ public class TileMap<T> : System.Collections.IEnumerable {
 
     public System.Collections.IEnumerator ContentEnumerator() {
         foreach( TileMapItem<T> item in this ) {
-            yield return item.content;
+            yield return item == null ? default(T) : item.content;
         }
     }
     
