@@ -8,6 +8,7 @@ public class ToggleShieldOnShoot : MonoBehaviour {
 	
 	public float waitTimeAfterPostShootBeforeRaisingShield;
 	public GameObject toggleableShield;
+	private int raiseGeneration;
 	
 	void OnEnable() {
 		GetComponent<ShootCommand>().EnteredShootStateEvent += enteredShootStateEventHandler;
@@ -21,6 +22,7 @@ public class ToggleShieldOnShoot : MonoBehaviour {
 	
 	void enteredShootStateEventHandler(GameObject shootObject, ShootCommand.ShootState shootState, int? currentBurstIndex, int? totalBurstCount) {
 		if(shootState == ShootCommand.ShootState.Shoot) {
+			raiseGeneration++;
 			toggleableShield.GetComponent<ToggleableShieldController>().LowerShield();
 		}
 	}
@@ -28,7 +30,11 @@ public class ToggleShieldOnShoot : MonoBehaviour {
 	void exitedShootStateEventHandler(GameObject shootObject, ShootCommand.ShootState shootState, int? currentBurstIndex, int? totalBurstCount) {
 		if(shootState == ShootCommand.ShootState.PostShoot) {
 			// The raise is wrapped so it can run either immediately or after a delay.
+			int generation = raiseGeneration;
 			System.Action doWork = () => {
+				if(generation != raiseGeneration) {
+					return;
+				}
 				toggleableShield.GetComponent<ToggleableShieldController>().RaiseShield();
 				
 			};
