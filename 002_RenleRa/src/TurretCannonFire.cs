@@ -18,6 +18,7 @@ public class TurretCannonFire : MonoBehaviour
     public int currentCannonIndex;
     private float cannonFireTimer;
     private bool buttonHasBeenReleased = true;
+    private int chainedShots;
     private CoroutineTimer fireTimer;
     private TurretCannonInputModuleController inputController;
     private CameraShakerController cameraShakerController;
@@ -134,17 +135,27 @@ public class TurretCannonFire : MonoBehaviour
         {
             currentCannonIndex = 0;
         }
-        // A zero wait fires the next cannon immediately by recursion; if every wait is zero, this
-        // never ends.
+        // A zero wait fires the next cannon immediately by recursion, at most once around
+        // fireOrder and not past the last of the ammo.
         if (fireOrderObject.waitTimeAfterFiring > 0f)
         {
+            chainedShots = 0;
             this.canFire = false;
             this.fireTimer.TimerDuration = fireOrderObject.waitTimeAfterFiring;
             this.fireTimer.Start(base.gameObject, new Action(this.fireTimerFired));
         }
-        else
+        else if (++chainedShots < fireOrder.Length && (this.ammoProperties.initialAmmo == 0 || this.ammoProperties.ammo > 0))
         {
             fireNextCannon();
+        }
+        else
+        {
+            chainedShots = 0;
+            // When empty, canFire stays false until the reload in Update sets it.
+            if (this.ammoProperties.initialAmmo > 0 && this.ammoProperties.ammo <= 0)
+            {
+                this.canFire = false;
+            }
         }
     }
     
