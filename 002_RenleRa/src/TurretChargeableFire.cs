@@ -29,6 +29,7 @@ public class TurretChargeableFire : MonoBehaviour {
 	private bool canFire = true;
 	
 	private float currentCharge;
+	private int chainedShots;
 	
 	private CoroutineTimer fireTimer;
 	private TurretCannonInputModuleController inputController;
@@ -108,14 +109,18 @@ public class TurretChargeableFire : MonoBehaviour {
 		
 		
 		// A wait of zero fires the next cannon in the same call, chaining through every zero-wait
-		// entry in a row.
+		// entry in a row, at most once around fireOrder.
 		if(currentFireDevice.waitTimeAfterFiring > 0) {
+			chainedShots = 0;
 			canFire = false;
 			fireTimer.TimerDuration = currentFireDevice.waitTimeAfterFiring;
 	        fireTimer.Start(gameObject, fireTimerFired);
 		}
-		else {
+		else if(++chainedShots < fireOrder.Length) {
 			fireNextCannon();
+		}
+		else {
+			chainedShots = 0;
 		}
 	}
 
