@@ -66,8 +66,14 @@ public class TurretSpikeballFire : MonoBehaviour {
 	private BulletController bulletController;
 	private SpikeballController spikeballController;
 
+	private Material chainOutInstance;
+	private Material chainInInstance;
+
 	void Start() {
 		fireTimer = new CoroutineTimer(0.0f, 0.0f, 0.0f, false);
+
+		chainOutInstance = new Material(chainOutMaterial);
+		chainInInstance = new Material(chainInMaterial);
 
 		inputController = GetComponent<TurretCannonInputModuleController>();
 
@@ -136,22 +142,22 @@ public class TurretSpikeballFire : MonoBehaviour {
 			Vector3 dirTowardsSpikeball = (chainTip.transform.position - chainRoot.transform.position).normalized;
 			if (inputController.CanFireRaw()) {
 				// Strange "=="" behavior: https://docs.unity3d.com/ScriptReference/Object-operator_eq.html
-				if (chainGeo.GetComponent<Renderer>().material != chainOutMaterial) {
-					chainGeo.GetComponent<Renderer>().material = chainOutMaterial;
+				if (chainGeo.GetComponent<Renderer>().sharedMaterial != chainOutInstance) {
+					chainGeo.GetComponent<Renderer>().sharedMaterial = chainOutInstance;
 				}
 				// Only the texture's y offset scrolls, in opposite directions for paying out and
 				// reeling in; x is kept as it was.
-				chainGeo.GetComponent<Renderer>().material.SetTextureOffset("_MainTex",
-				                                                            new Vector2(chainGeo.GetComponent<Renderer>().material.GetTextureOffset("_MainTex").x,
+				chainGeo.GetComponent<Renderer>().sharedMaterial.SetTextureOffset("_MainTex",
+				                                                            new Vector2(chainGeo.GetComponent<Renderer>().sharedMaterial.GetTextureOffset("_MainTex").x,
 				            Time.timeSinceLevelLoad * -chainTextureSpeed));
 			}
 			else {
 				// Strange "=="" behavior: https://docs.unity3d.com/ScriptReference/Object-operator_eq.html
-				if (chainGeo.GetComponent<Renderer>().material != chainInMaterial) {
-					chainGeo.GetComponent<Renderer>().material = chainInMaterial;
+				if (chainGeo.GetComponent<Renderer>().sharedMaterial != chainInInstance) {
+					chainGeo.GetComponent<Renderer>().sharedMaterial = chainInInstance;
 				}
-				chainGeo.GetComponent<Renderer>().material.SetTextureOffset("_MainTex",
-			                                                            new Vector2(chainGeo.GetComponent<Renderer>().material.GetTextureOffset("_MainTex").x,
+				chainGeo.GetComponent<Renderer>().sharedMaterial.SetTextureOffset("_MainTex",
+			                                                            new Vector2(chainGeo.GetComponent<Renderer>().sharedMaterial.GetTextureOffset("_MainTex").x,
 				            Time.timeSinceLevelLoad * chainTextureSpeed));
 			}
 
@@ -265,6 +271,15 @@ public class TurretSpikeballFire : MonoBehaviour {
 	
 	void fireTimerFired(){
 		canFire = true;
+	}
+
+	void OnDestroy() {
+		if (chainOutInstance) {
+			Destroy(chainOutInstance);
+		}
+		if (chainInInstance) {
+			Destroy(chainInInstance);
+		}
 	}
 
 	void ballCantCollideWithShip() {
