@@ -50,6 +50,7 @@ public class UrsaCloseCombatCommand : BehaviourCommand
 		public override void Begin(GameObject targetObject, BehaviourCommandFinishedDelegate finishedDelegate)
 		{
 			base.Begin(targetObject, finishedDelegate);
+			animationTriggered = false;
 			selfAnimator.SetBool(UrsaAnimationProperties.QuitPunching,false);
 			//check which side player is closer
 			Side player = whichSideCloser(targetObject);
