@@ -92,6 +92,19 @@ public class WarpExitUnlockedEnemySpawn : MonoBehaviour, ITriggerHandler
             return;
         }
 
+        // The picks below never reach the budget when every prefab left after the exclusions
+        // costs nothing.
+        bool anyPickCosts = false;
+        foreach (FaunaGroupController.FaunaContainer fauna in faunaGroupController.spawnLordFaunas)
+        {
+            string enemyName = fauna.spawnerPrefab.GetComponent<EnemySpawnerController>().enemyPrefab.name;
+            anyPickCosts |= !excludedObjectNames.Contains(enemyName) && DangerChart.GetPoints(enemyName) > 0f;
+        }
+        if (!anyPickCosts)
+        {
+            return;
+        }
+
         Vector3 shipPosition = ship.transform.position;
         float dangerPointsSpent = 0f;
         float dangerPointsAllowed = numberOfDangerPointsToSpendRange.RandomValue();
