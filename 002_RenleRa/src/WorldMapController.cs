@@ -344,9 +344,10 @@ public class WorldMapController : SceneSingleton<WorldMapController> {
                 return possibleContainer.trackingObjectProvider.trackingObject == panSequence.selectedMacGuffinTrackingObject;
             });
 
-            // Find returns null when no container tracks the pan's object, and that case is not
-            // checked here.
-            if (containerToHighlight.icon.GetComponent<MapDiscovery>() != null
+            // Find returns null when no container tracks the pan's object; the random pick below
+            // is used then.
+            if (containerToHighlight != null
+                && containerToHighlight.icon.GetComponent<MapDiscovery>() != null
                 && containerToHighlight.icon.GetComponent<MapIconMacGuffinController>().powerupHighlightPlane.activeSelf == false) {
                 selectedIconObject = containerToHighlight.icon;
             }
@@ -505,9 +506,14 @@ public class WorldMapController : SceneSingleton<WorldMapController> {
     }
 
     void shipWillDestroyEventHandler(ShipWillDestroyEvent e) { // we don't want to attempt to tween after the ship is destroyed (likely to be at the same time the map is shown, because the player's gun can blow up the ship), because during this interval the DestroySpecifiedObjectsOnEvent objects may be destroyed
-        // Only acts mid-animation; the time scale pushed by a cancelled show is not popped here.
+        // Only acts mid-animation; the time scale pushed by a cancelled show is popped here.
         if (animationCoroutine != null) {
             animationCoroutine.Cancel();
+
+            if (visible) {
+                TimeManager.PopTimeScale(TimeManager.TimeScaleSource.WorldMapOverlay);
+                backgroundPlane.SetActive(false);
+            }
 
             visible = false;
 
