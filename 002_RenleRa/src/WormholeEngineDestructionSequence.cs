@@ -54,7 +54,7 @@ public class WormholeEngineDestructionSequence : MonoBehaviour
             // Safe guard if wormhole engine passes through the black hole
             if (ship == null || ship.activeSelf == false)
             {
-                // After the break the code below still runs and uses shipTransform and shipHD.
+                // After the break the code below still runs, but only touches the ship if it still exists.
                 break;
             }
 
@@ -69,11 +69,14 @@ public class WormholeEngineDestructionSequence : MonoBehaviour
                 ForceMode.Acceleration);
         }
 
-        // Ensure engine is not propeled into the void
-        shipTransform.rotation = Quaternion.identity;
+        if (ship != null)
+        {
+            // Ensure engine is not propeled into the void
+            shipTransform.rotation = Quaternion.identity;
 
-        shipHD.isInvincible = false;
-        shipHD.Damage(shipHD.health, null);
+            shipHD.isInvincible = false;
+            shipHD.Damage(shipHD.health, null);
+        }
 
         // Input comes back here, but nothing shown restores the camera following count or pops the
         // time scale.
