@@ -167,6 +167,7 @@ public class YamatoBeamController : MonoBehaviour {
 	}
 
 	void stopFiring () {
+		preFireDelay.Stop();
 		muzzleParticleSystem.Stop(false);
 		beamParticleSystem.Stop(false);
 		beamParticleSystem.Clear(false);
