@@ -111,6 +111,7 @@ public class YamatoBuzzsawController : MonoBehaviour {
 	}
 	
 	void stopFiring () {
+		buzzsawSpeedUpTimer.Stop();
 		suctionParticleSystem.enableEmission = true;
 		moduleController.rotationSpeed = cachedSpeed;
 		buzzsawAnimator.SetBool("Firing", false);
