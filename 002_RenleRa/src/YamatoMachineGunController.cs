@@ -78,8 +78,8 @@ public class YamatoMachineGunController : MonoBehaviour {
 	
 	void stopFiring () {
 		suctionParticleSystem.enableEmission = true;
-		// Only the repeating timer is stopped here; stopping while the pre-fire delay runs leaves
-		// that delay, and its shot, to go ahead.
+		// Both the pre-fire delay and the repeating timer are stopped here, so no shot follows.
+		preFireDelay.Stop();
 		machineGunTimer.Stop();
 	}
 }
