@@ -53,8 +53,8 @@ public class AudioManager : Singleton<AudioManager>
 
 	public void SetMusicLevel(float level)
 	{
-		// Level is linear 0 to 1; log10 turns it into a value at or below 0, which is then mapped
-		// and clamped into the attenuation range.
+		// Level is linear 0 to 10, the settings' range; log10 turns it into a value at or below 1,
+		// which is then mapped and clamped into the attenuation range.
 		float levelDB = Mathf.Log10(level);
 		float attenuationDB = MathUtilities.RescaleToRange(
 			0.0f, 1.0f,
