@@ -52,8 +52,7 @@ public class BootstrapController : MonoBehaviour
 
 		// Each check is called on its own so that one false result stops the loop. With no checks
 		// registered the event is null and the loop is skipped.
-		Func<bool> completionCheck = BootstrapCompletionCheck;
-		foreach (Func<bool> delegateInstance in (completionCheck != null ? completionCheck.GetInvocationList() : new Delegate[0]))
+		foreach (Func<bool> delegateInstance in (BootstrapCompletionCheck != null ? BootstrapCompletionCheck.GetInvocationList() : new Delegate[0]))
 		{
 			if (!delegateInstance())
 			{

@@ -402,8 +402,6 @@ public class ShipController : MonoBehaviour, IRadiusProvider {
 	}
 	
 	public void RegisterYamatoStation(ControlStation yamatoStation) {
-		if (yamatoStations == null)
-			yamatoStations = new List<ControlStation>();
 		yamatoStations.Add(yamatoStation);
 	}
 	
