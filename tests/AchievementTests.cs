@@ -63,9 +63,15 @@ public class AchievementTests : IDisposable
 		Game.Reset();
 		SceneTable.BuildFirstScene();
 		Singleton<SteamStatisticsAndAchievements>.SharedInstance.MarkShouldStore();
+		int received = 0;
+		EventManager.EventDelegate<SteamStatisticsAndAchievements.UserStatsReceivedEvent> read = delegate { received = SteamConstants.Statistics.GetInteger(launches); };
+		EventManager.SharedInstance.AddListener(read);
 		Assert.True(EngineLoop.RunUntil(SceneTable.TitleScreenShown, 60 * 60));
+		EventManager.SharedInstance.RemoveListener(read);
 		Assert.Equal(2, count("StoreStats - success"));
 		Assert.Equal(stored, SteamConstants.Statistics.GetInteger(launches));
+		// Listeners of the received event read the values Steam sent.
+		Assert.Equal(stored, received);
 	}
 
 	[Fact]

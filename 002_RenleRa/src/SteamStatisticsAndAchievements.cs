@@ -125,12 +125,8 @@ public class SteamStatisticsAndAchievements : Singleton<SteamStatisticsAndAchiev
             if (EResult.k_EResultOK == pCallback.m_eResult)
             {
                 Debugger.Log("Received stats and achievements from Steam\n");
-                // statsValid is set and the event is raised before the values are read back, so
-                // listeners run while the local values are still the old ones.
                 statsValid = true;
 
-                EventManager.SharedInstance.Raise(new UserStatsReceivedEvent()); 
-            
                 // Flag statistics are only written and never read back here.
                 foreach (var triggerStat in SteamConstants.Statistics.triggerStatistics)
                 {
@@ -149,6 +145,9 @@ public class SteamStatisticsAndAchievements : Singleton<SteamStatisticsAndAchiev
                 
                 // Marks that the local values now reflect the server.
                 SteamConstants.Statistics.initialized = true;
+
+                // Raised once the values are read back, so listeners see what Steam sent.
+                EventManager.SharedInstance.Raise(new UserStatsReceivedEvent()); 
             }
             else
             {
