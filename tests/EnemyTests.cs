@@ -226,6 +226,7 @@ public class EnemyTests : IDisposable
 	{
 		level(GameDifficulty.Easy);
 		Assert.Equal(7.5f, spawn(SceneTable.EnemyPrefab("Enemy", 10f), Vector3.zero).GetComponent<HealthAndDamageNew>().health);
+		Assert.Equal(7.5f, spawn(SceneTable.EnemyPrefab("Enemy", 10f, typeof(DifficultyHealthModifier)), Vector3.zero).GetComponent<HealthAndDamageNew>().health);
 		GameObject infinite = SceneTable.EnemyPrefab("Enemy", float.PositiveInfinity);
 		Assert.Equal(float.PositiveInfinity, spawn(infinite, Vector3.zero).GetComponent<HealthAndDamageNew>().health);
 		GameObject notEnemy = Prefabs.Make("Prop", typeof(HealthAndDamageNew));
@@ -414,6 +415,7 @@ public class EnemyTests : IDisposable
 			controller.ursaConstellationPrefab = constellation();
 			controller.ursaConstellationPrefab.GetComponent<UrsaConstellationController>().boss = ursaMajor(constellation());
 			controller.gearPodPrefab = Prefabs.Make("VictoryGearPod", typeof(VictoryGearPodController));
+			controller.gearPodPrefab.GetComponent<VictoryGearPodController>().gearRotateZ.rotationSpeed = 30f;
 		}, typeof(LevelTileProperties), typeof(UrsaMajorTileController));
 		EventManager.SharedInstance.Raise(new LevelWillStartEvent());
 		Assert.False(Controls.playerInputEnabled);
@@ -444,6 +446,22 @@ public class EnemyTests : IDisposable
 		Assert.True(GameObject.FindWithTag("BossHealthBar") == null);
 		Assert.True(EngineLoop.RunUntil(delegate { return warpExits.Count > 0; }, 60 * 20), failures);
 		Assert.NotNull(warpExits[0].GetComponent<WarpExitController>());
+		Assert.NotEqual(0f, tile.GetComponent<UrsaMajorTileController>().gearPodPrefab.GetComponent<VictoryGearPodController>().gearRotateZ.rotationSpeed);
+
+		// Its claws take the hand nearer the target, with a punch or a hook on that side.
+		GameObject ursa = spawn(ursaMajor(constellation()), Vector3.zero);
+		EngineLoop.Step();
+		GameObject target = new GameObject("Target");
+		target.transform.position = ursa.transform.right * -10f;
+		for (int i = 0; i < 50; i++)
+		{
+			ursa.GetComponent<UrsaCloseCombatCommand>().Begin(target, delegate {});
+		}
+		Animator animator = ursa.GetComponent<Animator>();
+		Assert.True(animator.GetBool(UrsaAnimationProperties.PunchingL) && animator.GetBool(UrsaAnimationProperties.HookingL));
+		Assert.False(animator.GetBool(UrsaAnimationProperties.PunchingR) || animator.GetBool(UrsaAnimationProperties.HookingR));
+		UnityEngine.Object.Destroy(ursa);
+		EngineLoop.Step();
 		Assert.True(errors.Count == 0, failures);
 	}
 

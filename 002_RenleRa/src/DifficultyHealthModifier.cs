@@ -6,7 +6,7 @@ public class DifficultyHealthModifier : HealthModifier
 	public float hardModeMultiplier;
 
 	/// <summary>
-	/// Returns 0 for Easy or when no CampaignLevel exists, which zeroes the health it multiplies.
+	/// Returns 1 for Easy or when no CampaignLevel exists, which leaves the health it multiplies unchanged.
 	/// </summary>
 	public override float GetModifier()
 	{
@@ -23,6 +23,6 @@ public class DifficultyHealthModifier : HealthModifier
 			}
 		}
 
-		return 0;
+		return 1;
 	}
 }

@@ -80,7 +80,7 @@ public class UrsaCloseCombatCommand : BehaviourCommand
 			{
 				if (player == Side.Left) {
 
-					chosenAnimationName = UrsaAnimationProperties.PunchingL;
+					chosenAnimationName = UrsaAnimationProperties.HookingL;
 					hand = lHand;
 				} else if(player == Side.Right){
 					chosenAnimationName = UrsaAnimationProperties.HookingR;

@@ -7,9 +7,9 @@ public class VictoryGearPodController : MonoBehaviour
 
     private static readonly float GearRadius = 4.2f; //this allow us to place in at the center of the ship, at the same level as the gear
     /// <summary>
-    /// Never assigned, so it stays 0 and multiplying by it stops the gear's rotation.
+    /// The repaired gear keeps turning at its rotation speed.
     /// </summary>
-    private static readonly float GoodGearRotationFactor;
+    private static readonly float GoodGearRotationFactor = 1f;
 
     public float fadeInDuration;
     public float chargeDuration;
